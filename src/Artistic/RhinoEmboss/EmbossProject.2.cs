@@ -1,0 +1,475 @@
+#region
+
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using ICSharpCode.SharpZipLib;
+using Polenter.Serialization;
+using EvroTra.Artistic.RhinoEmboss.Operations;
+using Rhino;
+using Rhino.Geometry;
+using Rhino.Geometry.Intersect;
+
+#endregion
+
+namespace EvroTra.Artistic.RhinoEmboss
+{
+    public partial class EmbossProject
+    {
+        void V3_GenerateCut5AddBase(int indexOperation, ref Mesh mesh)
+        {
+            var curves = _operations[indexOperation].GetCurves();
+
+            var curvesClosed = new List<Curve>();
+            var curvesOpen = new List<Curve>();
+            foreach (var curve in curves)
+                if (curve.IsClosed)
+                    curvesClosed.Add(curve);
+                else
+                    curvesOpen.Add(curve);
+
+
+            // Preprocessing mesh
+            #region parallel processor
+            // Do the jobs
+            foreach (var curve in curvesClosed)
+            {
+                Mesh meshInverted;
+                if (mesh.Faces.QuadCount > 0)
+                    mesh.Faces.ConvertQuadsToTriangles();
+                meshInverted = mesh.DuplicateMesh();
+
+                var doneTriangles = new ConcurrentDictionary<int, List<Point3d>>(); // Key will be the index of the processed face of current (this) mesh
+                var newMeshTriangles = new ConcurrentBag<List<Point3d>>();
+                var separatedTasks = new List<Task>();
+
+                // DEFINE OPTIMIAL ACTIVE THREADS
+                var totalCount = meshInverted.Faces.Count - 1;
+                var threadsToUse = (System.Environment.ProcessorCount);
+                var countPerThread = totalCount / threadsToUse;
+                var countForLastThread = totalCount % threadsToUse;
+
+                for (var i = 0; i < threadsToUse; i++)
+                {
+                    var v3_2_ = new V3_2();
+                    v3_2_.meshInverted = meshInverted;
+                    v3_2_.doneTriangles = doneTriangles;
+                    v3_2_.newMeshTriangles = newMeshTriangles;
+                    v3_2_.curve = curve;
+
+                    // alam kung hanggang asan lang ang datos
+                    v3_2_.start = countPerThread * i;
+                    v3_2_.end = (countPerThread * (i + 1));
+                    if (i == threadsToUse - 1)
+                        v3_2_.end += countForLastThread;
+
+                    var task = Task.Factory.StartNew(v3_2_.V3_2_);
+                    separatedTasks.Add(task);
+
+                }
+
+                Task.WaitAll(separatedTasks.ToArray());
+
+                // Delete the marked triangle faces
+                mesh.Faces.DeleteFaces(doneTriangles.Keys);
+
+                // Merge triangle data
+                var addedVerticesIndices = new List<int>();
+
+                foreach (var kvp in newMeshTriangles)
+                {
+                    var loopVerticesIndices = new List<int>();
+
+                    // Sequentially Add Verbatim the Points to Original Mesh
+                    foreach (var loopPoint in kvp)
+                    {
+                        loopVerticesIndices.Add(mesh.Vertices.Add(loopPoint));
+                    }
+
+                    if (loopVerticesIndices.Count == 3)
+                        mesh.Faces.AddFace(loopVerticesIndices[0], loopVerticesIndices[1], loopVerticesIndices[2]);
+                    else if (loopVerticesIndices.Count == 4)
+                        mesh.Faces.AddFace(loopVerticesIndices[0], loopVerticesIndices[1], loopVerticesIndices[2],
+                            loopVerticesIndices[3]);
+                    else
+                        MessageBox.Show("DADADADADADADADA");
+                }
+
+                foreach (var loopTriangle in doneTriangles)
+                {
+                    var mappedVertexIndices = new List<int>();
+                    foreach (var loopPoint3d in loopTriangle.Value)
+                    {
+                        var vertexPosition = mesh.Vertices.Add(loopPoint3d);
+                        mappedVertexIndices.Add(vertexPosition);
+                    }
+
+                    if (mappedVertexIndices.Count == 3)
+                    {
+                        addedVerticesIndices.Add(mesh.Faces.AddFace(mappedVertexIndices[0], mappedVertexIndices[1],
+                            mappedVertexIndices[2]));
+
+                        var pointsBaseHolder = new List<Point3d>();
+                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
+                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[1]]);
+                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[2]]);
+                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
+                    }
+                    else if (mappedVertexIndices.Count == 4)
+                    {
+                        addedVerticesIndices.Add(mesh.Faces.AddFace(mappedVertexIndices[0], mappedVertexIndices[1],
+                            mappedVertexIndices[2], mappedVertexIndices[3]));
+
+                        var pointsBaseHolder = new List<Point3d>();
+                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
+                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[1]]);
+                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[2]]);
+                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[3]]);
+                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
+                    }
+                    else
+                        MessageBox.Show("DADADADADADADADA");
+                }
+
+            }
+
+            #endregion
+            var baseDict = getSectionCrv(mesh, curvesOpen);
+
+            var slicedTetVertices = new List<List<Point3d>>();
+            var missedTri = new List<int>();
+
+            foreach (var crvKey in baseDict)
+            {
+                var crv = crvKey.Key;
+
+                foreach (var fc in crvKey.Value)
+                {
+                    var tol = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
+                    var ptA = (Point3d)mesh.Vertices[mesh.Faces[fc].A];
+                    var ptB = (Point3d)mesh.Vertices[mesh.Faces[fc].B];
+                    var ptC = (Point3d)mesh.Vertices[mesh.Faces[fc].C];
+
+                    var lnA = new LineCurve(ptA, ptB);
+                    var lnB = new LineCurve(ptB, ptC);
+                    var lnC = new LineCurve(ptC, ptA);
+
+                    var intersA = Rhino.Geometry.Intersect.Intersection.CurveCurve(lnA, crv, tol, tol);
+                    var intersB = Rhino.Geometry.Intersect.Intersection.CurveCurve(lnB, crv, tol, tol);
+                    var intersC = Rhino.Geometry.Intersect.Intersection.CurveCurve(lnC, crv, tol, tol);
+
+                    var intersCount = intersA.Count + intersB.Count + intersC.Count;
+
+                    if (intersCount == 2)
+                    {
+                        missedTri.Add(fc);
+
+                        if (intersA.Count == 1)
+                        {
+                            if (intersC.Count == 1)
+                            {
+                                var PEUNT2A = crv.PointAt(intersA[0].ParameterB);
+                                var PEUNT2C = crv.PointAt(intersC[0].ParameterB);
+
+                                slicedTetVertices.Add(new List<Point3d> { ptA, PEUNT2A, PEUNT2C });
+                                slicedTetVertices.Add(new List<Point3d> { ptB, ptC, PEUNT2C, PEUNT2A });
+                            }
+                        }
+
+                        if (intersA.Count == 1 && intersB.Count == 1)
+                        {
+                            var PEUNT2A = crv.PointAt(intersA[0].ParameterB);
+                            var PEUNT2B = crv.PointAt(intersB[0].ParameterB);
+
+                            slicedTetVertices.Add(new List<Point3d> { ptB, PEUNT2A, PEUNT2B });
+                            slicedTetVertices.Add(new List<Point3d> { ptA, ptC, PEUNT2B, PEUNT2A });
+                        }
+
+                        if (intersC.Count == 1 && intersB.Count == 1)
+                        {
+                            var PEUNT2C = crv.PointAt(intersC[0].ParameterB);
+                            var PEUNT2B = crv.PointAt(intersB[0].ParameterB);
+
+                            slicedTetVertices.Add(new List<Point3d> { ptC, PEUNT2C, PEUNT2B });
+                            slicedTetVertices.Add(new List<Point3d> { ptA, ptB, PEUNT2B, PEUNT2C });
+                        }
+                    }
+                }
+            }
+
+            mesh.Faces.DeleteFaces(missedTri);
+
+            foreach (var ppts in slicedTetVertices)
+            {
+                if (ppts.Count == 3)
+                {
+                    var id1 = mesh.Vertices.Add(ppts[0]);
+                    var id2 = mesh.Vertices.Add(ppts[1]);
+                    var id3 = mesh.Vertices.Add(ppts[2]);
+
+                    mesh.Faces.AddFace(id1, id2, id3);
+                }
+                else if (ppts.Count == 4)
+                {
+                    var id1 = mesh.Vertices.Add(ppts[0]);
+                    var id2 = mesh.Vertices.Add(ppts[1]);
+                    var id3 = mesh.Vertices.Add(ppts[2]);
+                    var id4 = mesh.Vertices.Add(ppts[3]);
+
+                    mesh.Faces.AddFace(id1, id2, id3, id4);
+                }
+            }
+
+
+
+            var idxz = mesh.Vertices.CullUnused();
+            mesh.Vertices.CombineIdentical(true, true);
+            var muta = mesh.Compact();
+
+
+            var uninam = mesh.UnifyNormals();
+
+            mesh.FaceNormals.ComputeFaceNormals();
+            if (mesh.Faces.QuadCount > 0)
+                mesh.Faces.ConvertQuadsToTriangles();
+        }
+
+
+        Mesh getFaceBase_simple(Mesh mesh, List<int> faceIndices)
+        {
+            var selectedFaces = new List<int>();
+            var meshCpy = mesh.DuplicateMesh();
+            var currentFaceIndex = 0;
+            while (currentFaceIndex < mesh.Faces.Count)
+            {
+                if (!faceIndices.Contains(currentFaceIndex))
+                    selectedFaces.Add(currentFaceIndex);
+
+                currentFaceIndex++;
+            }
+
+            // Delete all trinagles not in baseFace
+            meshCpy.Faces.DeleteFaces(selectedFaces);
+            var msomp = meshCpy.Compact();
+
+            return meshCpy;
+        }
+
+        List<int> getFaceBase(Mesh mesh, List<Curve> curvesToBeCut, List<Curve> crvBase = null)
+        {
+            var baseCounter = 0;
+            var curveCounter = 0;
+            var selectedFaces = new List<int>();
+
+            var currentFaceIndex = 0;
+            while (currentFaceIndex < mesh.Faces.Count)
+            {
+                foreach (var crv in curvesToBeCut)
+                {
+                    if (crv.Contains(mesh.Vertices[mesh.Faces[currentFaceIndex].A]) ==
+                        Rhino.Geometry.PointContainment.Inside)
+                    {
+                        curveCounter++;
+                    }
+                    else if (crv.Contains(mesh.Vertices[mesh.Faces[currentFaceIndex].B]) ==
+                             Rhino.Geometry.PointContainment.Inside)
+                    {
+                        curveCounter++;
+                    }
+                    else if (crv.Contains(mesh.Vertices[mesh.Faces[currentFaceIndex].C]) ==
+                             Rhino.Geometry.PointContainment.Inside)
+                    {
+                        curveCounter++;
+                    }
+                }
+
+                if (crvBase != null)
+                {
+                    foreach (var crv in crvBase)
+                    {
+                        if (crv.Contains(mesh.Vertices[mesh.Faces[currentFaceIndex].A]) ==
+                            Rhino.Geometry.PointContainment.Inside)
+                        {
+                            baseCounter++;
+                        }
+                        else if (crv.Contains(mesh.Vertices[mesh.Faces[currentFaceIndex].B]) ==
+                                 Rhino.Geometry.PointContainment.Inside)
+                        {
+                            baseCounter++;
+                        }
+                        else if (crv.Contains(mesh.Vertices[mesh.Faces[currentFaceIndex].C]) ==
+                                 Rhino.Geometry.PointContainment.Inside)
+                        {
+                            baseCounter++;
+                        }
+                    }
+                }
+
+                if (curveCounter > baseCounter)
+                {
+                    selectedFaces.Add(currentFaceIndex);
+                }
+
+                curveCounter = 0;
+                baseCounter = 0;
+                currentFaceIndex++;
+            }
+
+            return selectedFaces;
+        }
+
+        Dictionary<Curve, List<int>> getSectionCrv(Mesh mesh, List<Curve> curves)
+        {
+            var dict = new Dictionary<Curve, List<int>>();
+            var currentFaceIndex = 0;
+            while (currentFaceIndex < mesh.Faces.Count)
+            {
+                var pts = new List<Point3d>();
+                pts.Add(mesh.Vertices[mesh.Faces[currentFaceIndex].A]);
+                pts.Add(mesh.Vertices[mesh.Faces[currentFaceIndex].B]);
+                pts.Add(mesh.Vertices[mesh.Faces[currentFaceIndex].C]);
+                pts.Add(mesh.Vertices[mesh.Faces[currentFaceIndex].A]);
+                var plyline = new PolylineCurve(pts);
+
+                foreach (var curve in curves)
+                {
+                    var crv = curve as Curve;
+                    var inters = Rhino.Geometry.Intersect.Intersection.CurveCurve(plyline, crv,
+                        RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+
+                    if (inters != null)
+                    {
+                        if (inters.Count > 0)
+                        {
+                            if (dict.ContainsKey(crv))
+                            {
+                                dict[crv].Add(currentFaceIndex);
+                            }
+                            else
+                            {
+                                dict.Add(crv, new List<int> { currentFaceIndex });
+                            }
+
+                            break;
+                        }
+                    }
+                }
+
+                currentFaceIndex++;
+            }
+
+            return dict;
+        }
+
+        bool getVerticesInBaseFace(Mesh mesh, Curve curve, out int[] idsVrExtBs)
+        {
+            idsVrExtBs = null;
+
+            if (curve == null)
+                return false;
+
+            if (!curve.IsPlanar())
+                return false;
+
+            var selectedVertIDS = new ConcurrentBag<int>();
+
+            if (!curve.IsClosed)
+                return false;
+
+            var totalCount = mesh.Vertices.Count;
+            var threadsToUse = (System.Environment.ProcessorCount);
+            var countPerThread = totalCount / threadsToUse;
+            var countForLastThread = totalCount % threadsToUse;
+            var separatedTasks = new List<Task>();
+
+            for (var i = 0; i < threadsToUse; i++)
+            {
+                var v3_3_ = new V3_3();
+                v3_3_.mesh = mesh;
+                v3_3_.curve = curve;
+                v3_3_.selectedVertIDS = selectedVertIDS;
+
+                v3_3_.start = countPerThread * i;
+                v3_3_.end = (countPerThread * (i + 1));
+                if (i == threadsToUse - 1)
+                    v3_3_.end += countForLastThread;
+
+                var task = Task.Factory.StartNew(v3_3_.V3_3_);
+                separatedTasks.Add(task);
+            }
+
+            Task.WaitAll(separatedTasks.ToArray());
+
+            idsVrExtBs = selectedVertIDS.ToArray();
+
+            return true;
+        }
+
+        bool getFaceSelected(Mesh mesh, Curve curve, double tolerance, out int[] idsVrExtBs)
+        {
+            idsVrExtBs = null;
+
+            if (curve == null)
+                return false;
+
+            var selectedVertIDS = new ConcurrentBag<int>();
+
+            var totalCount = mesh.Vertices.Count;
+            var threadsToUse = (System.Environment.ProcessorCount);
+            var countPerThread = totalCount / threadsToUse;
+            var countForLastThread = totalCount % threadsToUse;
+            var separatedTasks = new List<Task>();
+
+            for (var i = 0; i < threadsToUse; i++)
+            {
+                var v3_4_ = new V3_4();
+                v3_4_.mesh = mesh;
+                v3_4_.curve = curve;
+                v3_4_.tolerance = tolerance;
+                v3_4_.selectedVertIDS = selectedVertIDS;
+
+                v3_4_.start = countPerThread * i;
+                v3_4_.end = (countPerThread * (i + 1));
+                if (i == threadsToUse - 1)
+                    v3_4_.end += countForLastThread;
+
+                var task = Task.Factory.StartNew(v3_4_.V3_4_);
+                separatedTasks.Add(task);
+            }
+
+            Task.WaitAll(separatedTasks.ToArray());
+
+            idsVrExtBs = selectedVertIDS.ToArray();
+
+            return true;
+        }
+
+        bool isFaceInsideCurve(Rhino.Geometry.Mesh mesh, int fromfacecenter, Curve crvtoC)
+        {
+            if (crvtoC.IsClosed == false)
+                return false;
+
+            Point3f bef1, bef2, bef3, bef4;
+            bool didithappen = mesh.Faces.GetFaceVertices(fromfacecenter, out bef1, out bef2, out bef3, out bef4);
+
+            bef1.Z = 0;
+            bef2.Z = 0;
+            bef3.Z = 0;
+            bef4.Z = 0;
+
+            if (crvtoC.Contains(bef1) == Rhino.Geometry.PointContainment.Outside)
+                return false;
+            if (crvtoC.Contains(bef2) == Rhino.Geometry.PointContainment.Outside)
+                return false;
+            if (crvtoC.Contains(bef3) == Rhino.Geometry.PointContainment.Outside)
+                return false;
+            if (crvtoC.Contains(bef4) == Rhino.Geometry.PointContainment.Outside)
+                return false;
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using Rhino;
+using Rhino.Display;
+using Rhino.Geometry;
+using Rhino.Render;
+using EvsaVan.Properties;
+
+namespace EvroTra.Artistic.RhinoEmboss.Operations
+{
+  [Serializable]
+  public class EmbossOperationHeightField : EmbossOperation
+  {
+    private double _angle;
+    private Bitmap _bitmap;
+    private Bitmap _bitmapToWork;
+    private BoundingBox _boundingBox;
+    [NonSerialized]
+    private DisplayMaterial _displayMaterial = (DisplayMaterial) null;
+    private double _distanceBboxX;
+    private double _distanceBboxY;
+    private Interval _intervalX;
+    private Interval _intervalY;
+    private Mesh _mesh;
+    private Plane _plane;
+
+    public EmbossOperationHeightField()
+    {
+      this.Enable = true;
+      this.Color = Color.FromArgb(214, 224, 236);
+      this.CurvesID = new List<Guid>();
+      this.MinEdgeSize = 0.5;
+      this.Height = 1.0;
+      this.NeedToBeCalculate = true;
+      this.SharpBorder = true;
+      this.Plane = Plane.WorldXY;
+      this.Angle = 0.0;
+      BoundingBox unset = BoundingBox.Unset;
+      List<Curve>.Enumerator enumerator = this.GetCurves().GetEnumerator();
+      try
+      {
+        while (enumerator.MoveNext())
+        {
+          Curve current = enumerator.Current;
+          unset.Union(current.GetBoundingBox(true));
+        }
+      }
+      finally
+      {
+        enumerator.Dispose();
+      }
+      this.BoundingBox = unset;
+    }
+
+    public double Angle
+    {
+      get
+      {
+        return this._angle;
+      }
+      set
+      {
+        this._angle = value;
+        this.ComputeTextureMesh(false, false);
+      }
+    }
+
+    public Bitmap Bitmap
+    {
+      get
+      {
+        if (this._bitmap == null)
+          return (Bitmap) null;
+        return new Bitmap((Image) this._bitmap);
+      }
+      set
+      {
+        this.Grayscale(value);
+        this.ComputeTextureMesh(true, true);
+      }
+    }
+
+    public DisplayMaterial DisplayMaterial
+    {
+      get
+      {
+        return this._displayMaterial;
+      }
+      set
+      {
+        this._displayMaterial = value;
+      }
+    }
+
+    public Plane Plane
+    {
+      get
+      {
+        return this._plane;
+      }
+      set
+      {
+        this._plane = value;
+      }
+    }
+
+    public Mesh Mesh
+    {
+      get
+      {
+        return this._mesh;
+      }
+      set
+      {
+        this._mesh = value;
+      }
+    }
+
+    public Interval IntervalX
+    {
+      get
+      {
+        return this._intervalX;
+      }
+      set
+      {
+        this._intervalX = value;
+      }
+    }
+
+    public Interval IntervalY
+    {
+      get
+      {
+        return this._intervalY;
+      }
+      set
+      {
+        this._intervalY = value;
+      }
+    }
+
+    public BoundingBox BoundingBox
+    {
+      get
+      {
+        return this._boundingBox;
+      }
+      set
+      {
+        this._intervalX = new Interval(value.Min.X, value.Max.X);
+        this._intervalY = new Interval(value.Min.Y, value.Max.Y);
+        this._boundingBox = value;
+        this._distanceBboxX = value.Min.DistanceTo(new Point3d(value.Max.X, value.Min.Y, 0.0));
+        this._distanceBboxY = value.Min.DistanceTo(new Point3d(value.Min.X, value.Max.Y, 0.0));
+        this.ComputeTextureMesh(false, false);
+      }
+    }
+
+    public double GetPosition(Mesh m, int vertex)
+    {
+      Point3d point3d1 = (Point3d) m.Vertices[vertex];
+      if (!this._boundingBox.Contains(point3d1, false))
+      {
+        Point3d point3d2 = point3d1;
+        double x1 = this._boundingBox.Min.X;
+        double x2 = this._boundingBox.Max.X;
+        double y1 = this._boundingBox.Min.Y;
+        double y2 = this._boundingBox.Max.Y;
+        double num1 = Math.Abs(x2 - x1);
+        double num2 = Math.Abs(y2 - y1);
+        while (point3d2.X >= x2)
+          point3d2.X -= num1;
+        while (point3d2.X <= x1)
+          point3d2.X += num1;
+        while (point3d2.Y >= y2)
+          point3d2.Y -= num2;
+        while (point3d2.Y <= y1)
+          point3d2.Y += num2;
+        point3d1 = point3d2;
+      }
+      Point3d high1 = new Point3d(this._boundingBox.Min.X, 0.0, 0.0);
+      Point3d high2 = new Point3d(point3d1.X, 0.0, 0.0);
+      Point3d high3 = new Point3d(0.0, this._boundingBox.Min.Y, 0.0);
+      Point3d high4 = new Point3d(0.0, point3d1.Y, 0.0);
+      Vector3d vector3d1 = high1 - high2;
+      Vector3d vector3d2 = high3 - high4;
+      double x3 = vector3d1.Length / this._distanceBboxX;
+      double y3 = vector3d2.Length / this._distanceBboxY;
+      double x4 = (double) this._bitmapToWork.Width * x3;
+      double y4 = (double) this._bitmapToWork.Height * y3;
+      double y5 = (double) this._bitmapToWork.Height - y4;
+      return this.GetPositionFromXY(Convert.ToInt32(x4), Convert.ToInt32(y5));
+    }
+
+    private double GetPositionFromXY(int x, int y)
+    {
+      if (x >= this._bitmapToWork.Width || y >= this._bitmapToWork.Height)
+        return 0.0;
+      double num = (double) this._bitmapToWork.GetPixel(x, y).R / (double) byte.MaxValue;
+      return this.Height * num;
+    }
+
+    private void Grayscale(Bitmap bmp)
+    {
+      Bitmap image = new Bitmap(bmp.Width, bmp.Height);
+      Graphics graphics = Graphics.FromImage((Image) image);
+      ImageAttributes imageAttributes = new ImageAttributes();
+      imageAttributes.SetColorMatrix(new ColorMatrix(new float[5][]
+      {
+        new float[5]{ 0.3f, 0.3f, 0.3f, 0.0f, 0.0f },
+        new float[5]{ 0.59f, 0.59f, 0.59f, 0.0f, 0.0f },
+        new float[5]{ 0.11f, 0.11f, 0.11f, 0.0f, 0.0f },
+        new float[5]{ 0.0f, 0.0f, 0.0f, 1f, 0.0f },
+        new float[5]{ 0.0f, 0.0f, 0.0f, 0.0f, 1f }
+      }));
+      graphics.DrawImage((Image) bmp, new Rectangle(0, 0, image.Width, image.Height), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAttributes);
+      graphics.Dispose();
+      this._bitmap = new Bitmap((Image) image);
+      this._bitmapToWork = new Bitmap((Image) image);
+      image.Dispose();
+    }
+
+    public void ComputeTextureMesh(bool createNewMesh = false, bool createNewTexture = false)
+    {
+      if (createNewTexture || this._displayMaterial == null)
+      {
+        if (this._bitmap == null)
+          return;
+        string path = Path.Combine(Kernel.Settings.FolderUserFolder, Resources.TempHeightImageFileName);
+        if (this._displayMaterial != null)
+          this._displayMaterial.Dispose();
+        this._displayMaterial = (DisplayMaterial) null;
+        this._displayMaterial = new DisplayMaterial();
+        this._bitmap.Save(path);
+        int num = this._displayMaterial.SetBitmapTexture(path, true) ? 1 : 0;
+      }
+      List<Curve> curves = this.GetCurves();
+      if (curves == null || curves.Count == 0)
+        return;
+      Plane frame = new Plane(this._plane);
+      frame.Origin = new Point3d(0.0, 0.0, 0.0);
+      int num1 = frame.Rotate(RhinoMath.ToRadians(this._angle), frame.ZAxis, this._boundingBox.Center) ? 1 : 0;
+      if (this._mesh == null || createNewMesh)
+      {
+        MeshingParameters mp = new MeshingParameters();
+        if (curves.Count > 1)
+        {
+          Curve[] curveArray = Curve.CreateBooleanUnion((IEnumerable<Curve>) curves);
+          this._mesh = Mesh.CreateFromPlanarBoundary(curveArray[0], mp);
+        }
+        else
+          this._mesh = Mesh.CreateFromPlanarBoundary(curves[0], mp);
+      }
+      if (this._mesh == null)
+        return;
+      Interval signed = new Interval(-20.0, 20.0);
+      TextureMapping planeMapping = TextureMapping.CreatePlaneMapping(frame, this._intervalX, this._intervalY, signed);
+      if (planeMapping == null)
+        return;
+      int num2 = this._mesh.TextureCoordinates.SetTextureCoordinates(planeMapping) ? 1 : 0;
+    }
+
+    public override EmbossOperation Duplicate()
+    {
+      return new EmbossOperationHeightField()
+      {
+        Color = this.Color, 
+        Enable = this.Enable, 
+        Height = this.Height, 
+        CurvesID = this.CurvesID, 
+        MeshOperation = this.MeshOperation, 
+        NeedToBeCalculate = this.NeedToBeCalculate, 
+        Position = this.Position, 
+        SharpBorder = this.SharpBorder, 
+        Bitmap = this.Bitmap, 
+        _distanceBboxX = this._distanceBboxX, 
+        _distanceBboxY = this._distanceBboxY, 
+        Angle = this._angle, 
+        DisplayMaterial = this.DisplayMaterial, 
+        Plane = this.Plane, 
+        IntervalX = this.IntervalX, 
+        IntervalY = this.IntervalY, 
+        BoundingBox = this.BoundingBox
+      };
+    }
+  }
+}

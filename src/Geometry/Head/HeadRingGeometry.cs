@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using Rhino;
+using Rhino.Geometry;
+
+namespace EvroTra.Geometry.Head
+{
+  public class HeadRingGeometry
+  {
+    private HeadRingParameters _parameters;
+    private Brep _brep;
+    public Curve Rail;
+
+    public HeadRingGeometry(HeadRingParameters pa)
+    {
+      this._parameters = pa;
+      this.Compute();
+    }
+
+    public HeadRingParameters Parameters
+    {
+      get
+      {
+        return this._parameters;
+      }
+    }
+
+    public Brep Brep
+    {
+      get
+      {
+        return this._brep;
+      }
+    }
+
+    public void Compute()
+    {
+      NurbsCurve nurbsCurve1 = this.Parameters.GemCurve.DuplicateCurve().ToNurbsCurve();
+      BoundingBox boundingBox1 = nurbsCurve1.GetBoundingBox(this.Parameters.GemPlane);
+      double num1 = (boundingBox1.Max.X - boundingBox1.Min.X) / 2.0;
+      double num2 = num1 * 2.0;
+      double scale = this.Parameters.RailDiameter / num2;
+      int num3 = nurbsCurve1.Transform(Transform.Scale(this.Parameters.GemPlane, scale, scale, 1.0)) ? 1 : 0;
+      Vector3d translation = -this.Parameters.GemPlane.ZAxis * this.Parameters.Position;
+      int num4 = nurbsCurve1.Transform(Transform.Translation(translation)) ? 1 : 0;
+      this.Rail = (Curve) nurbsCurve1.DuplicateCurve().ToNurbsCurve();
+      NurbsCurve nurbsCurve2 = this.Parameters.Shape.Curve.DuplicateCurve().ToNurbsCurve();
+      BoundingBox boundingBox2 = nurbsCurve2.GetBoundingBox(true);
+      double x = this.Parameters.XProfileSizeFactor / (boundingBox2.Max.X - boundingBox2.Min.X);
+      double y = this.Parameters.YProfileSizeFactor / (boundingBox2.Max.Y - boundingBox2.Min.Y);
+      int num5 = nurbsCurve2.Transform(Transform.Scale(Plane.WorldXY, x, y, 1.0)) ? 1 : 0;
+      BoundingBox boundingBox3 = nurbsCurve2.GetBoundingBox(true);
+      double num6 = Math.Max(boundingBox3.Max.X - boundingBox3.Min.X, boundingBox3.Max.Y - boundingBox3.Min.Y);
+      double radius = num1 * 2.0 * 0.1;
+      this.Rail = (Curve) Tools.Geometry.FilletCurve(this.Rail, radius).ToNurbsCurve();
+      Circle circle = new Circle(Plane.WorldXY, num6 / 2.0);
+      NurbsCurve nurbsCurve3 = circle.ToNurbsCurve();
+      double t;
+      int num7 = nurbsCurve3.ClosestPoint(new Point3d(num6, 0.0, 0.0), out t) ? 1 : 0;
+      int num8 = nurbsCurve3.ChangeClosedCurveSeam(t) ? 1 : 0;
+      Point3d pointAtNormalizedLength1 = nurbsCurve3.PointAtNormalizedLength(0.0);
+      Point3d fromPoint = pointAtNormalizedLength1;
+      Point3d pointAtNormalizedLength2 = nurbsCurve3.PointAtNormalizedLength(this.Parameters.ProfileOrientation);
+      Point3d toPoint = pointAtNormalizedLength2;
+      int num9 = nurbsCurve2.Transform(Transform.Rotation(fromPoint - Point3d.Origin, toPoint - Point3d.Origin, Point3d.Origin)) ? 1 : 0;
+      Plane plane = new Plane(this.Parameters.GemPlane.Origin, this.Parameters.GemPlane.XAxis, this.Parameters.GemPlane.ZAxis);
+      int num10 = nurbsCurve2.Transform(Transform.PlaneToPlane(Plane.WorldXY, plane)) ? 1 : 0;
+      Point3d origin1 = this.Parameters.GemPlane.Origin;
+      Line line = new Line(plane.Origin, plane.XAxis, num2);
+      Curve curve = (Curve) line.ToNurbsCurve();
+      Point3d thisPoint = new Point3d(plane.Origin);
+      Point3d otherPoint;
+      this.Rail.ClosestPoints(curve, out thisPoint, out otherPoint);
+      double t1;
+      int num11 = this.Rail.ClosestPoint(thisPoint, out t1) ? 1 : 0;
+      int num12 = this.Rail.ChangeClosedCurveSeam(t1) ? 1 : 0;
+      Plane frame;
+      int num13 = this.Rail.PerpendicularFrameAt(this.Rail.Domain.Min, out frame) ? 1 : 0;
+      double num14 = Vector3d.VectorAngle(frame.XAxis, plane.XAxis);
+      if (num14 > 0.0)
+      {
+        if (num14 > Math.PI)
+          num14 -= Math.PI;
+        int num15 = nurbsCurve2.Transform(Transform.Rotation(num14, plane.YAxis, plane.Origin)) ? 1 : 0;
+      }
+      Vector3d origin2 = thisPoint - origin1;
+      int num16 = nurbsCurve2.Transform(Transform.Translation(origin2)) ? 1 : 0;
+      Brep[] brepArray = Brep.CreateFromSweep((Curve) this.Rail, (Curve) nurbsCurve2, true, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+      if (brepArray == null || brepArray.Count<Brep>() != 1)
+        return;
+      this._brep = brepArray[0];
+    }
+  }
+}

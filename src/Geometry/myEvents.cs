@@ -1,0 +1,14 @@
+using System;
+
+namespace EvroTra.Geometry
+{
+    public class myEvents : System.EventArgs
+    {
+        public myEvents()
+	    {
+
+	    }
+
+        public double Valor;
+    }
+}

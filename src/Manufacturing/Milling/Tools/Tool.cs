@@ -1,0 +1,3 @@
+namespace EvroTra.Manufacturing.Milling.Tools
+{
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace EvroTra {
+    [System.AttributeUsage (System.AttributeTargets.Property | System.AttributeTargets.Field, AllowMultiple=false)]
+    class MemberMarkerAttribute : System.Attribute {}
+}
