@@ -88,7 +88,7 @@ namespace EvroTra
 
                             if (path.PathTypes[i].ToString(CultureInfo.InvariantCulture) == PathPointType.CloseSubpath.ToString(CultureInfo.InvariantCulture) ||
                                 path.PathTypes[i].ToString(CultureInfo.InvariantCulture) == PathPointType.PathMarker.ToString(CultureInfo.InvariantCulture) ||
-                                path.PathTypes[i].ToString(CultureInfo.InvariantCulture) == PathPointType.StartCap.ToString(CultureInfo.InvariantCulture))
+                                path.PathTypes[i].ToString(CultureInfo.InvariantCulture) == "137")
                             {
 
                                 lPath.Insert(0, lPath[0]);
@@ -226,7 +226,7 @@ namespace EvroTra
 
                             if (path.PathTypes[i].ToString(CultureInfo.InvariantCulture) == PathPointType.CloseSubpath.ToString(CultureInfo.InvariantCulture) ||
                                 path.PathTypes[i].ToString(CultureInfo.InvariantCulture) == PathPointType.PathMarker.ToString(CultureInfo.InvariantCulture) ||
-                                path.PathTypes[i].ToString(CultureInfo.InvariantCulture) == PathPointType.StartCap.ToString(CultureInfo.InvariantCulture))
+                                path.PathTypes[i].ToString(CultureInfo.InvariantCulture) == "137")
                             {
 
                                 lPath.Insert(0, lPath[0]);

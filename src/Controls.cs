@@ -21,13 +21,14 @@ public static class Controls
         // Make zoom for selected objects
         vp.ZoomExtentsSelected();
 
+        // Get preview
+        var image = DisplayPipeline.DrawToBitmap(doc.Views.ActiveView.ActiveViewport, w, h);
+
         // Set view camera number 1
         doc.Views.ActiveView.ActiveViewport.SetCameraDirection(direction, false);
         doc.Views.ActiveView.ActiveViewport.SetCameraLocation(location, false);
         doc.Views.ActiveView.ActiveViewport.SetCameraTarget(target, false);
 
-        // Get preview
-        var image = DisplayPipeline.DrawToBitmap(doc.Views.ActiveView.ActiveViewport, w, h);
         preview = new Bitmap(image);
         return true;
     }

@@ -7,8 +7,6 @@ namespace EvroTra
     using Rhino.DocObjects;
     using Rhino.Geometry;
     using Rhino.Runtime;
-    using RhinoLibrary;
-    using RhinoViewLibrary;
     using EvroTra.Tools;
 
     /// <summary>
@@ -829,7 +827,7 @@ namespace EvroTra
                     ChangeCursorOverTab = true;
             }
 
-            ShowSmartGrid = Skin.ActiveSkin.ToString() == "Black";
+            ShowSmartGrid = SkinScheme == SkinSchemes.Black;
             if (!string.IsNullOrEmpty(smartGrid))
             {
                 if (smartGrid == "Yes")
@@ -1211,5 +1209,10 @@ namespace EvroTra
             }
         }
         #endregion
+
+        /// <summary>
+        /// Address of the update server that CheckUpdates asks for the latest version.
+        /// </summary>
+        public string UpdateServerAddress { get; set; } = "https://updates.example/checkUpdate.php";
     }
 }

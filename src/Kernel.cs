@@ -314,7 +314,7 @@ namespace EvroTra
 
         public static void Log(string nameClass, string nameMethod, Exception ex)
         {
-            string s = string.Format("{1}Exception:{1}{0}-{2}: " + Environment.NewLine + "{3}" + Environment.NewLine + "{4}", DateTime.Now.ToString(CultureInfo.InvariantCulture), nameClass, nameMethod, ex.Message, ex.InnerException);
+            string s = string.Format("{0} Exception: {1}-{2}: " + Environment.NewLine + "{3}" + Environment.NewLine + "{4}", DateTime.Now.ToString(CultureInfo.InvariantCulture), nameClass, nameMethod, ex.Message, ex.InnerException);
             string directoryName = Settings.FolderLogs;
             if (!Directory.Exists(directoryName)) Directory.CreateDirectory(directoryName);
             string path = Settings.FolderLogs + Tools.NameEvsaVanLogExceptionsTxt;
@@ -322,6 +322,14 @@ namespace EvroTra
             {
                 sw.WriteLine(s);
             }
+        }
+
+        /// <summary>
+        /// Names of the files of the tools.
+        /// </summary>
+        private static class Tools
+        {
+            public static readonly string NameEvsaVanLogExceptionsTxt = Path.DirectorySeparatorChar + "EvsaVanLogExceptions.txt";
         }
 
     }

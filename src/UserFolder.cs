@@ -103,7 +103,7 @@ public static class UserFolder
 
         var pathToUserFolder = Directory.GetParent(Kernel.Settings.FolderUserFolder).FullName;
         
-        var pathToHold = String.Format("User Folder - History - {0}",DateTime.Now);
+        var pathToHold = String.Format("User Folder - History - {0:yyyy-MM-dd HH-mm-ss}",DateTime.Now);
 
         var pathHoldUserFolder = Path.Combine(pathToUserFolder, pathToHold);
         

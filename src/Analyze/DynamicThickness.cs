@@ -29,7 +29,7 @@ namespace EvroTra.Analyze
             m_boundingBox = m_mesh.GetBoundingBox(true);
             m_lines = new List<Line>();
             m_colors = new List<Color>();
-            m_tootltipGumball = new DisplayBitmap(Resources.TOOLTIP_GUMBALL1D);            
+            m_tootltipGumball = new DisplayBitmap(Annotations.UiResources.TOOLTIP_GUMBALL1D);            
         }
 
         public new bool Enabled

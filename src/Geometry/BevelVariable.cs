@@ -14,7 +14,7 @@ namespace EvroTra.Geometry
     public class BevelVariable
     {
         private Curve _bevelCurve;
-        private readonly GumballCurveDirection _curveDirection;
+        private readonly GumballOnCurve _curveDirection;
         private readonly Gumball1D _gumballEnd;
         private readonly Gumball1D _gumballStart;
         private Curve _mainCurve;
@@ -48,7 +48,7 @@ namespace EvroTra.Geometry
 
             _gumballStart = new Gumball1D(pEnd, Gumball1D.Gumball1DMode.LengthFromMiddle) { Distance = ThicknessStart, ColorMode = Gumball1D.GumballColorMode.Red };
             _gumballEnd = new Gumball1D(pMid, Gumball1D.Gumball1DMode.LengthFromMiddle) { Distance = ThicknessEnd, ColorMode = Gumball1D.GumballColorMode.Blue };
-            _curveDirection = new GumballCurveDirection(_bevelCurve);
+            _curveDirection = new GumballOnCurve(_bevelCurve);
             Enable = true;
 
             CreateBevelCurve();

@@ -18,6 +18,11 @@ namespace EvroTra.Geometry
         #region Fields and Properties
 
         /// <summary>
+        /// Extension of the profile files, without the dot
+        /// </summary>
+        public const string EXTENTION = "Profiles";
+
+        /// <summary>
         /// Rhino curve containing the real profile geometry
         /// </summary>
         private Curve _curve;

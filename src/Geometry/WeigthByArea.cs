@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Collections;
 using Rhino.Commands;
 using Rhino.Display;
-using Polenter.Serialization;
 using System.Runtime;
 using System.Security;
 

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Linq;
 using System.Drawing;
+using Rhino;
 using Rhino.Geometry;
 using Rhino.UI;
 using Rhino.Display;

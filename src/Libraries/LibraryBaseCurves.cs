@@ -37,7 +37,7 @@ namespace EvroTra.Libraries
 
         private bool Load()
         {
-            String[] files = System.IO.Directory.GetFiles(Kernel.Settings.FolderBaseCurves, Strings.Wbz);
+            String[] files = System.IO.Directory.GetFiles(Kernel.Settings.FolderBaseCurves, "*" + Strings.Wbz);
 
             this.baseCurves = new List<BaseCurves>();
 

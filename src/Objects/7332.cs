@@ -84,6 +84,7 @@ namespace EvroTra.Objects
         {
             var newPlane = plane;
             newPlane.Transform(transform);
+            plane_ = newPlane;
             var ok=Gem.Transform(transform);
             curve_.Transform(transform);
             if (transform.SimilarityType == Rhino.Geometry.TransformSimilarityType.OrientationReversing)
@@ -91,13 +92,14 @@ namespace EvroTra.Objects
                 curve_.Reverse();
                 var np = plane;
                 np.Transform(Transform.Rotation(System.Math.PI, plane.YAxis, plane.Origin));
+                plane_ = np;
                 Gem.Flip();
             }
             base.OnTransform(transform);
         }
         public void OnConduitDraw(DrawEventArgs e, DisplayMaterial mat, bool selected)
         {
-            var wireColor = selected ? ApplicationSettings.AppearanceSettings.SelectedObjectColor : e.RhinoDoc.Layers.CurrentLayer.Color;
+            var wireColor = selected ? Rhino.ApplicationSettings.AppearanceSettings.SelectedObjectColor : e.RhinoDoc.Layers.CurrentLayer.Color;
             switch (e.Viewport.DisplayMode.EnglishName)
             {
                 case "wireframe":

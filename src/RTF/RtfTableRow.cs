@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using EvroTra.RTF.Contents;
 using EvroTra.RTF.Formatting;
-using EvroTra.RTF.Formatting.Shading;
 using EvroTra.RTF.Header;
 
 namespace EvroTra.RTF
@@ -17,7 +16,7 @@ namespace EvroTra.RTF
       #region Private Fields Initialization
 
       private int rowHeight = 0;
-      private int rowWidth = 9797;
+      internal int rowWidth = 9797;
 
       private RtfTableRowPadding rtfTableRowPadding = new RtfTableRowPadding();
       private RtfTableCellDefinitionCollection rtfTableRowCellDefinitions;

@@ -17,7 +17,7 @@ namespace EvroTra.Tools
         public static bool ConnectIXVANORServer(ref string [] info)
         {
             WebClient webClient = new WebClient();
-            string response = webClient.DownloadString("https://updates.example/checkUpdate.php");
+            string response = webClient.DownloadString(Kernel.Settings.UpdateServerAddress);
 
             if (string.IsNullOrEmpty(response))
                 return false;
@@ -56,7 +56,8 @@ namespace EvroTra.Tools
 
         private static bool _is_guid(string str)
         {
-            return false;
+            Guid guid;
+            return Guid.TryParse(str, out guid);
         }
     }
 }

@@ -183,7 +183,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 				var center = _originalMesh.Faces.GetFaceCenter(i);
 				// From the center of the face (x,y,z) We calculate (x,y)
 				var x = System.Math.Round((this._bitmap.Width - 1.0) * (center.X / deltaX));
-				var y = this._bitmap.Height - System.Math.Round((this._bitmap.Height - 1.0) * (center.Y / deltaY));
+				var y = this._bitmap.Height - 1 - System.Math.Round((this._bitmap.Height - 1.0) * (center.Y / deltaY));
 				// With those two values, we got the color of the pixel
 				// In order to represent it's color using a range of colors.
 				var colorFromPixel = bm.GetPixel((int) x, (int) y);
@@ -377,6 +377,11 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			if (_parameters.Density < double.Epsilon)
 			{
 				_parameters.Density = 0.1;
+			}
+			// a bitmap made in memory under Mono has no resolution (on Windows it gets the screen's 96 dpi)
+			if (_bitmap.HorizontalResolution <= 0 || _bitmap.VerticalResolution <= 0)
+			{
+				_bitmap.SetResolution(96, 96);
 			}
 			var size = _parameters.Size;
 			var num1 = size.Width * mmToInches / _bitmap.HorizontalResolution;

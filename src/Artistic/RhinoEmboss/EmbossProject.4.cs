@@ -13,6 +13,7 @@ using Rhino.Input.Custom;
 using EvroTra.Artistic.RhinoEmboss.Tools;
 using System.Xml.Serialization;
 using ICSharpCode.SharpZipLib.Zip;
+using IndexPair = EvroTra.Geometry.Pave.SortedIndexPair;
 
 namespace EvroTra.Artistic.RhinoEmboss
 {
@@ -202,7 +203,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
         // part 0: filter out the duplicate faces on the edge
         var shared_vertex_to_new_vertex = new Dictionary<IndexPair, int>(new IndexPair.EqualityComparer());
-        slice_and_drop_faces(ref mesh, edge_list, distanceThreshold, ref shared_vertex_to_new_vertex);
+        DivideMesh(ref mesh, edge_list, distanceThreshold, ref shared_vertex_to_new_vertex);
         foreach (var index_P in shared_vertex_to_new_vertex)
         {
           retainedFace_sliceIndices.Add(index_P.Value);

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-using Polenter.SharpSerializer;
-
 using ICSharpCode.SharpZipLib.Zip;
 using EvroTra.Artistic.RhinoEmboss.Brushes;
 using EvroTra.Artistic.RhinoEmboss.Operations;
@@ -17,6 +15,7 @@ using Rhino.Geometry;
 using Rhino.Geometry.Collections;
 using Rhino.Geometry.Intersect;
 using Rhino.DocObjects;
+using IndexPair = EvroTra.Geometry.Pave.SortedIndexPair;
 
 namespace EvroTra.Artistic.RhinoEmboss
 {

@@ -553,6 +553,14 @@ namespace EvroTra.Geometry.MeshDecimation
             return connectedVertices[k].Count;
         }
 
+        /// <summary>
+        /// Number of faces at vertex k.
+        /// </summary>
+        internal int GetNumConnectedFaces(int k)
+        {
+            return vertexFaces[k].Count;
+        }
+
         #endregion Methods
     }
 }

@@ -24,8 +24,8 @@ namespace EvroTra.Geometry.Supports
         /// Il Brep di base
         /// </summary>
         public Brep[] Breps { 
-            get { if (internalBreps == null){ setBreps(); }  return internalBreps; }
-            set { internalBreps = value; }
+            get { if (_breps == null){ setBreps(); }  return _breps; }
+            set { _breps = value; }
         }
         #endregion
         #region Methods
@@ -35,15 +35,15 @@ namespace EvroTra.Geometry.Supports
         /// </summary>
         public Mesh mesh() 
         {
-            if (internalBreps == null) { setBreps(); }
+            if (_breps == null) { setBreps(); }
             if (joinedMesh == null)
             {
                 Mesh m = new Mesh();
-                if (internalBreps != null)
+                if (_breps != null)
                 {
-                    if (internalBreps.Any())
+                    if (_breps.Any())
                     {
-                        foreach (Brep brep in internalBreps)
+                        foreach (Brep brep in _breps)
                         {
                             Mesh[] mArray = Mesh.CreateFromBrep(brep);
                             if (mArray == null)
@@ -71,9 +71,9 @@ namespace EvroTra.Geometry.Supports
             bool b = this.setBreps(true);
 
             List<Mesh> newMeshes = new List<Mesh>();
-            if (this.internalBreps == null || !this.internalBreps.Any())
+            if (this._breps == null || !this._breps.Any())
                 return newMeshes.ToArray();
-            foreach (Brep brep in this.internalBreps)
+            foreach (Brep brep in this._breps)
             {
                 Mesh[] meshTessellated = Mesh.CreateFromBrep(brep);
                 if (meshTessellated == null)
@@ -184,8 +184,8 @@ namespace EvroTra.Geometry.Supports
         #endregion
 
         #region internal and protected fileds
-        internal Brep[] internalBreps = null;
-        internal Mesh baseMesh = null;
+        internal Brep[] _breps = null;
+        internal Mesh Mesh = null;
         internal Mesh joinedMesh = null;
         #endregion
     }

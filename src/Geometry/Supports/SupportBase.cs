@@ -11,7 +11,6 @@ using Rhino.UI;
 using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.Display;
-using EvroTra.Geometry.Base;
 using EvroTra.Gumballs;
 
 namespace EvroTra.Geometry.Supports
@@ -112,7 +111,7 @@ namespace EvroTra.Geometry.Supports
         /// <param name="mesh"></param>
         public SupportBase(Mesh mesh)
         {
-            _mMesh = mesh;
+            Mesh = mesh;
             BoundingBox box = mesh.GetBoundingBox(true);
             Point3d tPoint3 = box.Center;
             tPoint3.Z = 0.0;
@@ -127,7 +126,7 @@ namespace EvroTra.Geometry.Supports
             DisplayPipeline.CalculateBoundingBox += CalculateBoundingBox;
             DisplayPipeline.PostDrawObjects += PostDrawObjects;
 
-            BoundingBox box = _mMesh.GetBoundingBox(true);
+            BoundingBox box = Mesh.GetBoundingBox(true);
             if (Math.Abs(dbasePlateHeight - 0) < Double.Epsilon)  //只有第一次执行时，初始化基础的高度
             {
                 dbasePlateHeight = (box.Min.Z);//获取mesh box 最小点的Z值
@@ -242,11 +241,15 @@ namespace EvroTra.Geometry.Supports
             this.construction1HeightGumball1.EnableGumball = enable;
             this.formGumball1.EnableGumball = enable;
         }
+        internal override bool setBreps(bool forceClosed = false)
+        {
+            return CreateBase(forceClosed);
+        }
         /// <summary>
         /// 创建底座
         /// </summary>
         /// <returns></returns>
-        internal override Boolean CreateBase(Boolean flag = false)
+        internal Boolean CreateBase(Boolean flag = false)
         {
             Plane plane = Plane.WorldXY;
             plane.Origin = OriginPoint;
@@ -260,16 +263,16 @@ namespace EvroTra.Geometry.Supports
             List<Curve> loftCurve = new List<Curve>();
             loftCurve.Add(nurbsCurve1.DuplicateCurve());
             loftCurve.Add(nurbsCurve2.DuplicateCurve());
-            Boolean p3 = Tools.LoftProcess(loftCurve.ToArray(), ref m_Breps);
+            Boolean p3 = Tools.CreateLoftBreps(loftCurve.ToArray(), ref _breps);
             List<Brep> listCapBrep = new List<Brep>();
-            foreach (Brep planarHoleFace in m_Breps)       //封面头
+            foreach (Brep planarHoleFace in _breps)       //封面头
             {
                 Brep r = planarHoleFace.CapPlanarHoles(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
                 if (r != null)
                     listCapBrep.Add(r);
             }
-            m_Breps = listCapBrep.ToArray();
-            foreach (Brep brep in m_Breps)
+            _breps = listCapBrep.ToArray();
+            foreach (Brep brep in _breps)
             {
                 if (brep.IsSolid)
                 {
@@ -371,10 +374,10 @@ namespace EvroTra.Geometry.Supports
         /// <param name="e"></param>
         internal void PostDrawObjects(object sender, DrawEventArgs e)
         {
-            if (m_Breps != null)
+            if (_breps != null)
             {
-                if (m_Breps.Any() && m_Breps[0] != null)
-                    e.Display.DrawBrepShaded(m_Breps[0], Tools.MaterialBase);
+                if (_breps.Any() && _breps[0] != null)
+                    e.Display.DrawBrepShaded(_breps[0], Tools.MaterialBase);
             }
         }
         /// <summary>
@@ -384,10 +387,10 @@ namespace EvroTra.Geometry.Supports
         /// <param name="e"></param>
         internal void CalculateBoundingBox(object sender, CalculateBoundingBoxEventArgs e)
         {
-            if(m_Breps!=null)
+            if(_breps!=null)
             {
-                if (m_Breps.Count() > 0 && m_Breps[0] != null)
-                    e.IncludeBoundingBox(m_Breps[0].GetBoundingBox(false));
+                if (_breps.Count() > 0 && _breps[0] != null)
+                    e.IncludeBoundingBox(_breps[0].GetBoundingBox(false));
             }
         }
     }

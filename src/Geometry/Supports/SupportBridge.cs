@@ -29,7 +29,7 @@ namespace EvroTra.Geometry.Supports
             _topCenter = Point3d.Unset;
             _baseCenter = Point3d.Unset;
 
-            _mesh = mesh;
+            Mesh = mesh;
             _topDiameter = 0.5;
             _baseDiameter = 0.5;
         }
@@ -52,11 +52,11 @@ namespace EvroTra.Geometry.Supports
             DisplayPipeline.PostDrawObjects += new EventHandler<DrawEventArgs>(this.DisplayPipeline_PostDrawObjects);
 
 
-            var bDz = ((GeometryBase)_mesh).GetBoundingBox(true);
+            var bDz = ((GeometryBase)Mesh).GetBoundingBox(true);
 
             GetPoint gp = new GetPoint();
             gp.SetCommandPrompt("Pick pick point");
-            gp.Constrain(_mesh, true);
+            gp.Constrain(Mesh, true);
 
             OptionDouble howDeep = new OptionDouble(_topDiameter);
             OptionDouble howWide = new OptionDouble(_baseDiameter);
@@ -192,7 +192,12 @@ namespace EvroTra.Geometry.Supports
             _heightGumball.SetValues(_baseCenter, _topCenter);
         }
 
-        internal override bool GeneratesSupport(bool manual = false)
+        internal override bool setBreps(bool forceClosed = false)
+        {
+            return GeneratesSupport(forceClosed);
+        }
+
+        internal bool GeneratesSupport(bool manual = false)
         {
             if (_topCenter == Point3d.Unset)
             {
@@ -202,14 +207,14 @@ namespace EvroTra.Geometry.Supports
             if (_baseCenter == Point3d.Unset)
             {
                 Point3d p01 = new Point3d(_topCenter);
-                p01.Transform(Transform.Translation(new Vector3d(0, 0, -100)));
+                p01.Transform(Transform.Translation(new Vector3d(0, 0, -RhinoDoc.ActiveDoc.ModelAbsoluteTolerance)));
 
                 List<Point3d> points = new List<Point3d>();
                 points.Add(p01);
                 points.Add(new Point3d(p01.X, p01.Y, 0));
                 PolylineCurve pl = new PolylineCurve(points);
                 int[] li;
-                Point3d[] intersecionPoints = Intersection.MeshPolyline(_mesh, pl, out li);
+                Point3d[] intersecionPoints = Intersection.MeshPolyline(Mesh, pl, out li);
                 if (intersecionPoints.Length > 0)
                 {
                     var ll = intersecionPoints.ToDictionary(item => item.DistanceTo(_topCenter));
@@ -238,7 +243,7 @@ namespace EvroTra.Geometry.Supports
             cs.Add(nurb02.DuplicateCurve());
 
             Brep br01 = null;
-            bool ldld = Tools.GeneratesBrepFromRails(cs.ToArray(), ref br01);
+            bool ldld = Tools.CreateLoftBrep(cs.ToArray(), ref br01);
 
             if (br01 != null)
             {

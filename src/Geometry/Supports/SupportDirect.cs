@@ -12,8 +12,6 @@ using Rhino.Input.Custom;
 using Rhino.Display;
 using System.Windows.Forms;
 
-using EvroTra.Enums;
-using EvroTra.Extensions;
 using EvroTra.Gumballs;
 
 #endregion
@@ -74,7 +72,7 @@ namespace EvroTra.Geometry.Supports
     #region Constructors
     public SupportDirect(Mesh mesh)
     {
-      m_workMesh = mesh;
+      Mesh = mesh;
       m_points = new List<Point3d>();
     }
     public SupportDirect(Point3d point, double diam1, double diam2)
@@ -94,7 +92,11 @@ namespace EvroTra.Geometry.Supports
     }
     #endregion
     #region Overrides
-    internal override bool UpdateBrep(bool marging = false)
+    internal override bool setBreps(bool forceClosed = false)
+    {
+      return UpdateBrep(forceClosed);
+    }
+    internal bool UpdateBrep(bool marging = false)
     {
       m_breps = new List<Brep>();
       int i = 0;
@@ -126,7 +128,7 @@ namespace EvroTra.Geometry.Supports
           List<Brep> breps;
           if (marging)
           {
-            Tools.TryGetSupport(out breps, support, point,
+            Tools.BuildRadialSupport(out breps, support, point,
                                 BottomDiameters[i],
                                 m_diameters[i],
                                 m_radiusBevelFilet, m_bevelEdgeCount,
@@ -134,7 +136,7 @@ namespace EvroTra.Geometry.Supports
           }
           else
           {
-            Tools.TryGetSupport(out breps, support, point,
+            Tools.BuildRadialSupport(out breps, support, point,
                                 BottomDiameters[i],
                                 m_diameters[i],
                                 m_radiusBevelFilet, m_bevelEdgeCount, m_modeBevel);
@@ -162,7 +164,7 @@ namespace EvroTra.Geometry.Supports
           }
           List<Brep> breps = new List<Brep>();
           Brep support = null;
-          if (!Tools.SetSrufaceCircle(edges.ToArray(), ref support))
+          if (!Tools.CreateLoftBrep(edges.ToArray(), ref support))
             return false;
           breps.Add(support);
           if (m_spherical && surf != null)
@@ -325,14 +327,14 @@ namespace EvroTra.Geometry.Supports
       {
         m_bevelEdgeCount = 4;
       }
-      if (m_workMesh is null)
+      if (Mesh is null)
       {
         return false;
       }
 
       GetPoint getPoint = new GetPoint();
       getPoint.SetCommandPrompt("Pick point of Supports");
-      getPoint.Constrain(m_workMesh, false);
+      getPoint.Constrain(Mesh, false);
       OptionDouble sRadius = new OptionDouble(m_sRadius);
       OptionDouble startDiamter = new OptionDouble(m_startDiamter);
       OptionToggle cylindric = new OptionToggle(m_spherical, "Spherical", "CylinderBall");
@@ -344,7 +346,7 @@ namespace EvroTra.Geometry.Supports
       while (true)
       {
         getPoint.ClearCommandOptions();
-        getPoint.Constrain(m_workMesh, true);
+        getPoint.Constrain(Mesh, true);
         int optSRadius = getPoint.AddOptionDouble("SRadius", ref sRadius);
         int optSRStart = getPoint.AddOptionDouble("StartRadius", ref startDiamter);
         int undo = getPoint.AddOption("Undo");

@@ -317,7 +317,12 @@ namespace EvroTra.Geometry.Supports
                 }
         }
 
-        internal override bool BuildSupport(bool holeMod = false)
+        internal override bool setBreps(bool forceClosed = false)
+        {
+            return BuildSupport(forceClosed);
+        }
+
+        internal bool BuildSupport(bool holeMod = false)
         {
             if(m_tips == null)
                 return false;
@@ -441,12 +446,12 @@ namespace EvroTra.Geometry.Supports
             {
                 Brep[] union = Brep.CreateBooleanUnion(shapes.ToArray(), RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
                 if (union != null)
-                    Shapes = union;
+                    Breps = union;
                 else
-                    Shapes = shapes.ToArray();
+                    Breps = shapes.ToArray();
             }
             else
-                Shapes = shapes.ToArray();
+                Breps = shapes.ToArray();
 
             SetGumball();
             return true;
@@ -460,10 +465,10 @@ namespace EvroTra.Geometry.Supports
                 bool res = BuildSupport(false);
                 m_tips.RemoveAt(m_tips.Count - 1);
             }
-            if (Shapes == null)
+            if (Breps == null)
                 return;
 
-            foreach (Brep mesh in Shapes)
+            foreach (Brep mesh in Breps)
             {
                 e.Display.DrawBrepShaded(mesh, Tools.MaterialSupport);
             }

@@ -5,7 +5,6 @@ using Rhino;
 using Rhino.Display;
 using Rhino.Input.Custom;
 using EvroTra.Gumballs;
-using EvroTra.Render;
 using EvroTra.Load;
 using Rhino.Input;
 
@@ -240,7 +239,12 @@ namespace EvroTra.Geometry.Supports
             
         }
 
-        internal override bool GetSupport(bool sende2Rhino)
+        internal override bool setBreps(bool forceClosed = false)
+        {
+            return GetSupport(forceClosed);
+        }
+
+        internal bool GetSupport(bool sende2Rhino)
         {
             List<Brep> joinSup = new List<Brep>();
             BoundingBox box = this.Mesh.GetBoundingBox(true);
@@ -279,7 +283,7 @@ namespace EvroTra.Geometry.Supports
             curves.Add(c1);
 
             Brep surf = null;
-            Tools.SweepTwoRail(curves.ToArray(), ref surf);
+            Tools.CreateLoftBrep(curves.ToArray(), ref surf);
             if (surf == null)
                 return false;
             surf = surf.CapPlanarHoles(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
@@ -361,7 +365,7 @@ namespace EvroTra.Geometry.Supports
                 curves.Add(c1);
                 curves.Add(c2);
                 Brep surff = null;
-                Tools.SweepTwoRail(curves.ToArray(), ref surff);
+                Tools.CreateLoftBrep(curves.ToArray(), ref surff);
 
                 if (surff == null)
                     break;

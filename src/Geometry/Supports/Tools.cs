@@ -14,7 +14,6 @@ using System.Linq;
 using Rhino;
 using Rhino.Display;
 using Rhino.Geometry;
-using Polenter.SharpSerializer;
 using RUI = Rhino.UI;
 using Rhino.UI;
 using System.Drawing.Imaging;

@@ -75,7 +75,7 @@ namespace EvroTra.RTF.Contents
                 throw new ArgumentNullException("rtfParagraphContentBase");
             }
 
-            rtfParagraphContentBase.RtfParagraph = _rtfParagraphBase;
+            rtfParagraphContentBase.paragraph = _rtfParagraphBase;
         }
 
         bool ICollection<RtfParagraphContentBase>.IsReadOnly

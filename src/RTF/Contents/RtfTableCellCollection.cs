@@ -80,7 +80,7 @@ namespace EvroTra.RTF.Contents
             }
 
             // if the userd did not specify a width OR or default style, use the values specified at the column level
-            if (rtfTableCell.Definition.ReflectsCellWith == false)
+            if (rtfTableCell.Definition.CorrectWidthInternal == false)
             {
                 if (rtfTable != null)
                 {
@@ -96,7 +96,7 @@ namespace EvroTra.RTF.Contents
                 }
             }
 
-            if (rtfTableCell.Definition.ReflectsCellStyle == false)
+            if (rtfTableCell.Definition.IsCellStyleDefined == false)
             {
                 if (rtfTable != null)
                 {
@@ -136,7 +136,7 @@ namespace EvroTra.RTF.Contents
             }
 
             // recalculate the auto sizes
-            _rtfTableRow.RecalculateAutoSizeColumnsWidths();            
+            _rtfTableRow.UpdateColumnsWidthInternal();            
         }
 
         /// <summary>

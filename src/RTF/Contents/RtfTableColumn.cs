@@ -36,7 +36,7 @@ namespace EvroTra.RTF.Contents
           return;
         foreach (RtfTableRow row in (IEnumerable<RtfTableRow>) this.parentTable.Rows)
         {
-          if (!row[this.columnIndex].Definition.HasOwnStyle)
+          if (!row[this.columnIndex].Definition.IsCellStyleDefined)
           {
             row[this.columnIndex].Definition.CellStyle = this.defaultCellStyle;
             // The assignment stores in IsFormattingIncluded whether a style exists, and paragraph
@@ -62,7 +62,7 @@ namespace EvroTra.RTF.Contents
         {
           row[this.columnIndex].Definition.Width = this.width;
           // Every row is re-laid out because one cell width changing moves the cells after it.
-          row.UpdateCellLayout();
+          row.UpdateColumnsWidthInternal();
         }
       }
     }

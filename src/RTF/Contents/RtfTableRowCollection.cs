@@ -151,18 +151,18 @@ namespace EvroTra.RTF.Contents
 				throw new ArgumentNullException("rtfTableRow");
 
 			//	Make sure the passed row doesn't belong to another table.
-			if (rtfTableRow.RtfTable != null)
+			if (rtfTableRow.rtfTable != null)
 				throw new InvalidOperationException("rtfTableRow cannot belong to another table");
 
 			//	Update RtfTable property.
-			rtfTableRow.RtfTable = this.rtfTable;
+			rtfTableRow.rtfTable = this.rtfTable;
 
 			//	Uppdate the width of the row.
-			rtfTableRow.width = this.rtfTable.width;
+			rtfTableRow.rowWidth = this.rtfTable.width;
 			rtfTableRow.Width = this.rtfTable.Width;
 
 			//	Update allign of the row.
-			rtfTableRow.align = this.rtfTable.Align;
+			rtfTableRow.rowAlign = this.rtfTable.Align;
 
 			//	Update default cellstyle, columnstyle and celltext.
 			foreach (RtfTableCell rtfTableCell in rtfTableRow.Cells)
@@ -193,9 +193,9 @@ namespace EvroTra.RTF.Contents
 				}
 
 				//	If the cellwidth is not defined use the width from the column.
-				if (!rtfTableCell.Definition.IsWidthDefined && rtfTableCell.rtfTableColumn != null)
+				if (!rtfTableCell.Definition.CorrectWidthInternal && rtfTableCell.rtfTableColumn != null)
 				{
-					if (rtfTableCell.rtfTableColumn.IsWidthDefined)
+					if (rtfTableCell.rtfTableColumn.HasWidth)
 						rtfTableCell.Definition.Width = rtfTableCell.rtfTableColumn.Width;
 				}
 			}

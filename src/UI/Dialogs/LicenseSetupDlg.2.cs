@@ -46,41 +46,41 @@ namespace EvroTra.UI.Dialogs
             if (pnMode == 0)
             {
                 this.Height = 225;
-                cef0b2de06d4debeccb2e1f4b36bbda33.Visible = false;
-                c51adb4cbf1941480360baf1ee3cc8a70.Visible = false;
-                cc6b5f1f92cf9e85025122deb77d5b104.Visible = false;
+                grpUserInformation.Visible = false;
+                grpActivation.Visible = false;
+                btnValidateOnline.Visible = false;
 
             }
             if (pnMode == 1)
             {
                 this.Height = 400;
-                cef0b2de06d4debeccb2e1f4b36bbda33.Visible = true;
-                c51adb4cbf1941480360baf1ee3cc8a70.Visible = false;
-                cc6b5f1f92cf9e85025122deb77d5b104.Visible = false;
+                grpUserInformation.Visible = true;
+                grpActivation.Visible = false;
+                btnValidateOnline.Visible = false;
             }
             if (pnMode == 2)
             {
                 this.Height = 505;
                 if (EvroTra.Licensing.LicenseState.MyLicense.IsValid())
                 {
-                    c7d2599cfdeebe085408d1b2b8b710946.Text =  Localization.Local.Your_license_has_been_activated__Enjoy_EvsaVan_;
-                    c5353c7e85f8d29cdd4f922c7aa00e83a.Image = EvroTra.Properties.Resources.ICO_OK;
-                    cc6b5f1f92cf9e85025122deb77d5b104.Visible = false;
-                    c8606bd2d1bc8dd4eb1283d24ac038aa5.Visible = false;
-                    c7d2599cfdeebe085408d1b2b8b710946.Width = 340;
+                    labelX7.Text =  Localization.Local.Your_license_has_been_activated__Enjoy_EvsaVan_;
+                    pictureBox3.Image = EvroTra.Properties.Resources.ICO_OK;
+                    btnValidateOnline.Visible = false;
+                    btnOffLineActivation.Visible = false;
+                    labelX7.Width = 340;
                 }
                 else
                 {
-                    c7d2599cfdeebe085408d1b2b8b710946.Text = Localization.Local.Please_click_on_Activate_button___;
-                    c5353c7e85f8d29cdd4f922c7aa00e83a.Image = EvroTra.Properties.Resources.ICO_KO;
-                    cc6b5f1f92cf9e85025122deb77d5b104.Visible = true;
-                    c8606bd2d1bc8dd4eb1283d24ac038aa5.Visible = true;
-                    c7d2599cfdeebe085408d1b2b8b710946.Width = 260;
+                    labelX7.Text = Localization.Local.Please_click_on_Activate_button___;
+                    pictureBox3.Image = EvroTra.Properties.Resources.ICO_KO;
+                    btnValidateOnline.Visible = true;
+                    btnOffLineActivation.Visible = true;
+                    labelX7.Width = 260;
                 }
 
 
-                cef0b2de06d4debeccb2e1f4b36bbda33.Visible = true;
-                c51adb4cbf1941480360baf1ee3cc8a70.Visible = true;
+                grpUserInformation.Visible = true;
+                grpActivation.Visible = true;
 
             }
         }
@@ -91,15 +91,15 @@ namespace EvroTra.UI.Dialogs
                 EvroTra.Licensing.LicenseState.MyLicense.IsValid())
             {
 
-                c45fb5d77885702d75a3a5f8a058baf96.Image = EvroTra.Properties.Resources.ICO_OK;
+                pictureBox1.Image = EvroTra.Properties.Resources.ICO_OK;
 
                 return true;
             }
             else
             {
 
-                cd2c51502bf93a1b22b81eb5bf91e802f.WatermarkText = Localization.Local.Please_type_your_Product_Key_here___;
-                c45fb5d77885702d75a3a5f8a058baf96.Image = EvroTra.Properties.Resources.ICO_KO;
+                txtEnterProductKey.WatermarkText = Localization.Local.Please_type_your_Product_Key_here___;
+                pictureBox1.Image = EvroTra.Properties.Resources.ICO_KO;
                 return false;
             }
 
@@ -112,18 +112,18 @@ namespace EvroTra.UI.Dialogs
 
                 if (!EvroTra.Licensing.LicenseState.MyLicense.IsNeededToBeActivate())
                 {
-                    cc6b5f1f92cf9e85025122deb77d5b104.Visible = true;
+                    btnValidateOnline.Visible = true;
                     return false;
 
                 }
             }
 
 
-            c5353c7e85f8d29cdd4f922c7aa00e83a.Image = EvroTra.Properties.Resources.ICO_OK;
-            c7d2599cfdeebe085408d1b2b8b710946.Width = 340;
-            c7d2599cfdeebe085408d1b2b8b710946.Text = Localization.Local.License_Activated__Enjoy_EvsaVan_;
-            c7d2599cfdeebe085408d1b2b8b710946.Font = new System.Drawing.Font(Localization.Local.c_GoodDogPlain, 9F, System.Drawing.FontStyle.Bold);
-            cc6b5f1f92cf9e85025122deb77d5b104.Visible = false;
+            pictureBox3.Image = EvroTra.Properties.Resources.ICO_OK;
+            labelX7.Width = 340;
+            labelX7.Text = Localization.Local.License_Activated__Enjoy_EvsaVan_;
+            labelX7.Font = new System.Drawing.Font(Localization.Local.c_GoodDogPlain, 9F, System.Drawing.FontStyle.Bold);
+            btnValidateOnline.Visible = false;
             return true;
 
 
@@ -140,19 +140,19 @@ namespace EvroTra.UI.Dialogs
             {
                 if (value == Localization.Local.radioOption_Eval)
                 {
-                    c2f224f4e0b70d7ce68e7d4b4692d4294.Checked = true;
+                    rbtnBeta.Checked = true;
                 }
             }
-            c77b66d1f1363af515b427a598005e85e = false;
+            _fromActivate = false;
 
         }
         void MyRefreshFormData()
         {
-            cdd03a5f85c1a38139a8778ba00a554a9.Text = EvroTra.Licensing.LicenseState.MyLicense.UserName;
+            tbxName.Text = EvroTra.Licensing.LicenseState.MyLicense.UserName;
 
-            c994ca50d3d2f632fd817b03fcb69d0db.Text = EvroTra.Licensing.LicenseState.MyLicense.Company;
-            c43864a46ea2ce2372f9cc8056057a5d8.Text = EvroTra.Licensing.LicenseState.MyLicense.Email;
-            c7a3710a4f7736ab9230e4b4f053452df.Text = EvroTra.Licensing.LicenseState.MyLicense.Phone;
+            tbxCompany.Text = EvroTra.Licensing.LicenseState.MyLicense.Company;
+            tbxEmail.Text = EvroTra.Licensing.LicenseState.MyLicense.Email;
+            tbxPhone.Text = EvroTra.Licensing.LicenseState.MyLicense.Phone;
 
 
             if (!string.IsNullOrEmpty(EvroTra.Licensing.LicenseState.MyLicense.Country))
@@ -160,16 +160,16 @@ namespace EvroTra.UI.Dialogs
                 int item_pos = 0;
 
 
-                for (int n = 0; n < c44ec42c8351ad1276e0244fd0c1e101f.Items.Count; n++)
+                for (int n = 0; n < cbxCountry.Items.Count; n++)
                 {
-                    string t = c44ec42c8351ad1276e0244fd0c1e101f.Items[n].ToString();
-                    if (EvroTra.Licensing.License.GetCountryCode(t) == c6dc3d0f2640c3f6966344fdfba46ffc0)
+                    string t = cbxCountry.Items[n].ToString();
+                    if (EvroTra.Licensing.License.GetCountryCode(t) == _countryValue)
                     {
                         item_pos = n;
                         break;
                     }
                 }
-                c44ec42c8351ad1276e0244fd0c1e101f.SelectedIndex = item_pos;
+                cbxCountry.SelectedIndex = item_pos;
             }
         }
 
@@ -177,23 +177,23 @@ namespace EvroTra.UI.Dialogs
         {
             if (EvroTra.Licensing.LicenseState.MyLicense.IsValid())
             {
-                cc6b5f1f92cf9e85025122deb77d5b104.Visible = false;
-                c8606bd2d1bc8dd4eb1283d24ac038aa5.Visible = false;
+                btnValidateOnline.Visible = false;
+                btnOffLineActivation.Visible = false;
             }
         }
 
 
         private void OnRadioOptionEvent(object sender, EventArgs e)
         {
-            if (c77b66d1f1363af515b427a598005e85e == true)
+            if (_fromActivate == true)
                 return;
-            if (!c05e27c8f1c2d67de1f4dd0738a7a6ad1.Checked)
+            if (!rbtnProductKey.Checked)
             {
                 return;
             }
 
-            c0ecdb8854e3f7b50cb334f63e46cac14.Visible = c05e27c8f1c2d67de1f4dd0738a7a6ad1.Checked;
-            cd2c51502bf93a1b22b81eb5bf91e802f.Visible = c05e27c8f1c2d67de1f4dd0738a7a6ad1.Checked;
+            labelX6.Visible = rbtnProductKey.Checked;
+            txtEnterProductKey.Visible = rbtnProductKey.Checked;
 
             bool ok = Register.SaveOnCU(Localization.Local.licenseType, Localization.Local.licenseUnlimited);
 
@@ -204,23 +204,23 @@ namespace EvroTra.UI.Dialogs
 
         private void OnRadioOptionEval(object sender, EventArgs e)
         {
-            if (c77b66d1f1363af515b427a598005e85e == true)
+            if (_fromActivate == true)
                 return;
 
-            if (!c9468e919447bd41b2af6391bf8d1656d.Checked)
+            if (!rbtnTrial.Checked)
             {
                 return;
             }
             EvroTra.Licensing.LicenseState.MyLicense.SetEvalProductKey();
-            c0ecdb8854e3f7b50cb334f63e46cac14.Visible = false;
-            cd2c51502bf93a1b22b81eb5bf91e802f.Visible = false;
+            labelX6.Visible = false;
+            txtEnterProductKey.Visible = false;
             RefreshDialog();
         }
 
 
         private void OnTextCompanyTextChanged(object sender, EventArgs e)
         {
-            EvroTra.Licensing.LicenseState.MyLicense.Company = c994ca50d3d2f632fd817b03fcb69d0db.Text;
+            EvroTra.Licensing.LicenseState.MyLicense.Company = tbxCompany.Text;
             if (MyValidateLicensePart())
             {
                 DisplayLicensePart(2);
@@ -234,7 +234,7 @@ namespace EvroTra.UI.Dialogs
 
         private void OnTextNameTextChanged(object sender, EventArgs e)
         {
-            EvroTra.Licensing.LicenseState.MyLicense.UserName = cdd03a5f85c1a38139a8778ba00a554a9.Text;
+            EvroTra.Licensing.LicenseState.MyLicense.UserName = tbxName.Text;
             if (MyValidateLicensePart())
             {
 
@@ -250,52 +250,52 @@ namespace EvroTra.UI.Dialogs
         bool MyValidateLicensePart() //validateEval
         {
 
-            c9b87099c6b87ec1eeda9625db0a63c37.Image = EvroTra.Properties.Resources.ICO_KO;
+            pictureBox2.Image = EvroTra.Properties.Resources.ICO_KO;
 
-            if (string.IsNullOrEmpty(cdd03a5f85c1a38139a8778ba00a554a9.Text))
+            if (string.IsNullOrEmpty(tbxName.Text))
             {
 
                 return false;
             }
-            if (string.IsNullOrEmpty(c994ca50d3d2f632fd817b03fcb69d0db.Text))
+            if (string.IsNullOrEmpty(tbxCompany.Text))
             {
 
                 return false;
             }
-            if (string.IsNullOrEmpty(c43864a46ea2ce2372f9cc8056057a5d8.Text))
+            if (string.IsNullOrEmpty(tbxEmail.Text))
             {
 
                 return false;
             }
-            if (!c43864a46ea2ce2372f9cc8056057a5d8.Text.Contains(Localization.Local._at_))
+            if (!tbxEmail.Text.Contains(Localization.Local._at_))
             {
 
                 return false;
             }
-            if (!c43864a46ea2ce2372f9cc8056057a5d8.Text.Contains(Localization.Local._dot_))
+            if (!tbxEmail.Text.Contains(Localization.Local._dot_))
             {
 
                 return false;
             }
-            if (string.IsNullOrEmpty(c7a3710a4f7736ab9230e4b4f053452df.Text))
+            if (string.IsNullOrEmpty(tbxPhone.Text))
             {
 
                 return false;
             }
-            if (c44ec42c8351ad1276e0244fd0c1e101f.SelectedIndex == -1)
+            if (cbxCountry.SelectedIndex == -1)
             {
 
                 return false;
             }
 
 
-            c9b87099c6b87ec1eeda9625db0a63c37.Image = EvroTra.Properties.Resources.ICO_OK;
+            pictureBox2.Image = EvroTra.Properties.Resources.ICO_OK;
             return true;
         }
 
         private void OnEmailTextChanged(object sender, EventArgs e)
         {
-            EvroTra.Licensing.LicenseState.MyLicense.Email = c43864a46ea2ce2372f9cc8056057a5d8.Text;
+            EvroTra.Licensing.LicenseState.MyLicense.Email = tbxEmail.Text;
             if (MyValidateLicensePart())
             {
 
@@ -310,7 +310,7 @@ namespace EvroTra.UI.Dialogs
 
         private void OnPhoneTextChanged(object sender, EventArgs e)
         {
-            EvroTra.Licensing.LicenseState.MyLicense.Phone = c7a3710a4f7736ab9230e4b4f053452df.Text;
+            EvroTra.Licensing.LicenseState.MyLicense.Phone = tbxPhone.Text;
             if (MyValidateLicensePart())
             {
 

@@ -22,39 +22,39 @@ namespace EvroTra.UI.Dialogs
     {
         private void OnCountryChanged(object sender, System.EventArgs e)
         {
-            string CountryCode = EvroTra.Licensing.License.GetCountryCode(c44ec42c8351ad1276e0244fd0c1e101f.Text);
+            string CountryCode = EvroTra.Licensing.License.GetCountryCode(cbxCountry.Text);
             if (!string.IsNullOrEmpty(CountryCode))
             {
                 LicenseState.MyLicense.Country = CountryCode;
 
-                if (c0b09dd15fdf42ad5a4cc7e14e2d6a13b())
+                if (MyValidateLicensePart())
                 {
-                    c51e11c9d00ae840b156524eb610cb592(2);
+                    DisplayLicensePart(2);
                 }
                 else
                 {
-                    c51e11c9d00ae840b156524eb610cb592(1);
+                    DisplayLicensePart(1);
                 }
             }
         }
         private void OnActivateClick(object sender, System.EventArgs e)
         {
 
-            if (c8b9b753187f33ac37d583ff7774e0ffe != null)
+            if (m_Worker != null)
             {
-                c8b9b753187f33ac37d583ff7774e0ffe.CancelAsync();
+                m_Worker.CancelAsync();
                 return;
             }
-            c8b9b753187f33ac37d583ff7774e0ffe = new BackgroundWorker();
-            c8b9b753187f33ac37d583ff7774e0ffe.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnActivationCompleted);
-            c8b9b753187f33ac37d583ff7774e0ffe.DoWork += new DoWorkEventHandler(OnActivationDoWork);
-            c8b9b753187f33ac37d583ff7774e0ffe.WorkerSupportsCancellation = true;
+            m_Worker = new BackgroundWorker();
+            m_Worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnActivationCompleted);
+            m_Worker.DoWork += new DoWorkEventHandler(OnActivationDoWork);
+            m_Worker.WorkerSupportsCancellation = true;
             
-            c7d2599cfdeebe085408d1b2b8b710946.Visible = false;
-            c990c73afab9c2583bbc050f91c900603.Visible = true;
-            c990c73afab9c2583bbc050f91c900603.Text = ConstStrings.Connecting_to_IXVANOR_Solutions_Server___;
+            labelX7.Visible = false;
+            progressBarX1.Visible = true;
+            progressBarX1.Text = ConstStrings.Connecting_to_IXVANOR_Solutions_Server___;
             
-            c8b9b753187f33ac37d583ff7774e0ffe.RunWorkerAsync();
+            m_Worker.RunWorkerAsync();
         }
         private void OnActivationDoWork(System.Object sender, System.ComponentModel.DoWorkEventArgs e)
         {
@@ -62,9 +62,9 @@ namespace EvroTra.UI.Dialogs
         }
         private void OnActivationCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            c7d2599cfdeebe085408d1b2b8b710946.Visible = true;
-            c990c73afab9c2583bbc050f91c900603.Visible = false;
-            c5e9732d528572bdbbe444b4665128373();
+            labelX7.Visible = true;
+            progressBarX1.Visible = false;
+            RefreshMyValidationChoice();
             if (!LicenseState.MyLicense.IsValid())
             {
                 if (LicenseState.MyLicense.IsNeededToBeActivate())
@@ -92,15 +92,15 @@ namespace EvroTra.UI.Dialogs
             }
             else
             {
-                c5353c7e85f8d29cdd4f922c7aa00e83a.Image = ConstResources.ICO_OK;
-                c7d2599cfdeebe085408d1b2b8b710946.Width = 340;
-                c7d2599cfdeebe085408d1b2b8b710946.Text = ConstStrings.License_Activated__Enjoy_EvsaVan_;
-                c7d2599cfdeebe085408d1b2b8b710946.Font = new Font(StringPool.Get(20948), 9, FontStyle.Bold);
+                pictureBox3.Image = ConstResources.ICO_OK;
+                labelX7.Width = 340;
+                labelX7.Text = ConstStrings.License_Activated__Enjoy_EvsaVan_;
+                labelX7.Font = new Font(StringPool.Get(20948), 9, FontStyle.Bold);
             }
 
-            c8b9b753187f33ac37d583ff7774e0ffe.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(OnActivationCompleted);
-            c8b9b753187f33ac37d583ff7774e0ffe.DoWork-= new DoWorkEventHandler(OnActivationDoWork);
-            c8b9b753187f33ac37d583ff7774e0ffe = null;
+            m_Worker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(OnActivationCompleted);
+            m_Worker.DoWork-= new DoWorkEventHandler(OnActivationDoWork);
+            m_Worker = null;
 
         }
 
@@ -187,10 +187,10 @@ namespace EvroTra.UI.Dialogs
         }
         private void OnProductKeyChanged(object sender, System.EventArgs e)
         {
-            string productKey = cd2c51502bf93a1b22b81eb5bf91e802f.Text;
-            c77b66d1f1363af515b427a598005e85e = true;
-            c05e27c8f1c2d67de1f4dd0738a7a6ad1.Checked = true;
-            c77b66d1f1363af515b427a598005e85e = false;
+            string productKey = txtEnterProductKey.Text;
+            _fromActivate = true;
+            rbtnProductKey.Checked = true;
+            _fromActivate = false;
             productKey = productKey.ToUpper();
             productKey = productKey.Replace(StringPool.Get(23225), StringPool.Get(15211));
             productKey = productKey.Replace(StringPool.Get(16283), string.Empty);
@@ -213,7 +213,7 @@ namespace EvroTra.UI.Dialogs
         {
             if (e.KeyCode.Equals(Keys.Tab))
             {
-                c994ca50d3d2f632fd817b03fcb69d0db.Focus();
+                tbxCompany.Focus();
                 e.Handled = true;
             }
         }
@@ -221,7 +221,7 @@ namespace EvroTra.UI.Dialogs
         {
             if (e.KeyCode.Equals(Keys.Tab))
             {
-                c43864a46ea2ce2372f9cc8056057a5d8.Focus();
+                tbxEmail.Focus();
                 e.Handled = true;
             }
         }
@@ -229,7 +229,7 @@ namespace EvroTra.UI.Dialogs
         {
             if (e.KeyCode.Equals(Keys.Tab))
             {
-                c7a3710a4f7736ab9230e4b4f053452df.Focus();
+                tbxPhone.Focus();
                 e.Handled = true;
             }
         }
@@ -237,7 +237,7 @@ namespace EvroTra.UI.Dialogs
         {
             if (e.KeyCode.Equals(Keys.Tab))
             {
-                c44ec42c8351ad1276e0244fd0c1e101f.Focus();
+                cbxCountry.Focus();
                 e.Handled = true;
             }
         }
@@ -291,8 +291,8 @@ namespace EvroTra.UI.Dialogs
         }
         private void OnLicenseTypeCheckedChanged(object sender, System.EventArgs e)
         {
-            if (c77b66d1f1363af515b427a598005e85e)            return;
-            if (!c2f224f4e0b70d7ce68e7d4b4692d4294.Checked)            return;
+            if (_fromActivate)            return;
+            if (!rbtnBeta.Checked)            return;
 
 
             bool b = Register.SaveOnCU(StringPool.Get(21170), StringPool.Get(15149));

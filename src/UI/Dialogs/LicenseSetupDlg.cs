@@ -5,7 +5,6 @@ using DevComponents.DotNetBar.Validator;
 using DevComponents.Editors;
 using QlmLicenseLib;
 using EvroTra.Licensing;
-using EvroTra.Utlities;
 
 namespace EvroTra.UI.Dialogs
 {

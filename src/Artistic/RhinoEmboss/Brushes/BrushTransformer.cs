@@ -1,6 +1,5 @@
 using System;
 using Rhino.Geometry;
-using EvroTra.Artistic.RhinoEmboss.Reliefs;
 
 namespace EvroTra.Artistic.RhinoEmboss.Brushes
 {

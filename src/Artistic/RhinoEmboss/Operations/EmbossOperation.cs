@@ -23,6 +23,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         #region Fields
 
         private Color _color;
+        private CurveDirection _curveDirection;
         private List<Guid> _curvesID;
         private bool _deleteInsideNestedCurves;
         private bool _enable;
@@ -99,6 +100,12 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         {
             get { return _deleteInsideNestedCurves; }
             set { _deleteInsideNestedCurves = value; }
+        }
+
+        public CurveDirection CurveDirection
+        {
+            get { return _curveDirection; }
+            set { _curveDirection = value; }
         }
 
         #endregion

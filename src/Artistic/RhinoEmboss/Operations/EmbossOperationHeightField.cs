@@ -230,7 +230,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       {
         if (this._bitmap == null)
           return;
-        string path = Path.Combine(Kernel.Settings.FolderUserFolder, Resources.TempHeightImageFileName);
+        string path = Path.Combine(Kernel.Settings.FolderUserFolder, EvsaVan.Properties.Resources.TempHeightImageFileName);
         if (this._displayMaterial != null)
           this._displayMaterial.Dispose();
         this._displayMaterial = (DisplayMaterial) null;

@@ -68,6 +68,41 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools {
 
             return result;
         }
+
+        /// <summary>
+        /// Turns copies of the curves by rotationAngle (degrees) about the origin curve's direction at rotateCenter,
+        /// then flows them from the origin curve to the target curve; planes are the target's frames at the curves.
+        /// </summary>
+        public static List<Curve> FlowByCurve(List<Curve> myCurves,
+                                            NurbsCurve originCrv,
+                                            NurbsCurve targetCrv,
+                                            double tolerance,
+                                            RhinoDoc doc,
+                                            bool previewFast,
+                                            double rotationAngle,
+                                            Point3d rotateCenter,
+                                            out List<Plane> planes) {
+            planes = new List<Plane>();
+            if (myCurves == null || originCrv == null || targetCrv == null)
+                return null;
+
+            Transform rotation = Transform.Rotation(RhinoMath.ToRadians(rotationAngle), originCrv.TangentAtStart, rotateCenter);
+            List<Curve> turned = new List<Curve>();
+            foreach (Curve curve in myCurves) {
+                Curve copy = curve.ToNurbsCurve();
+                copy.Transform(rotation);
+                turned.Add(copy);
+            }
+
+            List<Curve> result = FlowByCurve(turned, originCrv, targetCrv, tolerance, doc, previewFast);
+            foreach (Curve curve in result) {
+                double t;
+                Plane frame;
+                if (targetCrv.ClosestPoint(curve.GetBoundingBox(true).Center, out t) && targetCrv.PerpendicularFrameAt(t, out frame))
+                    planes.Add(frame);
+            }
+            return result;
+        }
     }
 
     [Serializable]

@@ -28,6 +28,11 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
             }
             Sort();
         }
+
+        public SortCurves(IEnumerable<Curve> curves)
+            : this(curves, Plane.WorldXY)
+        {
+        }
         #endregion
 
         #region public methods

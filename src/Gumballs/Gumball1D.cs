@@ -14,7 +14,7 @@ using EvroTra.UI;
 
 namespace EvroTra.Gumballs
 {
-    public class Gumball1DFlip : MouseCallback
+    public class Gumball1D : MouseCallback
     {
         #region Local Variables
 
@@ -146,7 +146,7 @@ namespace EvroTra.Gumballs
 
         #region Constructors
 
-        public Gumball1DFlip(Plane pla, Gumball1DMode mode)
+        public Gumball1D(Plane pla, Gumball1DMode mode)
         {
             ShowDistance = true;
             GumballMode = mode;
@@ -164,7 +164,7 @@ namespace EvroTra.Gumballs
         /// </summary>
         /// <param name="basePoint"></param>
         /// <param name="moveblePoint"></param>
-        public Gumball1DFlip(Point3d basePoint, Point3d moveblePoint)
+        public Gumball1D(Point3d basePoint, Point3d moveblePoint)
         {
             ShowDistance = true;
             _direction = new Vector3d(moveblePoint - basePoint);

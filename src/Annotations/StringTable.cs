@@ -1,0 +1,13 @@
+/*
+ * Number-keyed string pool: each key is handed back as its text ("#" + key).
+ */
+namespace Annotations
+{
+    internal static class StringTable
+    {
+        internal static string GetString(int key)
+        {
+            return "#" + key;
+        }
+    }
+}

@@ -1,0 +1,51 @@
+namespace EvroTra.Commands
+{
+    using System;
+    using EvroTra.Analyze;
+    using EvroTra.Licensing;
+    using EvroTra.UI.CrashReport;
+    using Rhino;
+    using Rhino.Commands;
+    using Rhino.DocObjects;
+    using Rhino.Input;
+
+    /// <summary>
+    /// Shows the wall thickness of a mesh under the mouse; a click keeps the measure, Enter ends.
+    /// </summary>
+    public class ThicknessCommand : Command
+    {
+        public override string EnglishName
+        {
+            get { return "Thickness"; }
+        }
+
+        protected override Result RunCommand(RhinoDoc doc, RunMode mode)
+        {
+            try
+            {
+                ObjRef objRef;
+                Result rc = RhinoGet.GetOneObject("Select a mesh", false, ObjectType.Mesh, out objRef);
+                if (rc != Result.Success)
+                    return rc;
+
+                var thickness = new DynamicThickness(objRef.Mesh());
+                thickness.Enabled = true;
+                doc.Views.Redraw();
+                string done = string.Empty;
+                RhinoGet.GetString("Click on the mesh to keep a measure, Enter when done", true, ref done);
+                thickness.Enabled = false;
+                doc.Views.Redraw();
+
+                foreach (var line in thickness.Lines)
+                    RhinoApp.WriteLine("Thickness: {0:0.00} mm", line.Length);
+                return Result.Success;
+            }
+            catch (Exception ex)
+            {
+                bool valid = LicenseState.IsValid;
+                Crashes.SendCrashInfo(ex.ToString());
+                return Result.Failure;
+            }
+        }
+    }
+}

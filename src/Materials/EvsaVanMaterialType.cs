@@ -1,0 +1,11 @@
+namespace EvroTra.Materials
+{
+    /// <summary>
+    /// Kind of a jewellery material.
+    /// </summary>
+    public enum EvsaVanMaterialType
+    {
+        Gem,
+        Metal
+    }
+}

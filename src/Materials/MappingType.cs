@@ -1,0 +1,10 @@
+namespace EvroTra.Materials
+{
+    /// <summary>
+    /// Texture mapping of a jewellery material.
+    /// </summary>
+    public enum MappingType
+    {
+        PLANAR
+    }
+}

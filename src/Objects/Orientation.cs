@@ -1,0 +1,10 @@
+namespace EvroTra.Objects
+{
+	public enum Orientation
+	{
+		None,
+		Top,
+		Front,
+		Side
+	}
+}

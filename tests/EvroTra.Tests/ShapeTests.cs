@@ -1,0 +1,101 @@
+using System.Linq;
+using Rhino;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Xunit;
+
+namespace EvroTra.Tests
+{
+    public class ShapeTests
+    {
+        static RhinoObject Line(RhinoDoc doc, string from, string to)
+        {
+            TestHost.Run("_Line", from, to);
+            return doc.Objects.Last();
+        }
+
+        [Fact]
+        public void BevelOutlinesAPickedCurve()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            RhinoObject line = Line(doc, "0,0,0", "10,0,0");
+            TestHost.Run("Bevel", line.Id.ToString(), "", "2");
+
+            Curve bevel = (Curve)doc.Objects.Single(o => o.Id != line.Id).Geometry;
+            Assert.True(bevel.IsClosed);
+            BoundingBox box = bevel.GetBoundingBox(true);
+            Assert.Equal(12, box.Diagonal.X, 2);
+            Assert.Equal(2, box.Diagonal.Y, 2);
+        }
+
+        [Fact]
+        public void PipeFollowsTheCurveWithItsDiameters()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            RhinoObject line = Line(doc, "0,0,0", "10,0,0");
+            TestHost.Run("Pipe", line.Id.ToString(), "", "1", "3", "2");
+
+            Brep pipe = (Brep)doc.Objects.Single(o => o.Id != line.Id).Geometry;
+            BoundingBox box = pipe.GetBoundingBox(true);
+            Assert.Equal(10, box.Diagonal.X, 2);
+            Assert.Equal(3, box.Diagonal.Z, 1);
+        }
+
+        [Fact]
+        public void RopeTwistsThreadsAlongTheCurve()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            RhinoObject line = Line(doc, "0,0,0", "20,0,0");
+            TestHost.Run("Rope", line.Id.ToString(), "3", "1", "4");
+
+            Brep rope = (Brep)doc.Objects.Single(o => o.Id != line.Id).Geometry;
+            BoundingBox box = rope.GetBoundingBox(true);
+            Assert.Equal(20, box.Diagonal.X, 1);
+            Assert.InRange(box.Diagonal.Y, 1.5, 2.2);
+        }
+
+        [Fact]
+        public void CapDomesAClosedCurve()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Polyline", "0,0,0", "10,0,0", "10,6,0", "0,6,0", "0,0,0", "");
+            RhinoObject outline = doc.Objects.Single();
+            TestHost.Run("Cap", outline.Id.ToString(), "3");
+
+            Brep cap = (Brep)doc.Objects.Single(o => o.Id != outline.Id).Geometry;
+            BoundingBox box = cap.GetBoundingBox(true);
+            Assert.Equal(0, box.Min.Z, 3);
+            Assert.InRange(box.Max.Z, 3, 3.5);
+            Assert.InRange(box.Diagonal.X, 9.5, 11);
+        }
+
+        [Fact]
+        public void WeightFromAreaIsAreaTimesThicknessTimesDensity()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            doc.Objects.AddMesh(Mesh.CreateFromPlane(Plane.WorldXY, new Interval(0, 10), new Interval(0, 10), 2, 2));
+            RhinoObject sheet = doc.Objects.Single();
+            EvroTra.Materials.EvsaVanMaterial gold;
+            Kernel.LibraryMaterial.GetDefaultMetalMaterial(out gold);
+            string output = TestHost.Run("WeightFromArea", sheet.Id.ToString(), "", "", "0.5");
+
+            Assert.Contains(Weight.ToString(100 * 0.5 * gold.Density / 1000.0), output);
+        }
+
+        [Fact]
+        public void Sweep2RailsSweepsTheProfileThroughTheOldSdk()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Circle", "0,0,0", "10");
+            TestHost.Run("_Circle", "0,0,0", "14");
+            RhinoObject[] rails = doc.Objects.ToArray();
+            RhinoObject profile = Line(doc, "10,0,0", "14,0,0");
+            TestHost.Run("Sweep2Rails", rails[0].Id.ToString(), rails[1].Id.ToString(), profile.Id.ToString(), "");
+
+            Brep sweep = (Brep)doc.Objects.OfType<BrepObject>().Single().Geometry;
+            BoundingBox box = sweep.GetBoundingBox(true);
+            Assert.InRange(box.Diagonal.X, 28, 40.01);
+            Assert.Equal(0, box.Diagonal.Z, 3);
+        }
+    }
+}

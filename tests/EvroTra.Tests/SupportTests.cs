@@ -1,0 +1,96 @@
+using System.Linq;
+using Rhino;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Xunit;
+
+namespace EvroTra.Tests
+{
+    public class SupportTests
+    {
+        [Theory]
+        [InlineData("Direct")]
+        [InlineData("Tree")]
+        [InlineData("Vector")]
+        public void SupportsRunFromThePickedPointsDownToTheGround(string kind)
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Box", "-5,-5,5", "5,5,5", "10");
+            RhinoObject model = doc.Objects.Single();
+            TestHost.Run("Supports", model.Id.ToString(), kind, "2,0,0", "-2,0,0", "", "");
+
+            BoundingBox box = BoundingBox.Empty;
+            foreach (RhinoObject support in doc.Objects.Where(o => o.Id != model.Id))
+                box.Union(support.Geometry.GetBoundingBox(true));
+            Assert.Equal(0, box.Min.Z, 6);
+            Assert.InRange(box.Max.Z, 5, 5.5);
+            Assert.InRange(box.Max.X, 2, 3.1);
+            Assert.InRange(box.Min.X, -3.1, -2);
+        }
+
+        [Fact]
+        public void BridgeStandsOnTheModelBelowThePick()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            Mesh model = Mesh.CreateFromBox(new Box(new BoundingBox(new Point3d(-5, -5, 0), new Point3d(5, 5, 2))), 1, 1, 1);
+            model.Append(Mesh.CreateFromBox(new Box(new BoundingBox(new Point3d(-5, -5, 8), new Point3d(5, 5, 10))), 1, 1, 1));
+            doc.Objects.AddMesh(model);
+            RhinoObject modelObject = doc.Objects.Single();
+            TestHost.Run("Supports", modelObject.Id.ToString(), "Bridge", "2,0,7", "", "");
+
+            BoundingBox box = doc.Objects.Single(o => o.Id != modelObject.Id).Geometry.GetBoundingBox(true);
+            Assert.Equal(2, box.Min.Z, 6);
+            Assert.Equal(8, box.Max.Z, 6);
+            Assert.Equal(2, box.Center.X, 6);
+        }
+
+        [Fact]
+        public void SupportBaseStandsUnderTheModel()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Box", "-5,-5,4", "5,5,4", "6");
+            RhinoObject model = doc.Objects.Single();
+            TestHost.Run("SupportBase", model.Id.ToString(), "");
+
+            RhinoObject plate = doc.Objects.Single(o => o.Id != model.Id);
+            BoundingBox box = plate.Geometry.GetBoundingBox(true);
+            Assert.Equal(0, box.Min.Z, 6);
+            Assert.Equal(4, box.Max.Z, 6);
+            Assert.Equal(7.5, box.Diagonal.X, 1);
+            Assert.True(((Brep)plate.Geometry).IsSolid);
+        }
+
+        [Fact]
+        public void PrepareSupportsLiftsColoursAndSupportsTheModel()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            doc.Objects.AddMesh(Mesh.CreateFromBox(new Box(new BoundingBox(new Point3d(-5, -5, 0), new Point3d(5, 5, 4))), 2, 2, 2));
+            RhinoObject model = doc.Objects.Single();
+            TestHost.Run("PrepareSupports", model.Id.ToString(), "6", "0.5", "2,0,6", "-2,0,6", "", "Lineal");
+
+            Mesh lifted = (Mesh)doc.Objects.Find(model.Id).Geometry;
+            Assert.Equal(6, lifted.GetBoundingBox(true).Min.Z, 6);
+            Assert.Equal(lifted.Vertices.Count, lifted.VertexColors.Count);
+            Assert.Contains(System.Drawing.Color.Red.ToArgb(), lifted.VertexColors.Select(c => c.ToArgb()));
+            Brep[] added = doc.Objects.Where(o => o.Id != model.Id).Select(o => (Brep)o.Geometry).ToArray();
+            Assert.Contains(added, b => b.GetBoundingBox(true).Max.Z < 1 && b.GetBoundingBox(true).Diagonal.X > 9.9);
+            Assert.Contains(added, b => b.GetBoundingBox(true).Min.Z < 0.01 && b.GetBoundingBox(true).Max.Z > 5.9);
+        }
+
+        [Fact]
+        public void DecimateRemovesThePercentageOfFaces()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            Mesh sphere = Mesh.CreateFromSphere(new Sphere(Point3d.Origin, 5), 16, 16);
+            sphere.Faces.ConvertQuadsToTriangles();
+            int before = sphere.Faces.Count;
+            doc.Objects.AddMesh(sphere);
+            RhinoObject model = doc.Objects.Single();
+            TestHost.Run("Decimate", model.Id.ToString(), "50");
+
+            Mesh decimated = (Mesh)doc.Objects.Single().Geometry;
+            Assert.InRange(decimated.Faces.Count, before * 0.4, before * 0.6);
+            Assert.InRange(decimated.GetBoundingBox(true).Diagonal.X, 9, 10.01);
+        }
+    }
+}
