@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Rhino.DocObjects;
 using Rhino.Geometry;
-using EvroTra.LibraryFiles;
 
 namespace EvroTra.Geometry
 {

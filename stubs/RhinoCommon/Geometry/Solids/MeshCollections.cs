@@ -39,7 +39,8 @@ namespace Rhino.Geometry.Collections
 
     public bool SetVertex(int index, Point3d vertex)
     {
-      if (index < 0 || index >= m_mesh.m_vertices.Count) return false;
+      if (index == m_mesh.m_vertices.Count) { Add(vertex); return true; } // as in Rhino: one past the end appends
+      if (index < 0 || index > m_mesh.m_vertices.Count) return false;
       m_mesh.m_vertices[index] = vertex;
       return true;
     }
