@@ -312,6 +312,14 @@ namespace EvroTra
                 _libraryBaseCurves.SaveIfIsRequired();
         }
 
+        /// <summary>
+        /// A string of the number-keyed pool: its key as text.
+        /// </summary>
+        public static string Str(int key)
+        {
+            return "#" + key;
+        }
+
         public static void Log(string nameClass, string nameMethod, Exception ex)
         {
             string s = string.Format("{0} Exception: {1}-{2}: " + Environment.NewLine + "{3}" + Environment.NewLine + "{4}", DateTime.Now.ToString(CultureInfo.InvariantCulture), nameClass, nameMethod, ex.Message, ex.InnerException);

@@ -37,6 +37,9 @@ namespace EvroTra.Geometry
         /// </summary>
         public BevelSet(IEnumerable<Guid> curveIds, double thicknessStart, double thicknessEnd)
         {
+            this.ThicknessStart = thicknessStart;
+            this.ThicknessEnd = thicknessEnd;
+
             //Crear las listas que mantendrán cada uno de los elementos
             _bevels = new List<BevelVariable>();
             _curves = new List<Curve>();
@@ -70,9 +73,6 @@ namespace EvroTra.Geometry
                         break;
                 }
             }
-
-            this.ThicknessStart = thicknessStart;
-            this.ThicknessEnd = thicknessEnd;
         }
 
         void OnVariableChangeAltB(object sender, EventArgs e)

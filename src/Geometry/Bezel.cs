@@ -131,7 +131,7 @@ namespace EvroTra.Geometry
             var index = RhinoDoc.ActiveDoc.Layers.CurrentLayer.RenderMaterialIndex;
             var material = RhinoDoc.ActiveDoc.Materials[index];
             _materialShaded = new DisplayMaterial(material);
-            _materialGhosted = new DisplayMaterial(ApplicationSettings.AppearanceSettings.DefaultObjectColor, Kernel.Settings.Transparency);
+            _materialGhosted = new DisplayMaterial(Rhino.ApplicationSettings.AppearanceSettings.DefaultObjectColor, Kernel.Settings.Transparency);
 
             SetParametricParameters(parameters);
 

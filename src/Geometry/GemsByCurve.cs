@@ -5,7 +5,7 @@ namespace EvroTra.Geometry
     using Rhino;
     using Rhino.Geometry;
 
-    using EvroTra.Tools.Enumeration;
+    using static EvroTra.Artistics;
 
     /// <summary>
     /// The gems by curve. Given a curve and size information this class is used to create a series of gems on a curve.

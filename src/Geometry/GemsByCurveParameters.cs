@@ -4,7 +4,7 @@ namespace EvroTra.Geometry
 
     using Rhino.Geometry;
 
-    using EvroTra.Tools.Enumeration;
+    using static EvroTra.Artistics;
 
     /// <summary>
     /// The gems by curve parameters. This class mimcs the GemSequenceTemplate class as UI only elements.

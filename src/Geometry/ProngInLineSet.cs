@@ -12,7 +12,7 @@ namespace EvroTra.Geometry
         private readonly List<Gem> myGems;
         private readonly ProngsInLineBorder acTopProngs;
         private readonly ProngsInLineBorder acBottomProngs;
-        private readonly List<ProngsInLine> myprongs;
+        private readonly List<ProngsInLineBorder> myprongs;
         private DisplayMaterial m_DisplayMaterial;
 
         private bool m_show;
@@ -131,7 +131,7 @@ namespace EvroTra.Geometry
 
         void myRow_OnChangeAllPosition(object sender, EventArgs e)
         {
-            ProngsInLine pr = sender as ProngsInLine;
+            ProngsInLineBorder pr = sender as ProngsInLineBorder;
             if (pr != null)
             {
                 double x = 0, y = 0;
@@ -142,7 +142,7 @@ namespace EvroTra.Geometry
 
         void myRow_OnChangeAllHeightUnderGirdle(object sender, EventArgs e)
         {
-            ProngsInLine pr = sender as ProngsInLine;
+            ProngsInLineBorder pr = sender as ProngsInLineBorder;
             if (pr != null)
             {
                 SetProngHeightUnderGirdle( pr.ProngHeightUnderGirdle);
@@ -151,7 +151,7 @@ namespace EvroTra.Geometry
 
         void myRow_OnChangeAllHeight(object sender, EventArgs e)
         {
-            ProngsInLine pr = sender as ProngsInLine;
+            ProngsInLineBorder pr = sender as ProngsInLineBorder;
             if (pr != null)
             {
                 SetProngHeight( pr.ProngHeight);
@@ -160,7 +160,7 @@ namespace EvroTra.Geometry
 
         void myRow_OnChangeAllDiameters(object sender, EventArgs e)
         {
-            ProngsInLine pr = sender as ProngsInLine;
+            ProngsInLineBorder pr = sender as ProngsInLineBorder;
             if (pr != null)
             { 
                 SetProngRadius(pr.ProngRadius);
@@ -276,13 +276,13 @@ namespace EvroTra.Geometry
       {
         myGems = gems;
 
-        myprongs = new List<ProngsInLine>();
+        myprongs = new List<ProngsInLineBorder>();
         for(var i = 0; i < myGems.Count - 1; i++)
         {
           Gem gem0 = myGems[i];
           Gem gem1 = myGems[i + 1];
 
-          var myRow = new ProngsInLine(gem0, gem1);
+          var myRow = new ProngsInLineBorder(gem0, gem1);
           myRow.Enable = true;
           myRow.OnChangeAllDiameters += myRow_OnChangeAllDiameters;
           myRow.OnChangeAllHeight += myRow_OnChangeAllHeight;

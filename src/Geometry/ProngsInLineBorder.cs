@@ -74,6 +74,20 @@ namespace EvroTra.Geometry
             UpdateTransform();
         }
 
+        /// <summary>
+        /// The prongs shared by two neighbouring gems of a row: on the middle of the line between their centres, X across
+        /// the row; the second prong is the first one mirrored across the row.
+        /// </summary>
+        public ProngsInLineBorder(Gem gem0, Gem gem1)
+            : this(gem0, true)
+        {
+            Vector3d along = gem1.Plane.Origin - gem0.Plane.Origin;
+            Vector3d across = Vector3d.CrossProduct(along, gem0.Plane.ZAxis);
+            pInternal = new Plane(gem0.Plane.Origin + along / 2, across, along);
+            tmpPlaneGumball = pInternal;
+            UpdateTransform();
+        }
+
         public bool Enable
         {
             get { return _enable; }

@@ -2,9 +2,7 @@
 
 using System.Linq;
 using Rhino.Geometry;
-using EvroTra.Exceptions;
 using EvroTra.Geometry;
-using EvroTra.Geometry.Circles;
 
 #endregion
 

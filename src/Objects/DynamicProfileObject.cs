@@ -63,6 +63,7 @@ namespace EvroTra.Objects
                 return null;
             }
             this.DynamicProfile.RailCurveID = mother.Id;
+            this.DynamicProfile.RailCurve = (Curve)mother.Geometry;
             return new DynamicProfileObject(this.DynamicProfile, this.DynamicProfile.Brep);
         }
         public Guid GetMotherID()

@@ -5,9 +5,7 @@ using Rhino;
 using Rhino.Geometry;
 using System.Windows.Forms;
 using System.Drawing;
-using EvroTra.Entities;
 using EvroTra.Geometry;
-using EvroTra.Enumerated;
 using Rhino.Display;
 using EvroTra.Gumballs;
 

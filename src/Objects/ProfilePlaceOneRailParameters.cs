@@ -1,6 +1,5 @@
 using Rhino.Geometry;
 using System.Windows.Forms;
-using EvroTra.Views;
 using Rhino.DocObjects;
 using Rhino.Geometry.Intersect;
 using EvroTra.Geometry;

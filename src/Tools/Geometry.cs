@@ -94,5 +94,116 @@ namespace EvroTra.Tools
             }
             return result;
         }
+
+        /// <summary>
+        /// Thickens an open planar curve: inner is its offset by thickness to the side its length shrinks, result the closed
+        /// outline of the band between them (outer, the curve itself). False, and result a copy of the curve, when it fails.
+        /// </summary>
+        public static bool CurveThickness(Curve curve, double thickness, out Curve result, out Curve inner, out Curve outer)
+        {
+            result = curve.DuplicateCurve();
+            inner = null;
+            outer = curve.DuplicateCurve();
+            Plane plane;
+            if (!curve.TryGetPlane(out plane))
+                plane = Plane.WorldXY;
+            double tolerance = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
+            foreach (double distance in new[] { thickness, -thickness })
+            {
+                Curve[] offsets = curve.Offset(plane, distance, tolerance, CurveOffsetCornerStyle.Sharp);
+                if (offsets == null || offsets.Length != 1)
+                    continue;
+                if (inner == null || offsets[0].GetLength() < inner.GetLength())
+                    inner = offsets[0];
+            }
+            if (inner == null)
+                return false;
+            Curve[] joined = Curve.JoinCurves(new[]
+            {
+                outer.DuplicateCurve(), new LineCurve(outer.PointAtEnd, inner.PointAtEnd), inner.DuplicateCurve(),
+                new LineCurve(inner.PointAtStart, outer.PointAtStart)
+            }, tolerance);
+            if (joined == null || joined.Length != 1 || !joined[0].IsClosed)
+                return false;
+            result = joined[0];
+            return true;
+        }
+
+        /// <summary>
+        /// Copies of the breps flowed from the origin curve to the target curve, unturned (see the 9-argument FlowByCurve).
+        /// </summary>
+        public static System.Collections.Generic.List<Brep> FlowByCurve(System.Collections.Generic.List<Brep> breps, NurbsCurve originCrv, NurbsCurve targetCrv,
+            double tolerance, RhinoDoc doc, bool previewFast, out System.Collections.Generic.List<Plane> planes)
+        {
+            return FlowByCurve(breps, originCrv, targetCrv, tolerance, doc, previewFast, 0, originCrv.PointAtStart, out planes);
+        }
+
+        /// <summary>
+        /// Points along the curve, from its start, each the given distance from the one before; false when there are fewer than two.
+        /// </summary>
+        public static bool DivideCurveBySegmentDistance(Curve curve, double distance, ref System.Collections.Generic.List<Point3d> points)
+        {
+            points = new System.Collections.Generic.List<Point3d>();
+            if (curve == null || distance <= 0)
+                return false;
+            Point3d[] divided = curve.DivideEquidistant(distance);
+            if (divided == null)
+                return false;
+            points.AddRange(divided);
+            return points.Count > 1;
+        }
+
+        /// <summary>
+        /// The circle in the plane whose diameter runs from p1 to p2.
+        /// </summary>
+        public static bool CircleBy2Points(Plane plane, Point3d p1, Point3d p2, out Circle circle)
+        {
+            plane.Origin = (p1 + p2) / 2.0;
+            circle = new Circle(plane, p1.DistanceTo(p2) / 2.0);
+            return circle.IsValid;
+        }
+
+        /// <summary>
+        /// The least distance from the curve to the points; only points near the curve's box (within tolerance and the
+        /// curve's size) are measured. False when none is.
+        /// </summary>
+        public static bool MinDistance(NurbsCurve curve, System.Collections.Generic.List<Point3d> points, double tolerance, out double distance)
+        {
+            distance = double.MaxValue;
+            BoundingBox box = curve.GetBoundingBox(true);
+            box.Inflate(tolerance + box.Diagonal.Length);
+            bool found = false;
+            foreach (Point3d point in points)
+            {
+                if (!box.Contains(point))
+                    continue;
+                double t;
+                if (!curve.ClosestPoint(point, out t))
+                    continue;
+                distance = System.Math.Min(distance, curve.PointAt(t).DistanceTo(point));
+                found = true;
+            }
+            return found;
+        }
+
+        /// <summary>
+        /// The intersection of the curve with the plane nearest the plane's origin; false when they do not meet.
+        /// </summary>
+        public static bool CurvePlaneIntersection(Curve curve, Plane plane, double tolerance, ref Point3d point)
+        {
+            var events = Rhino.Geometry.Intersect.Intersection.CurvePlane(curve, plane, tolerance);
+            if (events == null || events.Count == 0)
+                return false;
+            double best = double.MaxValue;
+            foreach (Rhino.Geometry.Intersect.IntersectionEvent e in events)
+            {
+                if (e.PointA.DistanceTo(plane.Origin) < best)
+                {
+                    best = e.PointA.DistanceTo(plane.Origin);
+                    point = e.PointA;
+                }
+            }
+            return true;
+        }
     }
 }

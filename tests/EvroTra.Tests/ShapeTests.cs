@@ -29,6 +29,21 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void VariableBevelOutlinesThePickedCurveWithOneCurve()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            RhinoObject line = Line(doc, "0,0,0", "10,0,0");
+            TestHost.Run("VariableBevel", line.Id.ToString(), "", "1", "2", "");
+
+            Curve bevel = (Curve)doc.Objects.Single(o => o.Id != line.Id).Geometry;
+            Assert.True(bevel.IsClosed);
+            BoundingBox box = bevel.GetBoundingBox(true);
+            Assert.Equal(-0.5, box.Min.X, 2);
+            Assert.InRange(box.Max.X, 10.49, 11.01);
+            Assert.InRange(box.Diagonal.Y, 0.99, 2.01);
+        }
+
+        [Fact]
         public void PipeFollowsTheCurveWithItsDiameters()
         {
             RhinoDoc doc = TestHost.NewDocument();
@@ -52,6 +67,26 @@ namespace EvroTra.Tests
             BoundingBox box = rope.GetBoundingBox(true);
             Assert.Equal(20, box.Diagonal.X, 1);
             Assert.InRange(box.Diagonal.Y, 1.5, 2.2);
+        }
+
+        [Fact]
+        public void ChainCopiesTheLinkAlongTheRail()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Sphere", "0,20,0", "1");
+            RhinoObject link = doc.Objects.Single();
+            RhinoObject rail = Line(doc, "0,0,0", "40,0,0");
+            TestHost.Run("Chain", link.Id.ToString(), rail.Id.ToString(), "5");
+
+            Point3d[] centers = doc.Objects.Where(o => o.Id != link.Id && o.Id != rail.Id)
+                .Select(o => o.Geometry.GetBoundingBox(true).Center).OrderBy(p => p.X).ToArray();
+            Assert.Equal(5, centers.Length);
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.Equal(40.0 * (i + 1) / 6, centers[i].X, 3);
+                Assert.Equal(0, centers[i].Y, 3);
+            }
+            Assert.Equal(0, link.Geometry.GetBoundingBox(true).Center.DistanceTo(new Point3d(0, 20, 0)), 6);
         }
 
         [Fact]

@@ -301,7 +301,7 @@ namespace EvroTra.Geometry.Head
                     {
                         _selRingOnGumballs = i;
                     }
-                    ring.SetNewSizeFactors(e.Variation);
+                    ring.SetNewDiameter(e.Variation);
                 }
             }
             UpdateAllRingsCurves();

@@ -1,7 +1,6 @@
 using System;
 using Rhino.Geometry;
 using System.Linq;
-using EvroTra.Kernel;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 
@@ -73,7 +72,7 @@ namespace EvroTra.Geometry.Prongs
             SmoothCap = false;
             CapHeight = 0.01;
 
-            Shape = LibraryBaseCurves.GetDefaultBaseCurve();
+            Shape = Kernel.LibraryBaseCurves.GetDefaultBaseCurve();
         }
 
         /// <summary>
@@ -105,7 +104,7 @@ namespace EvroTra.Geometry.Prongs
             SmoothCap = false;
             CapHeight = 0.01;
 
-            Shape = LibraryBaseCurves.GetDefaultBaseCurve();
+            Shape = Kernel.LibraryBaseCurves.GetDefaultBaseCurve();
 
             GemCurve = gemCurve == null ? null : gemCurve.DuplicateCurve();
             GemInside = gemInside;
@@ -130,7 +129,7 @@ namespace EvroTra.Geometry.Prongs
                 prongParameters.RadiusMid = 0.2;
                 prongParameters.RadiusTop = 0.2;
 
-                prongParameters.Shape = LibraryBaseCurves.GetDefaultBaseCurve();
+                prongParameters.Shape = Kernel.LibraryBaseCurves.GetDefaultBaseCurve();
 
                 prongParameters.GemCurve = null;
 
@@ -156,7 +155,7 @@ namespace EvroTra.Geometry.Prongs
         {
             if (Shape == null)
             {
-                Shape = LibraryBaseCurves.GetDefaultBaseCurve();
+                Shape = Kernel.LibraryBaseCurves.GetDefaultBaseCurve();
             }
 
             var formatter = new BinaryFormatter();
@@ -174,7 +173,7 @@ namespace EvroTra.Geometry.Prongs
         {
             if (Shape == null)
             {
-                Shape = LibraryBaseCurves.GetDefaultBaseCurve();
+                Shape = Kernel.LibraryBaseCurves.GetDefaultBaseCurve();
             }
 
             var formatter = new BinaryFormatter();

@@ -12,6 +12,7 @@ namespace Rhino.DocObjects
     Surface = 8,
     Brep = 16,
     Mesh = 32,
+    TextDot = 8192,
     PolysrfFilter = 0x200000,
     Extrusion = 0x40000000,
     AnyObject = 0xFFFFFFFF,

@@ -25,7 +25,8 @@ namespace Rhino.DocObjects
     /// <summary>The document the object is in, or was last in; null before it is added.</summary>
     public RhinoDoc Document { get; internal set; }
 
-    public GeometryBase Geometry => m_geometry;
+    /// <summary>A copy of the document's geometry, so changing it leaves the object as it is; custom objects get their own.</summary>
+    public GeometryBase Geometry => this is Custom.CustomBrepObject || this is Custom.CustomMeshObject ? m_geometry : m_geometry?.Duplicate();
 
     /// <summary>The object's attributes (the live ones: changes show at once). Setting stores a copy.</summary>
     public ObjectAttributes Attributes
@@ -51,7 +52,7 @@ namespace Rhino.DocObjects
       return m_select_state;
     }
 
-    /// <summary>Changes to the geometry and attributes are live here; false when the object is not in a document.</summary>
+    /// <summary>Changes to the attributes (and a custom object's geometry) are live here; false when the object is not in a document.</summary>
     public bool CommitChanges()
     {
       return Document != null && Document.Objects.Find(Id) == this;

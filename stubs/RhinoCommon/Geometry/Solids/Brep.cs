@@ -1,5 +1,6 @@
 // RhinoCommon stand-in: Rhino.Geometry.Brep, a list of faces, each a surface with the mesh made from its inputs.
-// Volume, area and centroid come from the faces' meshes. CreateBooleanUnion joins the operands' faces into one brep;
+// Volume, area and centroid come from the faces' meshes. CreateBooleanUnion joins the operands' faces into one brep
+// (its plane section is the outline of the union of the operands' sections, see Intersection.BrepPlane);
 // CreateBooleanDifference returns copies of the first operands unchanged; CreateBooleanIntersection returns copies of
 // the first operands whose boxes meet a box of the second set.
 using System;
@@ -35,6 +36,7 @@ namespace Rhino.Geometry
     internal Mesh m_mesh;
     internal bool m_reversed;
     internal Brep m_brep;
+    internal int m_part;  // which operand of a boolean union the face came from (0: none)
 
     internal BrepFace(Surface surface, Mesh mesh)
     {
@@ -240,10 +242,13 @@ namespace Rhino.Geometry
         AddFace(f);
     }
 
-    /// <summary>Plain union: one brep holding the faces of all operands.</summary>
+    /// <summary>Plain union: one brep holding the faces of all operands, each face marked with its operand.</summary>
     public static Brep[] CreateBooleanUnion(IEnumerable<Brep> breps, double tolerance)
     {
-      var b = MergeBreps(breps ?? Enumerable.Empty<Brep>(), tolerance);
+      var list = (breps ?? Enumerable.Empty<Brep>()).Where(x => x != null).Select(x => x.DuplicateBrep()).ToList();
+      for (int i = 0; i < list.Count; i++)
+        list[i].m_faces.ForEach(f => f.m_part = i + 1);
+      var b = MergeBreps(list, tolerance);
       return b == null ? null : new[] { b };
     }
 

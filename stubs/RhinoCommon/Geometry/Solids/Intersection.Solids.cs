@@ -75,6 +75,8 @@ namespace Rhino.Geometry.Intersect
       {
         var tri = new[] { a, b, c };
         var d = tri.Select(p => (p - plane.Origin) * n).ToArray();
+        if (d.All(x => x == 0))
+          continue;
         var cut = new List<Point3d>();
         for (int k = 0; k < 3; k++)
         {
@@ -83,7 +85,8 @@ namespace Rhino.Geometry.Intersect
           if ((d[k] < 0 && d[k2] > 0) || (d[k] > 0 && d[k2] < 0))
             cut.Add(tri[k] + (tri[k2] - tri[k]) * (d[k] / (d[k] - d[k2])));
         }
-        if (cut.Count >= 2 && cut[0].DistanceTo(cut[1]) > 1e-12)
+        // an edge in the plane is met by the faces on both its sides: take it once
+        if (cut.Count >= 2 && cut[0].DistanceTo(cut[1]) > 1e-12 && !segs.Contains((cut[0], cut[1])) && !segs.Contains((cut[1], cut[0])))
           segs.Add((cut[0], cut[1]));
       }
       return SolidKit.ChainSegments(segs, SolidKit.TopologyTolerance).ToArray();
@@ -91,14 +94,24 @@ namespace Rhino.Geometry.Intersect
 
     public static Polyline[] MeshPlane(Mesh mesh, IEnumerable<Plane> planes) => planes.SelectMany(p => MeshPlane(mesh, p)).ToArray();
 
-    /// <summary>The brep's section by the plane as polyline curves.</summary>
+    /// <summary>The brep's section by the plane as polyline curves; for a boolean union whose operands' sections are
+    /// all closed, the outline of the union of those sections.</summary>
     public static bool BrepPlane(Brep brep, Plane plane, double tolerance, out Curve[] intersectionCurves, out Point3d[] intersectionPoints)
     {
       intersectionPoints = new Point3d[0];
       intersectionCurves = new Curve[0];
       if (brep == null)
         return false;
-      intersectionCurves = MeshPlane(brep.GetMesh(), plane).Where(p => p.Count >= 2).Select(p => (Curve)new PolylineCurve(p)).ToArray();
+      var parts = brep.m_faces.GroupBy(f => f.m_part).Select(g =>
+      {
+        var mesh = new Mesh();
+        foreach (var f in g)
+          mesh.Append(f.m_mesh);
+        return MeshPlane(mesh, plane).Where(p => p.Count >= 2).Select(p => (Curve)new PolylineCurve(p)).ToArray();
+      }).ToList();
+      intersectionCurves = parts.SelectMany(c => c).ToArray();
+      if (parts.Count > 1 && intersectionCurves.All(c => c.IsClosed))
+        intersectionCurves = Curve.CreateBooleanUnion(intersectionCurves);
       return true;
     }
 

@@ -115,6 +115,7 @@ namespace Rhino.Geometry
         if (this is Mesh) return ObjectType.Mesh;
         if (this is Extrusion) return ObjectType.Extrusion;
         if (this is Surface) return ObjectType.Surface;
+        if (this is TextDot) return ObjectType.TextDot;
         return default(ObjectType);
       }
     }

@@ -1,0 +1,11 @@
+namespace EvroTra.Geometry.Pave
+{
+    /// <summary>
+    /// Distance of a new node to its nearest node.
+    /// </summary>
+    public class DistanceAnalisys
+    {
+        public int Node;
+        public double Distance;
+    }
+}

@@ -1,0 +1,8 @@
+namespace EvroTra.Geometry.Pave
+{
+    public enum ForceType
+    {
+        EndPoint,
+        Expanding
+    }
+}
