@@ -126,6 +126,8 @@ namespace EvroTra.Tests
             Assert.Equal(gems[2].GetPlane().Origin.X - gems[1].GetPlane().Origin.X, gems[1].GetPlane().Origin.X - gems[0].GetPlane().Origin.X, 3);
             Brep channel = (Brep)doc.Objects.Single(o => o.Id != rail.Id && !(o is GemObject)).Geometry;
             Assert.Equal(20, channel.GetBoundingBox(true).Diagonal.X, 3);
+            // the gems sit in the channel, on its open side, not under its floor
+            Assert.All(gems, g => Assert.True(channel.GetBoundingBox(true).Contains(g.GetPlane().Origin)));
         }
 
         [Fact]

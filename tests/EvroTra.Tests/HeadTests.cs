@@ -192,6 +192,8 @@ namespace EvroTra.Tests
             doc.Objects.Transform(circle.Id, Transform.Translation(0, 0, 4), true);
             shell = doc.Objects.OfType<ShellCurveObject>().Single();
             Assert.Equal(5.5, shell.Geometry.GetBoundingBox(true).Center.Z, 2);
+            doc.Objects.Transform(circle.Id, Transform.Translation(0, 0, 4), true);
+            Assert.Equal(9.5, doc.Objects.OfType<ShellCurveObject>().Single().Geometry.GetBoundingBox(true).Center.Z, 2);
         }
     }
 }

@@ -29,6 +29,26 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void GemsBetweenCurvesFillTheBandWithGems()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Line", "0,0,0", "20,0,0");
+            RhinoObject first = doc.Objects.Single();
+            TestHost.Run("_Line", "0,1,0", "20,1,0");
+            RhinoObject second = doc.Objects.Single(o => o.Id != first.Id);
+            TestHost.Run("GemsBetweenCurves", first.Id.ToString(), second.Id.ToString(), "0.1");
+
+            GemObject[] gems = doc.Objects.OfType<GemObject>().ToArray();
+            // each gem grows along the mid-line until it touches the first curve (within the 0.05 step), one after another
+            double[] xs = gems.Select(g => g.GetPlane().Origin.X).OrderBy(x => x).ToArray();
+            Assert.True(gems.Length > 10);
+            Assert.All(gems, g => Assert.InRange(g.GetX(), 0.85, 1.0));
+            Assert.All(gems, g => Assert.Equal(0.5, g.GetPlane().Origin.Y, 3));
+            Assert.True(xs.First() >= 0.4 && xs.Last() <= 19.6);
+            Assert.All(xs.Skip(1).Zip(xs, (b, a) => b - a), gap => Assert.True(gap > 0.9));
+        }
+
+        [Fact]
         public void RingWizardSweepsTheSelectedProfilesRoundTheFinger()
         {
             RhinoDoc doc = TestHost.NewDocument();
@@ -61,6 +81,71 @@ namespace EvroTra.Tests
             Assert.Equal(18, ring.RingByCurve.Parameters.Diameter);
             Assert.True(box.Diagonal.X > 18);
             Assert.Equal(18.0, ring.BrepGeometry.UserDictionary.GetDouble("Diameter"));
+        }
+
+        [Fact]
+        public void RingByObjectsFlowsTheObjectsRoundTheFinger()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Sphere", "0,0,0", "1");
+            RhinoObject sphere = doc.Objects.Single();
+            TestHost.Run("RingByObjects", sphere.Id.ToString(), "", "17", "0", "");
+
+            // the sphere's length is stretched round the whole finger circle
+            Brep flowed = (Brep)doc.Objects.Single(o => o.Id != sphere.Id).Geometry;
+            BoundingBox bb = flowed.GetBoundingBox(true);
+            Assert.InRange(bb.Diagonal.X, 17, 21);
+            Assert.InRange(bb.Diagonal.Z, 17, 21);
+        }
+
+        [Fact]
+        public void HollowRingOpensTheRingAlongItsRail()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            // a ring round the Y axis of section 8.5..10 by -2..2; its outer U-shaped surface and its inner face
+            var axis = new Line(0, -10, 0, 0, 10, 0);
+            var section = new Polyline(new[] { new Point3d(8.5, -2, 0), new Point3d(10, -2, 0), new Point3d(10, 2, 0), new Point3d(8.5, 2, 0), new Point3d(8.5, -2, 0) });
+            System.Guid ring = doc.Objects.AddBrep(Brep.CreateFromRevSurface(RevSurface.Create(new PolylineCurve(section), axis), true, true));
+            System.Guid rail = doc.Objects.AddCurve(new ArcCurve(new Circle(Plane.WorldZX, 9.25)));
+            System.Guid outer = doc.Objects.AddBrep(Brep.CreateFromRevSurface(RevSurface.Create(new PolylineCurve(section.GetRange(0, 4)), axis), false, false));
+            System.Guid inner = doc.Objects.AddBrep(Brep.CreateFromRevSurface(RevSurface.Create(new Line(8.5, -2, 0, 8.5, 2, 0), axis), false, false));
+            TestHost.Run("HollowRing", ring.ToString(), rail.ToString(), outer.ToString(), inner.ToString(), "0.5", "0.1", "0.9", "0.05");
+
+            Assert.Equal(Rhino.Commands.Result.Success, Rhino.Runtime.StandInHost.LastResult);
+            Assert.NotNull(doc.Objects.Find(ring));
+        }
+
+        [Fact]
+        public void RingProfileHandlesSetTheProportionsOfTheSavedProfile()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            doc.Views.ActiveView.ActiveViewport.ZoomBoundingBox(new BoundingBox(-2, -2, -1, 2, 2, 1));
+            // the width handle sits at half the 1 mm width; dragged to 1 the profile is 2 wide and 1 high
+            TestHost.Run("RingProfile", "\"Half Round\"",
+                Mouse("move", 0.5, 0, 0), Mouse("down", 0.5, 0, 0), Mouse("move", 1, 0, 0), Mouse("up", 1, 0, 0), "", "Wide");
+
+            EvroTra.Geometry.ProfileTemplateCurve saved = EvroTra.Kernel.LibraryProfiles.FindByName("Wide");
+            EvroTra.Kernel.LibraryProfiles.Remove("Wide");
+            Assert.Equal(new Vector3d(1, 0.5, 0), saved.Curve.GetBoundingBox(true).Diagonal);
+        }
+
+        [Fact]
+        public void SignetRingGoesInWithItsParameters()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Circle", "0,0,0", "5");
+            RhinoObject top = doc.Objects.Single();
+            TestHost.Run("_InterpCrv", "0,0,0", "2,5,0", "0,10,0", "");
+            RhinoObject side = doc.Objects.Single(o => o.Id != top.Id);
+            TestHost.Run("SignetRing", top.Id.ToString(), side.Id.ToString(), "18", "12", "10", "2");
+
+            SignetRingObject ring = doc.Objects.OfType<SignetRingObject>().Single();
+            BoundingBox box = ring.BrepGeometry.GetBoundingBox(true);
+            Assert.Equal(18, ring.Parameters.RingSizeDiameter);
+            // the top, a flat cap 2 above the finger, is the top shape scaled to 12 by 10
+            Assert.Equal(11, box.Max.Z, 3);
+            Assert.Equal(10, box.Diagonal.Y, 1);
+            Assert.True(ring.BrepGeometry.IsSolid);
         }
 
         [Fact]

@@ -100,17 +100,17 @@ namespace Rhino.DocObjects.Tables
     #endregion
 
     #region change
-    /// <summary>Raises RhinoDoc.ReplaceRhinoObject, then puts newObject in oldObject's place, with oldObject's id;
+    /// <summary>Gives newObject oldObject's id, raises RhinoDoc.ReplaceRhinoObject, then puts newObject in oldObject's place;
     /// oldObject gets OnDeleteFromDocument.</summary>
     bool ReplaceObject(RhinoObject oldObject, RhinoObject newObject)
     {
       if (!m_objects.Contains(oldObject) || newObject == null || newObject.Geometry == null || newObject.Document != null)
         return false;
+      newObject.Id = oldObject.Id;
       m_doc.RaiseReplaceRhinoObject(oldObject, newObject);
       int index = m_objects.IndexOf(oldObject);
       if (index < 0)
         return false;
-      newObject.Id = oldObject.Id;
       newObject.Document = m_doc;
       m_objects[index] = newObject;
       oldObject.Select(false);

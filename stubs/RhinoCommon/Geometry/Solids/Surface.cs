@@ -383,7 +383,8 @@ namespace Rhino.Geometry
     }
 
     /// <summary>Plain network: the curves are split into the family of the first curve (those that do not touch it)
-    /// and the rest; the larger family is lofted in order of distance from its first curve.</summary>
+    /// and the rest; a closed first curve alone in its family bounds the surface (see BoundedNetwork), otherwise the
+    /// larger family is lofted in order of distance from its first curve.</summary>
     public static NurbsSurface CreateNetworkSurface(IEnumerable<Curve> curves, int continuity, double edgeTolerance, double interiorTolerance, double angleTolerance, out int error)
     {
       error = 1;
@@ -404,6 +405,11 @@ namespace Rhino.Geometry
       var familyB = new List<Curve>();
       foreach (var c in list.Skip(1))
         (Touches(c) ? familyB : familyA).Add(c);
+      if (familyA.Count == 1 && first.IsClosed && familyB.Count >= 2)
+      {
+        error = 0;
+        return BoundedNetwork(first, familyB);
+      }
       var family = familyA.Count >= 2 ? familyA : familyB;
       if (family.Count < 2)
         return null;
@@ -412,6 +418,43 @@ namespace Rhino.Geometry
       var s = Brep.LoftRows(family, Point3d.Unset, Point3d.Unset, LoftType.Normal, false);
       if (s != null)
         error = 0;
+      return s;
+    }
+
+    /// <summary>u along the closed boundary, v along the cross curves (each turned to start on the boundary): a point of
+    /// the boundary goes to the far ends along the blend of the two cross curves either side of it.</summary>
+    static NurbsSurface BoundedNetwork(Curve boundary, List<Curve> cross)
+    {
+      const int n = 48;
+      var edge = SolidKit.SampleCurve(boundary, SolidKit.CurveSamples);
+      var dom = boundary.Domain;
+      var at = new List<(double t, Point3d[] pts)>();
+      foreach (var c in cross)
+      {
+        var pts = SolidKit.SampleCurve(c, n);
+        boundary.ClosestPoint(pts[0], out double t0);
+        boundary.ClosestPoint(pts[n], out double t1);
+        bool rev = boundary.PointAt(t1).DistanceTo(pts[n]) < boundary.PointAt(t0).DistanceTo(pts[0]);
+        at.Add(rev ? (t1, pts.Reverse().ToArray()) : (t0, pts));
+      }
+      at = at.OrderBy(a => a.t).ToList();
+      var g = new Point3d[edge.Length, n + 1];
+      for (int i = 0; i < edge.Length; i++)
+      {
+        double t = dom.T0 + dom.Length * i / (edge.Length - 1);
+        int k = at.FindLastIndex(a => a.t <= t);
+        var a0 = at[k < 0 ? at.Count - 1 : k];
+        var a1 = at[(k + 1) % at.Count];
+        double span = a1.t - a0.t, off = t - a0.t;
+        if (span <= 0) span += dom.Length;
+        if (off < 0) off += dom.Length;
+        double w = off / span;
+        var start = a0.pts[0] * (1 - w) + a1.pts[0] * w;
+        for (int j = 0; j <= n; j++)
+          g[i, j] = a0.pts[j] * (1 - w) + a1.pts[j] * w + (edge[i] - start) * (1 - (double)j / n);
+      }
+      var s = new NurbsSurface();
+      s.SetGrid(g, dom, new Interval(0, 1));
       return s;
     }
 

@@ -1,5 +1,5 @@
 // RhinoCommon stand-in: Rhino.Geometry.SweepOneRail and SweepTwoRail: the cross-sections are carried along the rails
-// (blended between neighbouring sections) into a grid surface.
+// (blended between neighbouring sections) into a grid surface (one rail: u along the rail, v along the sections).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -110,7 +110,7 @@ namespace Rhino.Geometry
       if (wrap)
         grid[m] = grid[0];
       var s = new NurbsSurface();
-      s.SetGrid(Surface.GridFromRows(grid), shapes[0].Domain, dom);
+      s.SetGrid(Surface.GridFromRows(Enumerable.Range(0, grid[0].Length).Select(j => grid.Select(r => r[j]).ToArray()).ToList()), dom, shapes[0].Domain);
       return Brep.CreateFromSurface(s);
     }
   }

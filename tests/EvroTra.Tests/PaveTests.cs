@@ -1,0 +1,32 @@
+using System.Globalization;
+using System.Linq;
+using Rhino;
+using Rhino.Geometry;
+using EvroTra.Objects;
+using Xunit;
+
+namespace EvroTra.Tests
+{
+    public class PaveTests
+    {
+        static string Mouse(string kind, double x, double y, double z)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "mouse {0} {1},{2},{3}", kind, x, y, z);
+        }
+
+        [Fact]
+        public void PaveLaysARowOfGemsAlongTheSurfaceAndItsHandleMovesIt()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            System.Guid surface = doc.Objects.AddBrep(Brep.CreateFromSurface(new PlaneSurface(Plane.WorldXY, new Interval(0, 10), new Interval(0, 4))));
+            // a row through 5,2 of gems 1 across; its handle drags it to 5,3
+            TestHost.Run("Pave", surface.ToString(), "1", "5,2,0", "",
+                Mouse("move", 5, 2, 0), Mouse("down", 5, 2, 0), Mouse("move", 5, 3, 0), Mouse("up", 5, 3, 0), "");
+
+            GemObject[] gems = doc.Objects.OfType<GemObject>().ToArray();
+            Assert.Equal(new[] { 0.0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, gems.Select(g => System.Math.Round(g.GetPlane().Origin.X, 3)).OrderBy(x => x).ToArray());
+            Assert.All(gems, g => Assert.Equal(3, g.GetPlane().Origin.Y, 3));
+            Assert.All(gems, g => Assert.Equal(1, g.GetX(), 3));
+        }
+    }
+}
