@@ -55,6 +55,10 @@ namespace UpdateServer
                 {
                     return;
                 }
+                catch (InvalidOperationException)
+                {
+                    return;
+                }
                 using (client)
                 using (NetworkStream stream = client.GetStream())
                 {
