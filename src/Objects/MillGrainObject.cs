@@ -255,11 +255,11 @@ namespace EvroTra.Objects
 				if (adjustCurve)
 				{
 					// Precision is curve length per unit of parameter. Example: length 20 on
-					// domain [0,10] gives precision 2; with radius 0.5 the distance is 1 and the
-					// curve is trimmed to [1,9].
+					// domain [0,10] gives precision 2; with radius 0.5 the distance is 0.25 and the
+					// curve is trimmed to [0.25,9.75].
 					double precision = curve.GetLength()/curve.Domain.Length;
 					// We want to shrink the curve at each side:
-					double distance = radius * precision;
+					double distance = radius / precision;
 					// On a decreasing domain the sign flips so the trim still moves inward from
 					// both ends.
 					if (workCurve.Domain.IsDecreasing)

@@ -133,19 +133,24 @@ namespace EvroTra.Tests
         public void MilgrainBeadsTheCurveAndFollowsIt()
         {
             RhinoDoc doc = TestHost.NewDocument();
-            TestHost.Run("_Line", "0,0,0", "10,0,0");
+            TestHost.Run("_Polyline", "0,0,0", "5,0,0", "10,0,0", "");
             RhinoObject line = doc.Objects.Single(o => o.ObjectType == ObjectType.Curve);
 
             TestHost.Run("Milgrain", line.Id.ToString(), "0.5", "0.1");
 
             MillGrainObject milgrain = doc.Objects.OfType<MillGrainObject>().Single();
             BoundingBox box = milgrain.Geometry.GetBoundingBox(true);
+            Assert.Equal(0, box.Min.X, 3);
             Assert.Equal(10, box.Diagonal.X, 1);
             Assert.Equal(1, box.Diagonal.Y, 1);
 
             doc.Objects.Transform(line.Id, Transform.Translation(0, 5, 0), true);
             milgrain = doc.Objects.OfType<MillGrainObject>().Single();
             Assert.Equal(5, milgrain.Geometry.GetBoundingBox(true).Center.Y, 3);
+
+            doc.Objects.Transform(line.Id, Transform.Scale(Point3d.Origin, 2), true);
+            milgrain = doc.Objects.OfType<MillGrainObject>().Single();
+            Assert.Equal(20, milgrain.Geometry.GetBoundingBox(true).Diagonal.X, 1);
         }
 
         [Fact]
