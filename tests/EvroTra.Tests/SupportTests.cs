@@ -28,6 +28,26 @@ namespace EvroTra.Tests
             Assert.InRange(box.Min.X, -3.1, -2);
         }
 
+        [Theory]
+        [InlineData(false, 5)]
+        [InlineData(true, 14)]
+        public void TreeTrunkStandsUnderTheTipsOrOnTheDraggedBase(bool pickBase, double trunkX)
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Box", "-10,-5,5", "10,5,5", "10");
+            RhinoObject model = doc.Objects.Single();
+            if (pickBase)
+                TestHost.Run("Supports", model.Id.ToString(), "Tree", "BasePoint", "12,0,0", "3,0,0", "7,0,0", "",
+                    "mouse move 12,0,0", "mouse move 12,0,0", "mouse down 12,0,0", "mouse move 14,0,0", "mouse up 14,0,0", "");
+            else
+                TestHost.Run("Supports", model.Id.ToString(), "Tree", "3,0,0", "7,0,0", "", "");
+
+            BoundingBox trunk = doc.Objects.Where(o => o.Id != model.Id).Select(o => o.Geometry.GetBoundingBox(true))
+                .Single(b => b.Min.Z < 0.01);
+            Assert.Equal(trunkX, trunk.Center.X, 3);
+            Assert.Equal(0, trunk.Center.Y, 3);
+        }
+
         [Fact]
         public void BridgeStandsOnTheModelBelowThePick()
         {

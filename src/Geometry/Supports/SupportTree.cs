@@ -18,7 +18,7 @@ namespace EvroTra.Geometry.Supports
         private double m_h2;
         private double m_d1;
 
-        private Point3d m_pointBase;
+        private Point3d m_pointBase = Point3d.Unset;
 
         private List<Point3d> m_tips = new List<Point3d>();
 
@@ -160,7 +160,7 @@ namespace EvroTra.Geometry.Supports
             m_gumbleD1.OnDragging += new EventHandler(gb1_OnDragging);
             m_gumbleD2 = new Gumball1D(PointBase, m_pointDir);
             m_gumbleD2.OnDragging += new EventHandler(m_gumbleD2_OnDragging);
-            m_GumbleMove = new GumballOnPlane(Plane.WorldXY);
+            m_GumbleMove = new GumballOnPlane(new Plane(PointBase, Vector3d.ZAxis));
             m_GumbleMove.OnDragging += new EventHandler(m_GumbleBase_OnDragging);
 
             m_GumbleMove.OnChange += new EventHandler(m_GumbleBase_OnChange1);
