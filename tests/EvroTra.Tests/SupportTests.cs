@@ -80,21 +80,27 @@ namespace EvroTra.Tests
             Assert.True(((Brep)plate.Geometry).IsSolid);
         }
 
-        [Fact]
-        public void PrepareSupportsLiftsColoursAndSupportsTheModel()
+        [Theory]
+        [InlineData("Lineal")]
+        [InlineData("Vector")]
+        public void PrepareSupportsLiftsColoursAndSupportsTheModel(string kind)
         {
             RhinoDoc doc = TestHost.NewDocument();
             doc.Objects.AddMesh(Mesh.CreateFromBox(new Box(new BoundingBox(new Point3d(-5, -5, 0), new Point3d(5, 5, 4))), 2, 2, 2));
             RhinoObject model = doc.Objects.Single();
-            TestHost.Run("PrepareSupports", model.Id.ToString(), "6", "0.5", "2,0,6", "-2,0,6", "", "Lineal");
+            TestHost.Run("PrepareSupports", model.Id.ToString(), "6", "1", "2,0,6", "-2,0,6", "", kind);
 
             Mesh lifted = (Mesh)doc.Objects.Find(model.Id).Geometry;
             Assert.Equal(6, lifted.GetBoundingBox(true).Min.Z, 6);
             Assert.Equal(lifted.Vertices.Count, lifted.VertexColors.Count);
             Assert.Contains(System.Drawing.Color.Red.ToArgb(), lifted.VertexColors.Select(c => c.ToArgb()));
             Brep[] added = doc.Objects.Where(o => o.Id != model.Id).Select(o => (Brep)o.Geometry).ToArray();
-            Assert.Contains(added, b => b.GetBoundingBox(true).Max.Z < 1 && b.GetBoundingBox(true).Diagonal.X > 9.9);
+            Brep slab = added.Single(b => b.GetBoundingBox(true).Diagonal.X > 9.9);
+            Assert.Equal(1, slab.GetBoundingBox(true).Max.Z, 6);
+            Assert.Equal(100, slab.GetVolume(), 1);
             Assert.Contains(added, b => b.GetBoundingBox(true).Min.Z < 0.01 && b.GetBoundingBox(true).Max.Z > 5.9);
+            // no support rises more than its widest radius (1) above the contacts at z 6
+            Assert.All(added, b => Assert.InRange(b.GetBoundingBox(true).Max.Z, 0, 7.01));
         }
 
         [Fact]

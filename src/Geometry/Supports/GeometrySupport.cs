@@ -244,9 +244,9 @@ namespace EvroTra.Geometry.Supports
                     pbelow.Z = p.Z-2;
                 }
 
-                while (p.Z > pbelow.Z)
+                if (p.Z > pbelow.Z)
                 {
-                    pbelow.Z = p.Z +2;
+                    pbelow.Z = p.Z - 2;
                 }
 
                 
@@ -451,7 +451,7 @@ namespace EvroTra.Geometry.Supports
                 
 
             //mover curvas , creat brep y caparlo
-            double height = 0.5;
+            double height = thickness;
             Vector3d vector = new Vector3d(Plane.WorldXY.ZAxis);
             vector = vector * height;
             List<Rhino.Geometry.Brep> bb = new List<Rhino.Geometry.Brep>();
