@@ -108,8 +108,8 @@ namespace EvroTra.Geometry
                 Point3dList stlp = new Point3dList(tlp);
                 stlp.Transform(tScale);
                 //Make the curves
-                curve1 = Curve.CreateControlPointCurve(stlp); //scaled by main factor
-                curve2 = Curve.CreateControlPointCurve(dtlp); //scaled by half the main factor 
+                curve1 = Curve.CreateControlPointCurve(dtlp); //scaled by half the main factor 
+                curve2 = Curve.CreateControlPointCurve(stlp); //scaled by main factor
                 curve3 = Curve.CreateControlPointCurve(tlp); // transformed only. 
                 curve4 = Curve.CreateControlPointCurve(cpPoints); // The original curve
             }
@@ -183,8 +183,8 @@ namespace EvroTra.Geometry
                 Point3dList stlp = new Point3dList(tlp);
                 stlp.Transform(tScale);
                 //Make the curves
-                curve1 = Curve.CreateControlPointCurve(stlp); //scaled by main factor
-                curve2 = Curve.CreateControlPointCurve(dtlp); //scaled by half the main factor 
+                curve1 = Curve.CreateControlPointCurve(dtlp); //scaled by half the main factor 
+                curve2 = Curve.CreateControlPointCurve(stlp); //scaled by main factor
                 curve3 = Curve.CreateControlPointCurve(tlp); // transformed only. 
                 curve4 = Curve.CreateControlPointCurve(cpPoints); // The filleted curve
             }

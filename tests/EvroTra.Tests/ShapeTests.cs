@@ -102,6 +102,11 @@ namespace EvroTra.Tests
             Assert.Equal(0, box.Min.Z, 3);
             Assert.InRange(box.Max.Z, 3, 3.5);
             Assert.InRange(box.Diagonal.X, 9.5, 11);
+            // the dome's sections shrink towards its top: no face of it is folded back against the others
+            Mesh mesh = Mesh.CreateFromBrep(cap)[0];
+            mesh.FaceNormals.ComputeFaceNormals();
+            int up = mesh.FaceNormals.Count(n => n.Z > 0.5), down = mesh.FaceNormals.Count(n => n.Z < -0.5);
+            Assert.True(up == 0 || down == 0, string.Format("{0} faces up, {1} down", up, down));
         }
 
         [Fact]
