@@ -103,18 +103,21 @@ namespace EvroTra.Tests
         {
             RhinoDoc doc = TestHost.NewDocument();
             Mesh hill = Mesh.CreateFromPlane(Plane.WorldXY, new Interval(0, 10), new Interval(0, 10), 2, 2);
-            hill.Vertices[4] = new Point3f(5, 5, 3);
+            hill.Vertices[4] = new Point3f(3, 7, 3);
             Guid meshId = doc.Objects.AddMesh(hill);
             string file = Path.Combine(Path.GetTempPath(), "evrotra-heightmap-" + Guid.NewGuid().ToString("N") + ".png");
             try
             {
-                TestHost.Run("HeightMap", meshId.ToString(), "11", "11", file);
+                // 2 pixels a unit across, 1 a unit down, +Y up: the peak at 3,7 is pixel 6,3
+                TestHost.Run("HeightMap", meshId.ToString(), "21", "11", file);
                 using (var map = new Bitmap(file))
                 {
-                    Assert.Equal(11, map.Width);
-                    Assert.Equal(255, map.GetPixel(5, 5).R);
+                    Assert.Equal(21, map.Width);
+                    Assert.Equal(11, map.Height);
+                    Assert.Equal(255, map.GetPixel(6, 3).R);
                     Assert.Equal(0, map.GetPixel(0, 0).R);
-                    Assert.InRange(map.GetPixel(3, 5).R, 80, 180);
+                    Assert.Equal(0, map.GetPixel(20, 10).R);
+                    Assert.InRange(map.GetPixel(6, 5).R, 80, 220);
                 }
             }
             finally

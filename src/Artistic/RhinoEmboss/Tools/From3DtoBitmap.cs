@@ -90,7 +90,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
 
         void UpdateBitmap()
         {
-            Bitmap MyBitmap = new System.Drawing.Bitmap(M_Size.Width, M_Size.Height);
+            Bitmap MyBitmap = new System.Drawing.Bitmap(M_Size.Height, M_Size.Width);
             Rhino.Geometry.Interval zinterval = FindZInterval(M_OutputMesh);
 
             int RunningCount = 0;
@@ -102,9 +102,9 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
             {
                 int x = 0;
                 int y = RunningCount;
-                while (y >= M_Size.Height)
+                while (y >= M_Size.Width)
                 {
-                    y -= M_Size.Height;
+                    y -= M_Size.Width;
                     x++;
                 }
 
