@@ -68,6 +68,34 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void EmbossHeightFieldRaisesTheWholeBoxUpToItsEdges()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            Guid meshId = doc.Objects.AddMesh(Mesh.CreateFromPlane(Plane.WorldXY, new Interval(0, 20), new Interval(0, 20), 10, 10));
+            TestHost.Run("_Polyline", "5,5,0", "15,5,0", "15,15,0", "5,15,0", "5,5,0", "");
+            RhinoObject square = Last(doc);
+            string file = Path.Combine(Path.GetTempPath(), "evrotra-field-" + Guid.NewGuid().ToString("N") + ".png");
+            using (var bitmap = new Bitmap(10, 10))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.Clear(Color.White);
+                bitmap.Save(file, ImageFormat.Png);
+            }
+            try
+            {
+                string log = TestHost.Run("Emboss", meshId.ToString(), square.Id.ToString(), "", "HeightField", file, "2");
+                Mesh embossed = (Mesh)doc.Objects.Find(meshId).Geometry;
+                var onBox = embossed.Vertices.Where(v => v.X > 4.9 && v.X < 15.1 && v.Y > 4.9 && v.Y < 15.1).ToList();
+                Assert.True(onBox.Count > 0, log);
+                Assert.All(onBox, v => Assert.Equal(2, v.Z, 3));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ReliefFromImageStepsEachColourToItsOwnHeight()
         {
             RhinoDoc doc = TestHost.NewDocument();

@@ -190,9 +190,9 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       Vector3d vector3d2 = high3 - high4;
       double x3 = vector3d1.Length / this._distanceBboxX;
       double y3 = vector3d2.Length / this._distanceBboxY;
-      double x4 = (double) this._bitmapToWork.Width * x3;
-      double y4 = (double) this._bitmapToWork.Height * y3;
-      double y5 = (double) this._bitmapToWork.Height - y4;
+      double x4 = (double) (this._bitmapToWork.Width - 1) * x3;
+      double y4 = (double) (this._bitmapToWork.Height - 1) * y3;
+      double y5 = (double) (this._bitmapToWork.Height - 1) - y4;
       return this.GetPositionFromXY(Convert.ToInt32(x4), Convert.ToInt32(y5));
     }
 
