@@ -46,6 +46,10 @@ namespace EvroTra.Tests
             Assert.All(gems, g => Assert.Equal(0.5, g.GetPlane().Origin.Y, 3));
             Assert.True(xs.First() >= 0.4 && xs.Last() <= 19.6);
             Assert.All(xs.Skip(1).Zip(xs, (b, a) => b - a), gap => Assert.True(gap > 0.9));
+            // neighbours stand the typed 0.1 apart, edge to edge (within the 0.05 step)
+            double[] sizes = gems.OrderBy(g => g.GetPlane().Origin.X).Select(g => g.GetX()).ToArray();
+            for (int k = 1; k < xs.Length; k++)
+                Assert.InRange(xs[k] - xs[k - 1] - (sizes[k] + sizes[k - 1]) / 2, 0.05, 0.15);
         }
 
         [Fact]
