@@ -1,8 +1,6 @@
 namespace EvroTra.Commands
 {
-    using System;
     using EvroTra.Licensing;
-    using EvroTra.UI.CrashReport;
     using Rhino;
     using Rhino.Commands;
 
@@ -18,20 +16,12 @@ namespace EvroTra.Commands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            try
-            {
-                // The first read creates the licence the wizard fills.
-                bool valid = LicenseState.IsValid;
-                LicenseState.MyLicense.ShowActivationDialog();
-                valid = LicenseState.IsValid;
-                RhinoApp.WriteLine("License valid: {0}", valid);
-                return valid ? Result.Success : Result.Failure;
-            }
-            catch (Exception ex)
-            {
-                Crashes.SendCrashInfo(ex.ToString());
-                return Result.Failure;
-            }
+            // The first read creates the licence the wizard fills.
+            bool valid = LicenseState.IsValid;
+            LicenseState.MyLicense.ShowActivationDialog();
+            valid = LicenseState.IsValid;
+            RhinoApp.WriteLine("License valid: {0}", valid);
+            return valid ? Result.Success : Result.Failure;
         }
     }
 }

@@ -1,9 +1,6 @@
 namespace EvroTra.Commands
 {
-    using System;
     using System.Drawing;
-    using EvroTra.Licensing;
-    using EvroTra.UI.CrashReport;
     using Rhino;
     using Rhino.Commands;
     using Rhino.DocObjects;
@@ -21,31 +18,22 @@ namespace EvroTra.Commands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            try
-            {
-                ObjRef[] refs;
-                Result rc = RhinoGet.GetMultipleObjects("Select objects for the preview", false, ObjectType.AnyObject, out refs);
-                if (rc != Result.Success)
-                    return rc;
+            ObjRef[] refs;
+            Result rc = RhinoGet.GetMultipleObjects("Select objects for the preview", false, ObjectType.AnyObject, out refs);
+            if (rc != Result.Success)
+                return rc;
 
-                string fileName = string.Empty;
-                rc = RhinoGet.GetString("File name of the preview", false, ref fileName);
-                if (rc != Result.Success)
-                    return rc;
+            string fileName = string.Empty;
+            rc = RhinoGet.GetString("File name of the preview", false, ref fileName);
+            if (rc != Result.Success)
+                return rc;
 
-                Bitmap preview = null;
-                if (!Controls.GetPreview(doc, 400, 300, ref preview))
-                    return Result.Failure;
-                preview.Save(fileName);
-                RhinoApp.WriteLine("Preview written to {0}", fileName);
-                return Result.Success;
-            }
-            catch (Exception ex)
-            {
-                bool valid = LicenseState.IsValid;
-                Crashes.SendCrashInfo(ex.ToString());
+            Bitmap preview = null;
+            if (!Controls.GetPreview(doc, 400, 300, ref preview))
                 return Result.Failure;
-            }
+            preview.Save(fileName);
+            RhinoApp.WriteLine("Preview written to {0}", fileName);
+            return Result.Success;
         }
     }
 }

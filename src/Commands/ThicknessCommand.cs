@@ -1,9 +1,6 @@
 namespace EvroTra.Commands
 {
-    using System;
     using EvroTra.Analyze;
-    using EvroTra.Licensing;
-    using EvroTra.UI.CrashReport;
     using Rhino;
     using Rhino.Commands;
     using Rhino.DocObjects;
@@ -21,31 +18,22 @@ namespace EvroTra.Commands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            try
-            {
-                ObjRef objRef;
-                Result rc = RhinoGet.GetOneObject("Select a mesh", false, ObjectType.Mesh, out objRef);
-                if (rc != Result.Success)
-                    return rc;
+            ObjRef objRef;
+            Result rc = RhinoGet.GetOneObject("Select a mesh", false, ObjectType.Mesh, out objRef);
+            if (rc != Result.Success)
+                return rc;
 
-                var thickness = new DynamicThickness(objRef.Mesh());
-                thickness.Enabled = true;
-                doc.Views.Redraw();
-                string done = string.Empty;
-                RhinoGet.GetString("Click on the mesh to keep a measure, Enter when done", true, ref done);
-                thickness.Enabled = false;
-                doc.Views.Redraw();
+            var thickness = new DynamicThickness(objRef.Mesh());
+            thickness.Enabled = true;
+            doc.Views.Redraw();
+            string done = string.Empty;
+            RhinoGet.GetString("Click on the mesh to keep a measure, Enter when done", true, ref done);
+            thickness.Enabled = false;
+            doc.Views.Redraw();
 
-                foreach (var line in thickness.Lines)
-                    RhinoApp.WriteLine("Thickness: {0:0.00} mm", line.Length);
-                return Result.Success;
-            }
-            catch (Exception ex)
-            {
-                bool valid = LicenseState.IsValid;
-                Crashes.SendCrashInfo(ex.ToString());
-                return Result.Failure;
-            }
+            foreach (var line in thickness.Lines)
+                RhinoApp.WriteLine("Thickness: {0:0.00} mm", line.Length);
+            return Result.Success;
         }
     }
 }

@@ -46,16 +46,22 @@ namespace EvroTra.Tests
         {
             RhinoDoc doc = TestHost.NewDocument();
             Guid box = AddBox(doc, 0, 0, 0);
-            string file = Path.Combine(Path.GetTempPath(), "no-such-folder-" + Guid.NewGuid(), "preview.png");
+            Guid line = doc.Objects.AddCurve(new LineCurve(new Point3d(0, 0, 0), new Point3d(10, 0, 0)));
+            string folder = Path.Combine(Path.GetTempPath(), "no-such-folder-" + Guid.NewGuid());
 
-            TestHost.Run("Preview", box.ToString(), "", file);
+            // every command's exception reaches the report, not only that of a command that catches it itself
+            foreach (var command in new[] { new[] { "Preview", box.ToString(), "", Path.Combine(folder, "preview.png") },
+                new[] { "ExportHpgl", line.ToString(), "", Path.Combine(folder, "plot.plt") } })
+            {
+                TestHost.Run(command);
 
-            Form crash = Application.OpenForms.OfType<CrashDlg>().Single();
-            string report = crash.Controls.Find("txtReport", true)[0].Text;
-            crash.Close();
-            Assert.Contains("Version: " + typeof(EvroTraPlugIn).Assembly.GetName().Version, report);
-            Assert.Contains("Preview", report);
-            Assert.Contains("Exception", report);
+                Form crash = Application.OpenForms.OfType<CrashDlg>().Single();
+                string report = crash.Controls.Find("txtReport", true)[0].Text;
+                crash.Close();
+                Assert.Contains("Version: " + typeof(EvroTraPlugIn).Assembly.GetName().Version, report);
+                Assert.Contains(command[0], report);
+                Assert.Contains("Exception", report);
+            }
         }
 
         [Fact]
