@@ -780,6 +780,7 @@ namespace EvroTra
             string _TransparencyConst = "_Transparency";
             string _TripodNameConst = "_TripodName";
             string _FolderUserFolderConst = "_FolderUserFolder";
+            string _UpdateServerAddressConst = "_UpdateServerAddress";
 
             string skinScheme = Register.LoadOnCU(_SkinSchemeConst);
             string textOnIcons = Register.LoadOnCU(_showTextOnIconsConst);
@@ -802,6 +803,7 @@ namespace EvroTra
             string transparency = Register.LoadOnCU(_TransparencyConst);
             string tripodName = Register.LoadOnCU(_TripodNameConst);
             string folderUserFolder =Register.LoadOnCU(_FolderUserFolderConst);
+            string updateServerAddress = Register.LoadOnCU(_UpdateServerAddressConst);
 
             SkinSchemes scheme;
             SkinScheme = Enum.TryParse(skinScheme, out scheme) ? scheme : SkinSchemes.Silver;
@@ -907,6 +909,9 @@ namespace EvroTra
             if (!string.IsNullOrEmpty(folderUserFolder))
                 FolderUserFolder = folderUserFolder;
 
+            if (!string.IsNullOrEmpty(updateServerAddress))
+                UpdateServerAddress = updateServerAddress;
+
             GetMeshingParametersFromRegistry();
         }
 
@@ -935,6 +940,7 @@ namespace EvroTra
             string _ShowUpdatesConst = "_ShowUpdates";
             string _TransparencyConst = "_Transparency";
             string _TripodNameConst = "_TripodName";
+            string _UpdateServerAddressConst = "_UpdateServerAddress";
 
             //Saving Registry data
             bool sss = Register.SaveOnCU(_SkinSchemeConst, SkinScheme.ToString());
@@ -954,6 +960,7 @@ namespace EvroTra
             bool sds = Register.SaveOnCU(_ShowUpdatesConst, ShowUpdates == true ? "Yes" : "No");
             bool strp = Register.SaveOnCU(_TransparencyConst, Transparency.ToString(CultureInfo.InvariantCulture));
             bool ssTripodName = Register.SaveOnCU(_TripodNameConst, TripodName);
+            bool ssUpdateServerAddress = Register.SaveOnCU(_UpdateServerAddressConst, UpdateServerAddress);
 
             bool stdc = Register.SaveOnCU(_DefaultTranslationDistanceConst, DefaultTranslationDistance.ToString(CultureInfo.InvariantCulture));
             bool sstdr = Register.SaveOnCU(_DefaultRotationAngleConst, DefaultRotationAngle.ToString(CultureInfo.InvariantCulture));

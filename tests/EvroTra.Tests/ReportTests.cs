@@ -61,11 +61,16 @@ namespace EvroTra.Tests
             string versionFile = Path.GetTempFileName();
             string release = Guid.NewGuid().ToString();
             File.WriteAllText(versionFile, release + ";New bezels");
-            string address = Kernel.Settings.UpdateServerAddress;
-            bool showUpdates = Kernel.Settings.ShowUpdates;
+            EvsaVanSettings settings = Kernel.Settings;
+            string address = settings.UpdateServerAddress;
+            bool showUpdates = settings.ShowUpdates;
             using (var server = new UpdateServer.UpdateServer(versionFile))
             {
-                Kernel.Settings.UpdateServerAddress = server.Address;
+                // the address is saved with the settings and read back when they are loaded again
+                settings.UpdateServerAddress = server.Address;
+                settings.SaveSettingToRegistry();
+                settings.UpdateServerAddress = address;
+                Kernel.Settings = new EvsaVanSettings();
                 try
                 {
                     Assert.Contains("An update is available: " + release + " New bezels", TestHost.Run("CheckUpdates"));
@@ -76,8 +81,9 @@ namespace EvroTra.Tests
                 }
                 finally
                 {
-                    Kernel.Settings.UpdateServerAddress = address;
-                    Kernel.Settings.ShowUpdates = showUpdates;
+                    Kernel.Settings = settings;
+                    settings.ShowUpdates = showUpdates;
+                    settings.SaveSettingToRegistry();
                 }
             }
         }
