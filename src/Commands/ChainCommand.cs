@@ -23,6 +23,7 @@ namespace EvroTra.Commands
             Result rc = RhinoGet.GetOneObject("Select the link", false, ObjectType.AnyObject, out link);
             if (rc != Result.Success)
                 return rc;
+            doc.Objects.UnselectAll();
             rc = RhinoGet.GetOneObject("Select the rail curve", false, ObjectType.Curve, out rail);
             if (rc != Result.Success)
                 return rc;

@@ -27,6 +27,7 @@ namespace EvroTra.Commands
 			Result rc = RhinoGet.GetOneObject("Object to copy", false, ObjectType.AnyObject, out objectRef);
 			if (rc != Result.Success)
 				return rc;
+			doc.Objects.UnselectAll();
 			rc = RhinoGet.GetOneObject("Gem of the object", false, ObjectType.Mesh, out originRef);
 			if (rc != Result.Success)
 				return rc;

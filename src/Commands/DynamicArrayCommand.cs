@@ -29,10 +29,12 @@ namespace EvroTra.Commands
             if (rc != Result.Success)
                 return rc;
             ObjRef pathRef;
+            doc.Objects.UnselectAll();
             rc = RhinoGet.GetOneObject("Curve to array along", false, ObjectType.Curve, out pathRef);
             if (rc != Result.Success)
                 return rc;
             ObjRef meshRef;
+            doc.Objects.UnselectAll();
             rc = RhinoGet.GetOneObject("Mesh to orient to (Enter: none)", true, ObjectType.Mesh, out meshRef);
             if (rc != Result.Success && rc != Result.Nothing)
                 return rc;

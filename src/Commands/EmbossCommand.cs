@@ -56,6 +56,7 @@ namespace EvroTra.Commands
             else if (kind == geometry)
             {
                 ObjRef[] refs;
+                doc.Objects.UnselectAll();
                 rc = RhinoGet.GetMultipleObjects("Select the geometry to emboss onto", false, ObjectType.Brep | ObjectType.Surface | ObjectType.Mesh, out refs);
                 if (rc != Result.Success)
                     return rc;

@@ -24,9 +24,11 @@ namespace EvroTra.Commands
             Result rc = RhinoGet.GetOneObject("Select first rail", false, ObjectType.Curve, out rail1);
             if (rc != Result.Success)
                 return rc;
+            doc.Objects.UnselectAll();
             rc = RhinoGet.GetOneObject("Select second rail", false, ObjectType.Curve, out rail2);
             if (rc != Result.Success)
                 return rc;
+            doc.Objects.UnselectAll();
             rc = RhinoGet.GetMultipleObjects("Select profiles", false, ObjectType.Curve, out profiles);
             if (rc != Result.Success)
                 return rc;

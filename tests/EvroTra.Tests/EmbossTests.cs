@@ -68,6 +68,31 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void EmbossOntoGeometryTakesTheGeometryPickedAtItsPrompt()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            Guid meshId = doc.Objects.AddMesh(Mesh.CreateFromPlane(Plane.WorldXY, new Interval(0, 20), new Interval(0, 20), 10, 10));
+            TestHost.Run("_Polyline", "5,5,0", "15,5,0", "15,15,0", "5,15,0", "5,5,0", "");
+            RhinoObject square = Last(doc);
+            TestHost.Run("_Box", "0,0,-1", "20,20,-1", "4");
+            RhinoObject box = Last(doc);
+            TestHost.Run("_Polyline", "0,0,0", "1,1.5,0", "3,2,0", "");
+            RhinoObject profile = Last(doc);
+
+            TestHost.Run("Emboss", meshId.ToString(), square.Id.ToString(), "", "Geometry", box.Id.ToString(), "", profile.Id.ToString(),
+                Mouse("move", 5, 10.4, 1), Mouse("down", 5, 10.4, 1), Mouse("up", 5, 10.4, 2.5), "");
+
+            // the Geometry prompt takes the box, not the mesh picked first: inside the square the mesh rises to its top
+            Mesh embossed = (Mesh)doc.Objects.Find(meshId).Geometry;
+            Assert.Equal(3, embossed.GetBoundingBox(true).Max.Z, 3);
+            foreach (Point3f v in embossed.Vertices)
+            {
+                if (v.X < 4.9 || v.X > 15.1 || v.Y < 4.9 || v.Y > 15.1)
+                    Assert.Equal(0, v.Z, 6);
+            }
+        }
+
+        [Fact]
         public void ReliefFromImageStepsEachColourToItsOwnHeight()
         {
             RhinoDoc doc = TestHost.NewDocument();

@@ -127,9 +127,11 @@ namespace EvroTra.Tests
             RhinoObject profile = Line(doc, "10,0,0", "14,0,0");
             TestHost.Run("Sweep2Rails", rails[0].Id.ToString(), rails[1].Id.ToString(), profile.Id.ToString(), "");
 
+            // each prompt takes its own pick: the ring between the two circles
             Brep sweep = (Brep)doc.Objects.OfType<BrepObject>().Single().Geometry;
             BoundingBox box = sweep.GetBoundingBox(true);
-            Assert.InRange(box.Diagonal.X, 28, 40.01);
+            Assert.Equal(28, box.Diagonal.X, 1);
+            Assert.InRange(AreaMassProperties.Compute(sweep).Area, 295, 305);
             Assert.Equal(0, box.Diagonal.Z, 3);
         }
     }
