@@ -71,25 +71,45 @@ namespace EvroTra.Tests
         public void EmbossOntoGeometryTakesTheGeometryPickedAtItsPrompt()
         {
             RhinoDoc doc = TestHost.NewDocument();
-            Guid meshId = doc.Objects.AddMesh(Mesh.CreateFromPlane(Plane.WorldXY, new Interval(0, 20), new Interval(0, 20), 10, 10));
-            TestHost.Run("_Polyline", "5,5,0", "15,5,0", "15,15,0", "5,15,0", "5,5,0", "");
-            RhinoObject square = Last(doc);
+            Guid meshId = doc.Objects.AddMesh(Mesh.CreateFromPlane(Plane.WorldXY, new Interval(0, 16), new Interval(0, 16), 8, 8));
+            TestHost.Run("_Polyline", "5,5,0", "17,5,0", "17,17,0", "15,17,0", "5,5,0", "");
+            RhinoObject outline = Last(doc);
             TestHost.Run("_Box", "0,0,-1", "20,20,-1", "4");
             RhinoObject box = Last(doc);
             TestHost.Run("_Polyline", "0,0,0", "1,1.5,0", "3,2,0", "");
             RhinoObject profile = Last(doc);
 
-            TestHost.Run("Emboss", meshId.ToString(), square.Id.ToString(), "", "Geometry", box.Id.ToString(), "", profile.Id.ToString(),
-                Mouse("move", 5, 10.4, 1), Mouse("down", 5, 10.4, 1), Mouse("up", 5, 10.4, 2.5), "");
+            TestHost.Run("Emboss", meshId.ToString(), outline.Id.ToString(), "", "Geometry", box.Id.ToString(), "", profile.Id.ToString(), "");
 
-            // the Geometry prompt takes the box, not the mesh picked first: inside the square the mesh rises to its top
+            // the Geometry prompt takes the box, not the mesh picked first: inside the outline the mesh rises to its top
             Mesh embossed = (Mesh)doc.Objects.Find(meshId).Geometry;
             Assert.Equal(3, embossed.GetBoundingBox(true).Max.Z, 3);
             foreach (Point3f v in embossed.Vertices)
             {
-                if (v.X < 4.9 || v.X > 15.1 || v.Y < 4.9 || v.Y > 15.1)
+                if (v.X < 4.9 || v.Y < 4.9)
                     Assert.Equal(0, v.Z, 6);
             }
+            // the last face, which the outline crosses, is split where the outline leaves the mesh at y 16
+            Assert.Contains(embossed.Vertices, v => Math.Abs(v.Y - 16) < 1e-6 && Math.Abs(v.X - (5 + 10 * 11.0 / 12)) < 1e-3);
+        }
+
+        [Fact]
+        public void EmbossAlongAnOpenCurveRaisesEveryVertexOnIt()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            Guid meshId = doc.Objects.AddMesh(Mesh.CreateFromPlane(Plane.WorldXY, new Interval(0, 16), new Interval(0, 16), 8, 8));
+            TestHost.Run("_Line", "10,16,0", "20,16,0");
+            RhinoObject line = Last(doc);
+            TestHost.Run("_Polyline", "0,0,0", "1,1.5,0", "3,2,0", "");
+            RhinoObject profile = Last(doc);
+
+            TestHost.Run("Emboss", meshId.ToString(), line.Id.ToString(), "", "", profile.Id.ToString(), "");
+
+            // the vertices on the line, the mesh's last one (16,16) among them, take the profile's full height
+            Mesh embossed = (Mesh)doc.Objects.Find(meshId).Geometry;
+            var onLine = embossed.Vertices.Where(v => v.Y > 15.9 && v.X > 9.9).Select(v => Math.Round(v.Z, 6)).ToList();
+            Assert.Equal(new[] { 1.0, 1.0, 1.0, 1.0 }, onLine);
+            Assert.Equal(1, embossed.Vertices[embossed.Vertices.Count - 1].Z, 6);
         }
 
         [Fact]

@@ -5,7 +5,7 @@ using Rhino.Geometry;
 namespace EvroTra.Artistic.RhinoEmboss
 {
     /// <summary>
-    /// Splits the triangles start..end (exclusive) of a mesh that a closed curve crosses: the corner alone on its side
+    /// Splits the triangles start..end (inclusive; a face that two workers share is split once) of a mesh that a closed curve crosses: the corner alone on its side
     /// of the curve keeps a triangle (doneTriangles, by face index), the other two a quad (newMeshTriangles).
     /// </summary>
     public class V3_2
@@ -19,7 +19,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
         public void V3_2_()
         {
-            for (int i = start; i < end; i++)
+            for (int i = start; i <= end; i++)
             {
                 MeshFace face = meshInverted.Faces[i];
                 var points = new Point3d[]
@@ -50,8 +50,8 @@ namespace EvroTra.Artistic.RhinoEmboss
                 Point3d x = Crossing(pL, pP);
                 Point3d y = Crossing(pL, pQ);
 
-                doneTriangles.TryAdd(i, new List<Point3d> { pL, x, y });
-                newMeshTriangles.Add(new List<Point3d> { x, pP, pQ, y });
+                if (doneTriangles.TryAdd(i, new List<Point3d> { pL, x, y }))
+                    newMeshTriangles.Add(new List<Point3d> { x, pP, pQ, y });
             }
         }
 

@@ -5,7 +5,7 @@ using EvroTra.Artistic.RhinoEmboss.Operations;
 namespace EvroTra.Artistic.RhinoEmboss
 {
     /// <summary>
-    /// Computes, for the vertices from..to (exclusive) of a mesh, the heights that the brush of an operation gives them.
+    /// Computes, for the vertices from..to (inclusive; a vertex that two workers share gets the same height from both) of a mesh, the heights that the brush of an operation gives them.
     /// </summary>
     public class threadJob
     {
@@ -57,7 +57,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                 return;
 
             var relief = new BrushTransformerRelief(curves[0].IsClosed, brush, offset, embossOperation.Height);
-            for (int i = from; i < to; i++)
+            for (int i = from; i <= to; i++)
             {
                 Point3d vertex = inputExternalMesh.Vertices[i];
                 double distance = double.MaxValue;
