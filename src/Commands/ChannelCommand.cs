@@ -9,7 +9,7 @@ using EvroTra.Objects;
 namespace EvroTra.Commands
 {
 	/// <summary>
-	/// Lays a channel of the default wall profile along a picked rail, with its gems spaced along it and end caps.
+	/// Lays a channel of a wall profile of the library (Default by Enter) along a picked rail, with its gems spaced along it and end caps.
 	/// </summary>
 	public class ChannelCommand : Command
 	{
@@ -29,6 +29,16 @@ namespace EvroTra.Commands
 				return Result.Failure;
 
 			Channel.ChannelParameters parameters = channel.Parameters.Duplicate();
+			string profileName = Strings.Default;
+			rc = RhinoGet.GetString("Channel profile of the library (Enter for Default)", true, ref profileName);
+			if (rc != Result.Success && rc != Result.Nothing)
+				return rc;
+			ChannelProfile profile = Kernel.LibraryChannelProfiles.GetProfile(profileName);
+			if (profile == null)
+			{
+				RhinoApp.WriteLine("No channel profile named {0} in the library", profileName);
+				return Result.Failure;
+			}
 			double width = parameters.Width;
 			rc = RhinoGet.GetNumber("Channel width", true, ref width, 0.1, 100.0);
 			if (rc != Result.Success)
@@ -45,6 +55,7 @@ namespace EvroTra.Commands
 			parameters.Width = width;
 			parameters.GemElements = gems;
 			parameters.ChannelCapDistance = capLength;
+			parameters.Profile = profile;
 			channel.Parameters = parameters;
 			GemSize size;
 			channel.GemTemplate.GetDefaultSizes(out size);

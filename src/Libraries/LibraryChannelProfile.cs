@@ -49,6 +49,14 @@ namespace EvroTra.Libraries
                 return _profiles[0];
             return profile;
         }
+
+        /// <summary>
+        /// The profile of that name, else null
+        /// </summary>
+        public ChannelProfile GetProfile(string name)
+        {
+            return _profiles.Find(p => p.Name == name);
+        }
         #endregion
     }
 }

@@ -115,7 +115,7 @@ namespace EvroTra.Tests
             RhinoObject rail = doc.Objects.Single();
             Assert.NotNull(Kernel.LibraryChannelProfiles.GetDefaultProfile());
 
-            TestHost.Run("Channel", rail.Id.ToString(), "2", "4", "1");
+            TestHost.Run("Channel", rail.Id.ToString(), "", "2", "4", "1");
 
             GemObject[] gems = doc.Objects.OfType<GemObject>().OrderBy(g => g.GetPlane().Origin.X).ToArray();
             Assert.Equal(4, gems.Length);
@@ -139,6 +139,18 @@ namespace EvroTra.Tests
             string name = "Wall " + Guid.NewGuid().ToString("N");
 
             TestHost.Run("SaveChannelProfile", line.Id.ToString(), "\"" + name + "\"");
+            TestHost.Run("_SelNone");
+            TestHost.Run("_Line", "0,0,0", "20,0,0");
+            RhinoObject rail = doc.Objects.Last();
+            TestHost.Run("Channel", rail.Id.ToString(), "", "2", "4", "1");
+            RhinoObject byDefault = doc.Objects.Last(o => o is BrepObject);
+            TestHost.Run("_SelNone");
+            TestHost.Run("Channel", rail.Id.ToString(), "\"" + name + "\"", "2", "4", "1");
+            RhinoObject bySaved = doc.Objects.Last(o => o is BrepObject);
+
+            // the channel asked for the saved profile is built on it, not on Default
+            Assert.Equal(33.9, VolumeMassProperties.Compute((Brep)byDefault.Geometry).Volume, 1);
+            Assert.Equal(22.9, VolumeMassProperties.Compute((Brep)bySaved.Geometry).Volume, 1);
 
             string path = Path.Combine(Kernel.Settings.FolderChannelProfiles, name + ChannelProfile.ext);
             ChannelProfile profile;
