@@ -38,6 +38,7 @@ namespace EvroTra.Libraries
         private bool Load()
         {
             String[] files = System.IO.Directory.GetFiles(Kernel.Settings.FolderBaseCurves, "*" + Strings.Wbz);
+            System.Array.Sort(files, System.StringComparer.Ordinal);
 
             this.baseCurves = new List<BaseCurves>();
 

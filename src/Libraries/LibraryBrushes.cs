@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using EvroTra.Artistic.RhinoEmboss.Brushes;
 
 namespace EvroTra.Libraries
@@ -22,7 +23,7 @@ namespace EvroTra.Libraries
             if (!Directory.Exists(Kernel.Settings.FolderBrushes))
                 return;
 
-            foreach (string file in Directory.GetFiles(Kernel.Settings.FolderBrushes))
+            foreach (string file in Directory.GetFiles(Kernel.Settings.FolderBrushes).OrderBy(f => f, System.StringComparer.Ordinal))
             {
                 Brush brush = new Brush(file);
                 if (brush.IsValid())

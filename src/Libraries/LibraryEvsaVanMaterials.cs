@@ -49,6 +49,7 @@ namespace EvroTra.Libraries
                     EvsaVanMaterials = new List<EvsaVanMaterial>();
                 EvsaVanMaterials.Clear();
                 ArrayFilesPath = Directory.GetFiles(Kernel.Settings.FolderMaterials, "*.irg", SearchOption.AllDirectories);
+                System.Array.Sort(ArrayFilesPath, System.StringComparer.Ordinal);
                 List<string> list = new List<string>();
                 SetMaterialFolders(ref list);
                 FamilyNames = list;
@@ -98,6 +99,7 @@ namespace EvroTra.Libraries
                 folderNamesList.Clear();
                 MaterialFullPath = Kernel.Settings.FolderMaterials;
                 string[] folderNames = Directory.GetDirectories(MaterialFullPath);
+                System.Array.Sort(folderNames, System.StringComparer.Ordinal);
 
                 folderNamesList.AddRange(
                     folderNames.Select(x => new { fullPath = x, folder = Path.GetDirectoryName(x) })

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace EvroTra.Libraries
 {
@@ -19,7 +20,7 @@ namespace EvroTra.Libraries
         {
             _files = new List<string>();
             if (Directory.Exists(Kernel.Settings.FolderGemPresets))
-                _files.AddRange(Directory.GetFiles(Kernel.Settings.FolderGemPresets));
+                _files.AddRange(Directory.GetFiles(Kernel.Settings.FolderGemPresets).OrderBy(f => f, System.StringComparer.Ordinal));
         }
     }
 }

@@ -49,6 +49,7 @@ namespace EvroTra.Libraries
 				string[] files = Directory.GetFiles(Kernel.Settings.FolderGemTemplates, "*" + GemTemplate._fileExtensionStr, SearchOption.AllDirectories);
 				if (files == null)
 					return false;
+				System.Array.Sort(files, System.StringComparer.Ordinal);
 				GemTemplate gTemp;
 				foreach (string file in files)
 				{

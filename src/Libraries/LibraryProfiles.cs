@@ -56,6 +56,7 @@ namespace EvroTra.Libraries
             if (Directory.Exists(Kernel.Settings.FolderProfiles))
             {
                 string[] files = Directory.GetFiles(Kernel.Settings.FolderProfiles, "*." + ProfileTemplateCurve.EXTENTION);
+                System.Array.Sort(files, System.StringComparer.Ordinal);
                 ProfileTemplateCurve profile;
                 foreach (string file in files)
                 {

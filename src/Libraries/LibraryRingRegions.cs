@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using EvroTra.Geometry;
 
 namespace EvroTra.Libraries
@@ -22,7 +23,7 @@ namespace EvroTra.Libraries
             if (!Directory.Exists(Kernel.Settings.FolderRingSizes))
                 return;
 
-            foreach (string file in Directory.GetFiles(Kernel.Settings.FolderRingSizes, "*.txt"))
+            foreach (string file in Directory.GetFiles(Kernel.Settings.FolderRingSizes, "*.txt").OrderBy(f => f, System.StringComparer.Ordinal))
                 _regions.Add(new RingRegion(file));
         }
     }

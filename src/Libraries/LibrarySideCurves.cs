@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using EvroTra.Geometry;
 
@@ -24,7 +25,7 @@ namespace EvroTra.Libraries
             if (!Directory.Exists(Kernel.Settings.FolderSideCurves))
                 return;
 
-            foreach (string file in Directory.GetFiles(Kernel.Settings.FolderSideCurves, "*.dat"))
+            foreach (string file in Directory.GetFiles(Kernel.Settings.FolderSideCurves, "*.dat").OrderBy(f => f, System.StringComparer.Ordinal))
             {
                 try
                 {

@@ -40,6 +40,7 @@ namespace EvroTra.Libraries
             _TripodFileName.Clear();
 
             string[] tripodFiles = Directory.GetFiles(Kernel.Settings.FolderTripods, "*.tri");
+            System.Array.Sort(tripodFiles, System.StringComparer.Ordinal);
 
             foreach (var tripod in tripodFiles)
             {
@@ -82,6 +83,7 @@ namespace EvroTra.Libraries
         public string FindPathByName(string name)
         {
             string[] files = Directory.GetFiles(Kernel.Settings.FolderTripods, "*.tri");
+            System.Array.Sort(files, System.StringComparer.Ordinal);
             var find = files.ToList().Find(d => d.Contains(name));
 
             if (find == Path.Combine(Kernel.Settings.FolderTripods, name + ".tri"))

@@ -119,6 +119,8 @@ namespace EvroTra.Tests
 
             GemObject[] gems = doc.Objects.OfType<GemObject>().OrderBy(g => g.GetPlane().Origin.X).ToArray();
             Assert.Equal(4, gems.Length);
+            // the channel's gems are of the second gem template in name order, on every machine
+            Assert.All(gems, g => Assert.Equal("Microprong", g.GetGem().GemTemplate.Name));
             double size = gems[0].GetX();
             Assert.Equal(2, gems[0].GetY(), 6);
             Assert.Equal(1 + size / 2, gems[0].GetPlane().Origin.X, 3);
