@@ -115,10 +115,12 @@ namespace EvroTra.Tests
             RhinoObject rail = doc.Objects.Single();
             Assert.NotNull(Kernel.LibraryChannelProfiles.GetDefaultProfile());
 
-            TestHost.Run("Channel", rail.Id.ToString(), "2", "4", "1");
+            TestHost.Run("Channel", rail.Id.ToString(), "", "2", "4", "1");
 
             GemObject[] gems = doc.Objects.OfType<GemObject>().OrderBy(g => g.GetPlane().Origin.X).ToArray();
             Assert.Equal(4, gems.Length);
+            // the channel's gems are of the second gem template in name order, on every machine
+            Assert.All(gems, g => Assert.Equal("Microprong", g.GetGem().GemTemplate.Name));
             double size = gems[0].GetX();
             Assert.Equal(2, gems[0].GetY(), 6);
             Assert.Equal(1 + size / 2, gems[0].GetPlane().Origin.X, 3);
@@ -139,6 +141,18 @@ namespace EvroTra.Tests
             string name = "Wall " + Guid.NewGuid().ToString("N");
 
             TestHost.Run("SaveChannelProfile", line.Id.ToString(), "\"" + name + "\"");
+            TestHost.Run("_SelNone");
+            TestHost.Run("_Line", "0,0,0", "20,0,0");
+            RhinoObject rail = doc.Objects.Last();
+            TestHost.Run("Channel", rail.Id.ToString(), "", "2", "4", "1");
+            RhinoObject byDefault = doc.Objects.Last(o => o is BrepObject);
+            TestHost.Run("_SelNone");
+            TestHost.Run("Channel", rail.Id.ToString(), "\"" + name + "\"", "2", "4", "1");
+            RhinoObject bySaved = doc.Objects.Last(o => o is BrepObject);
+
+            // the channel asked for the saved profile is built on it, not on Default
+            Assert.Equal(33.9, VolumeMassProperties.Compute((Brep)byDefault.Geometry).Volume, 1);
+            Assert.Equal(22.9, VolumeMassProperties.Compute((Brep)bySaved.Geometry).Volume, 1);
 
             string path = Path.Combine(Kernel.Settings.FolderChannelProfiles, name + ChannelProfile.ext);
             ChannelProfile profile;
