@@ -48,7 +48,7 @@ namespace EvroTra.Geometry
 
             _gumballStart = new Gumball1D(pEnd, Gumball1D.Gumball1DMode.LengthFromMiddle) { Distance = ThicknessStart, ColorMode = Gumball1D.GumballColorMode.Red };
             _gumballEnd = new Gumball1D(pMid, Gumball1D.Gumball1DMode.LengthFromMiddle) { Distance = ThicknessEnd, ColorMode = Gumball1D.GumballColorMode.Blue };
-            _curveDirection = new GumballOnCurve(_bevelCurve);
+            _curveDirection = new GumballOnCurve(_bevelCurve.DuplicateCurve()) { ShowDirection = true };
             Enable = true;
 
             CreateBevelCurve();

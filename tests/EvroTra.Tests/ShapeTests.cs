@@ -41,6 +41,13 @@ namespace EvroTra.Tests
             Assert.Equal(-0.5, box.Min.X, 2);
             Assert.InRange(box.Max.X, 10.49, 11.01);
             Assert.InRange(box.Diagonal.Y, 0.99, 2.01);
+
+            // A click on the direction arrow at the curve's start flips the curve: the widths swap ends.
+            TestHost.Run("_SelNone", "VariableBevel", line.Id.ToString(), "", "1", "2",
+                "mouse move 0.3,0,0", "mouse down 0.3,0,0", "mouse up 0.3,0,0", "");
+            box = doc.Objects.Last().Geometry.GetBoundingBox(true);
+            Assert.Equal(-1, box.Min.X, 2);
+            Assert.Equal(10.5, box.Max.X, 2);
         }
 
         [Fact]
