@@ -46,6 +46,13 @@ namespace EvroTra.Tests
             Assert.All(gems, g => Assert.Equal(0.5, g.GetPlane().Origin.Y, 3));
             Assert.True(xs.First() >= 0.4 && xs.Last() <= 19.6);
             Assert.All(xs.Skip(1).Zip(xs, (b, a) => b - a), gap => Assert.True(gap > 0.9));
+            Assert.All(gems, g => Assert.Equal(1, g.GetPlane().ZAxis.Z, 6));
+
+            // FlipStones turns the tables the other way
+            TestHost.Run("_SelNone", "GemsBetweenCurves", first.Id.ToString(), second.Id.ToString(), "FlipStones", "0.1");
+            GemObject[] flipped = doc.Objects.OfType<GemObject>().Skip(gems.Length).ToArray();
+            Assert.Equal(gems.Length, flipped.Length);
+            Assert.All(flipped, g => Assert.Equal(-1, g.GetPlane().ZAxis.Z, 6));
         }
 
         [Fact]
