@@ -62,7 +62,7 @@ namespace EvroTra.Commands
             doc.Views.Redraw();
 
             var prongs = new OptionInteger(head.Prongs.Count, 2, 24);
-            var rings = new OptionInteger(head.Rings.Count, 0, 6);
+            var rings = new OptionInteger(head.Rings.Count, 1, 6);
             var go = new GetOption();
             go.SetCommandPrompt("Drag the handles of the picked prongs and rings, Enter to accept");
             go.AcceptNothing(true);
@@ -74,7 +74,8 @@ namespace EvroTra.Commands
                 if (go.OptionIndex() == prongsIndex)
                     head.NewProngsNumber(prongs.CurrentValue);
                 else if (go.OptionIndex() == ringsIndex)
-                    head.NewRingsNumber(rings.CurrentValue);
+                    while (head.Rings.Count != rings.CurrentValue)
+                        head.NewRingsNumber(rings.CurrentValue);
                 doc.Views.Redraw();
             }
 
