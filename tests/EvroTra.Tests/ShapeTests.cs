@@ -61,6 +61,17 @@ namespace EvroTra.Tests
             BoundingBox box = pipe.GetBoundingBox(true);
             Assert.Equal(10, box.Diagonal.X, 2);
             Assert.Equal(3, box.Diagonal.Z, 1);
+            Assert.False(pipe.IsSolid);
+
+            // Cap closes the ends flat; Round puts a ball, just inside the tube, on each end
+            TestHost.Run("_SelNone", "Pipe", line.Id.ToString(), "", "1", "3", "Cap", "2");
+            Brep capped = (Brep)doc.Objects.Last().Geometry;
+            Assert.True(capped.IsSolid);
+            Assert.Equal(10, capped.GetBoundingBox(true).Diagonal.X, 2);
+            TestHost.Run("_SelNone", "Pipe", line.Id.ToString(), "", "1", "3", "Round", "2");
+            box = doc.Objects.Last().Geometry.GetBoundingBox(true);
+            Assert.Equal(-0.498, box.Min.X, 2);
+            Assert.Equal(10.996, box.Max.X, 2);
         }
 
         [Fact]
@@ -74,6 +85,10 @@ namespace EvroTra.Tests
             BoundingBox box = rope.GetBoundingBox(true);
             Assert.Equal(20, box.Diagonal.X, 1);
             Assert.InRange(box.Diagonal.Y, 1.5, 2.2);
+            Assert.False(rope.IsSolid);
+
+            TestHost.Run("_SelNone", "Rope", line.Id.ToString(), "3", "1", "Cap", "4");
+            Assert.True(((Brep)doc.Objects.Last().Geometry).IsSolid);
         }
 
         [Fact]
