@@ -66,6 +66,7 @@ namespace EvroTra.Commands
 
             AcceptHandles("Drag the handles, Enter to accept the supports");
             support.EnableGumballs(false);
+            support.setBreps(true);
             return AddBreps(doc, support.Breps);
         }
 

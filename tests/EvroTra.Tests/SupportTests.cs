@@ -21,7 +21,10 @@ namespace EvroTra.Tests
 
             BoundingBox box = BoundingBox.Empty;
             foreach (RhinoObject support in doc.Objects.Where(o => o.Id != model.Id))
+            {
                 box.Union(support.Geometry.GetBoundingBox(true));
+                Assert.True(((Brep)support.Geometry).IsSolid);
+            }
             Assert.Equal(0, box.Min.Z, 6);
             Assert.InRange(box.Max.Z, 5, 5.5);
             Assert.InRange(box.Max.X, 2, 3.1);
