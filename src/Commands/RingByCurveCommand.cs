@@ -22,11 +22,15 @@ namespace EvroTra.Commands
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             ObjRef outlineRef, sideRef;
-            Result rc = RhinoGet.GetOneObject("Select ring outline (closed curve)", false, ObjectType.Curve, out outlineRef);
-            if (rc != Result.Success)
-                return rc;
+            var getOutline = new GetObject();
+            getOutline.SetCommandPrompt("Select ring outline (closed curve)");
+            getOutline.GeometryFilter = ObjectType.Curve;
+            getOutline.GeometryAttributeFilter = GeometryAttributeFilter.ClosedCurve;
+            if (getOutline.Get() != GetResult.Object)
+                return getOutline.CommandResult();
+            outlineRef = getOutline.Object(0);
             doc.Objects.UnselectAll();
-            rc = RhinoGet.GetOneObject("Select side curve", false, ObjectType.Curve, out sideRef);
+            Result rc = RhinoGet.GetOneObject("Select side curve", false, ObjectType.Curve, out sideRef);
             if (rc != Result.Success)
                 return rc;
 

@@ -88,6 +88,11 @@ namespace EvroTra.Tests
             Assert.Equal(18, ring.RingByCurve.Parameters.Diameter);
             Assert.True(box.Diagonal.X > 18);
             Assert.Equal(18.0, ring.BrepGeometry.UserDictionary.GetDouble("Diameter"));
+
+            // an open outline is refused at its prompt
+            string output = TestHost.Run("_SelNone", "RingByCurve", side.Id.ToString(), outline.Id.ToString(), "18", "");
+            Assert.Contains("Unknown answer to \"Select ring outline (closed curve)\": " + side.Id, output);
+            Assert.DoesNotContain("NullReferenceException", output);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
-// RhinoCommon stand-in: Rhino.Input.Custom.GetObject; an object is answered by its Guid or its name, or is pre-selected.
+// RhinoCommon stand-in: Rhino.Input.Custom.GetObject and GeometryAttributeFilter; an object is answered by its Guid or its
+// name, or is pre-selected.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,7 @@ namespace Rhino.Input.Custom
     int m_max_count = 1;
 
     public ObjectType GeometryFilter { get; set; }
+    public GeometryAttributeFilter GeometryAttributeFilter { get; set; }
     public bool SubObjectSelect { get; set; } = true;
     public bool GroupSelect { get; set; }
     public bool DeselectAllBeforePostSelect { get; set; } = true;
@@ -98,7 +100,8 @@ namespace Rhino.Input.Custom
       return null;
     }
 
-    bool Accepts(RhinoObject obj) => Matches(obj, GeometryFilter);
+    bool Accepts(RhinoObject obj) => Matches(obj, GeometryFilter) &&
+      ((GeometryAttributeFilter & GeometryAttributeFilter.ClosedCurve) == 0 || !(obj.Geometry is Geometry.Curve curve) || curve.IsClosed);
 
     internal static bool Matches(RhinoObject obj, ObjectType filter)
     {
@@ -112,5 +115,12 @@ namespace Rhino.Input.Custom
         return true;
       return false;
     }
+  }
+
+  /// <summary>The attributes a picked object's geometry must have besides its type.</summary>
+  [Flags]
+  public enum GeometryAttributeFilter
+  {
+    ClosedCurve = 4,
   }
 }
