@@ -50,6 +50,13 @@ namespace EvroTra.Tests
             double[] sizes = gems.OrderBy(g => g.GetPlane().Origin.X).Select(g => g.GetX()).ToArray();
             for (int k = 1; k < xs.Length; k++)
                 Assert.InRange(xs[k] - xs[k - 1] - (sizes[k] + sizes[k - 1]) / 2, 0.05, 0.15);
+            Assert.All(gems, g => Assert.Equal(1, g.GetPlane().ZAxis.Z, 6));
+
+            // FlipStones turns the tables the other way
+            TestHost.Run("_SelNone", "GemsBetweenCurves", first.Id.ToString(), second.Id.ToString(), "FlipStones", "0.1");
+            GemObject[] flipped = doc.Objects.OfType<GemObject>().Skip(gems.Length).ToArray();
+            Assert.Equal(gems.Length, flipped.Length);
+            Assert.All(flipped, g => Assert.Equal(-1, g.GetPlane().ZAxis.Z, 6));
         }
 
         [Fact]
@@ -85,6 +92,11 @@ namespace EvroTra.Tests
             Assert.Equal(18, ring.RingByCurve.Parameters.Diameter);
             Assert.True(box.Diagonal.X > 18);
             Assert.Equal(18.0, ring.BrepGeometry.UserDictionary.GetDouble("Diameter"));
+
+            // an open outline is refused at its prompt
+            string output = TestHost.Run("_SelNone", "RingByCurve", side.Id.ToString(), outline.Id.ToString(), "18", "");
+            Assert.Contains("Unknown answer to \"Select ring outline (closed curve)\": " + side.Id, output);
+            Assert.DoesNotContain("NullReferenceException", output);
         }
 
         [Fact]

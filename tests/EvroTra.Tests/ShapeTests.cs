@@ -41,6 +41,13 @@ namespace EvroTra.Tests
             Assert.Equal(-0.5, box.Min.X, 2);
             Assert.InRange(box.Max.X, 10.49, 11.01);
             Assert.InRange(box.Diagonal.Y, 0.99, 2.01);
+
+            // A click on the direction arrow at the curve's start flips the curve: the widths swap ends.
+            TestHost.Run("_SelNone", "VariableBevel", line.Id.ToString(), "", "1", "2",
+                "mouse move 0.3,0,0", "mouse down 0.3,0,0", "mouse up 0.3,0,0", "");
+            box = doc.Objects.Last().Geometry.GetBoundingBox(true);
+            Assert.Equal(-1, box.Min.X, 2);
+            Assert.Equal(10.5, box.Max.X, 2);
         }
 
         [Fact]
@@ -54,6 +61,17 @@ namespace EvroTra.Tests
             BoundingBox box = pipe.GetBoundingBox(true);
             Assert.Equal(10, box.Diagonal.X, 2);
             Assert.Equal(3, box.Diagonal.Z, 1);
+            Assert.False(pipe.IsSolid);
+
+            // Cap closes the ends flat; Round puts a ball, just inside the tube, on each end
+            TestHost.Run("_SelNone", "Pipe", line.Id.ToString(), "", "1", "3", "Cap", "2");
+            Brep capped = (Brep)doc.Objects.Last().Geometry;
+            Assert.True(capped.IsSolid);
+            Assert.Equal(10, capped.GetBoundingBox(true).Diagonal.X, 2);
+            TestHost.Run("_SelNone", "Pipe", line.Id.ToString(), "", "1", "3", "Round", "2");
+            box = doc.Objects.Last().Geometry.GetBoundingBox(true);
+            Assert.Equal(-0.498, box.Min.X, 2);
+            Assert.Equal(10.996, box.Max.X, 2);
         }
 
         [Fact]
@@ -67,6 +85,10 @@ namespace EvroTra.Tests
             BoundingBox box = rope.GetBoundingBox(true);
             Assert.Equal(20, box.Diagonal.X, 1);
             Assert.InRange(box.Diagonal.Y, 1.5, 2.2);
+            Assert.False(rope.IsSolid);
+
+            TestHost.Run("_SelNone", "Rope", line.Id.ToString(), "3", "1", "Cap", "4");
+            Assert.True(((Brep)doc.Objects.Last().Geometry).IsSolid);
         }
 
         [Fact]
