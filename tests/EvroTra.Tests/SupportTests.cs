@@ -45,8 +45,10 @@ namespace EvroTra.Tests
             else
                 TestHost.Run("Supports", model.Id.ToString(), "Tree", "3,0,0", "7,0,0", "", "");
 
-            BoundingBox trunk = doc.Objects.Where(o => o.Id != model.Id).Select(o => o.Geometry.GetBoundingBox(true))
-                .Single(b => b.Min.Z < 0.01);
+            // the foot of the (closed, joined) tree: its points on the ground
+            Brep tree = (Brep)doc.Objects.Single(o => o.Id != model.Id && o.Geometry.GetBoundingBox(true).Min.Z < 0.01).Geometry;
+            BoundingBox trunk = new BoundingBox(Mesh.CreateFromBrep(tree, MeshingParameters.Default)
+                .SelectMany(m => m.Vertices.ToPoint3dArray()).Where(p => p.Z < 0.01));
             Assert.Equal(trunkX, trunk.Center.X, 3);
             Assert.Equal(0, trunk.Center.Y, 3);
         }
