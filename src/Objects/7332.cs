@@ -78,6 +78,8 @@ namespace EvroTra.Objects
             this.plane_ = new Plane(src.plane);
             this.Gem = src.Gem.DuplicateBrep();
             curve_ = src.curve_.DuplicateCurve().ToNurbsCurve();
+            Params = src.Params.Duplicate();
+            motherId_ = src.motherId_;
             base.OnDuplicate(source);
         }
         protected override void OnTransform(Transform transform)

@@ -160,6 +160,7 @@ namespace EvroTra.Objects
       _curveId = o._curveId;
       _originalCurve = (NurbsCurve)o.OriginalCurve.ToNurbsCurve();
       _parameters = o._parameters.Duplicate();
+      _transform = o._transform;
 
       base.OnDuplicate(source);
     }

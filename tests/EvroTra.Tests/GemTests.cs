@@ -101,6 +101,10 @@ namespace EvroTra.Tests
             doc.Objects.Transform(customGem.Id, Transform.Translation(0, 0, 7), true);
             customGem = doc.Objects.OfType<CustomGemObject>().Single();
             Assert.Equal(7, customGem.GetPlane().Origin.Z, 6);
+            Assert.Equal(0.56 + 0.14 + 0.03, customGem.GetZ(), 6);
+            RhinoObject outline = doc.Objects.Single(o => o.ObjectType == ObjectType.Curve);
+            doc.Objects.Transform(outline.Id, Transform.Translation(20, 0, 0), true);
+            Assert.Equal(20, doc.Objects.OfType<CustomGemObject>().Single().GetPlane().Origin.X, 3);
         }
     }
 }

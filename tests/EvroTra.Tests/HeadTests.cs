@@ -194,6 +194,12 @@ namespace EvroTra.Tests
             Assert.Equal(5.5, shell.Geometry.GetBoundingBox(true).Center.Z, 2);
             doc.Objects.Transform(circle.Id, Transform.Translation(0, 0, 4), true);
             Assert.Equal(9.5, doc.Objects.OfType<ShellCurveObject>().Single().Geometry.GetBoundingBox(true).Center.Z, 2);
+
+            shell = doc.Objects.OfType<ShellCurveObject>().Single();
+            Point3d origin = shell.Plane.Origin;
+            doc.Objects.Transform(shell.Id, Transform.Translation(3, 0, 0), true);
+            shell = doc.Objects.OfType<ShellCurveObject>().Single();
+            Assert.Equal(0, shell.Plane.Origin.DistanceTo(origin + new Vector3d(3, 0, 0)), 6);
         }
     }
 }
