@@ -52,7 +52,9 @@ namespace EvroTra.Tests
 
             // the bezel grows with its gem
             doc.Objects.Transform(gem.Id, Transform.Translation(10, 0, 0) * Transform.Scale(Point3d.Origin, 2), true);
-            BoundingBox moved = doc.Objects.OfType<BezelObject>().Single().Geometry.GetBoundingBox(true);
+            BezelObject grown = doc.Objects.OfType<BezelObject>().Single();
+            Assert.Equal(4, grown.Bezel.BezelCutter.CutterBreps?.Count ?? 0);
+            BoundingBox moved = grown.Geometry.GetBoundingBox(true);
             Assert.Equal(10, moved.Center.X, 6);
             Assert.Equal(2 * box.Diagonal.X, moved.Diagonal.X, 6);
             Assert.Equal(2 * box.Diagonal.Z, moved.Diagonal.Z, 6);
