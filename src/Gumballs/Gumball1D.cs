@@ -239,6 +239,7 @@ namespace EvroTra.Gumballs
             get { return _enable; }
             set
             {
+                if (_enable == value) return;
                 _enable = value;
                 Enabled = value;
                 if (_enable)

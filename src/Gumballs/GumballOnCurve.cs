@@ -274,6 +274,7 @@ namespace EvroTra.Gumballs
             }
             set
             {
+                if (_enabled == value) return;
                 _enabled = value;
                 Enabled = value;
 

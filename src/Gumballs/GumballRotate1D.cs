@@ -130,6 +130,7 @@ namespace EvroTra.Gumballs
             get { return _enableRotate; }
             set
             {
+                if (_enableRotate == value) return;
                 _enableRotate = value;
                 Enabled = value;
                 if (_enableRotate)

@@ -152,6 +152,7 @@ namespace EvroTra.Tests
         public void ProfileOnRailSweepsTheDraggedProfileAndFollowsTheRail()
         {
             RhinoDoc doc = TestHost.NewDocument();
+            string empty = TestHost.View();
             TestHost.Run("_Line", "0,0,0", "0,20,0");
             RhinoObject rail = doc.Objects.Single(o => o.ObjectType == ObjectType.Curve);
             Plane frame;
@@ -171,6 +172,11 @@ namespace EvroTra.Tests
             doc.Objects.Replace(new ObjRef(rail), new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 30, 0)));
             profile = doc.Objects.OfType<DynamicProfileObject>().Single();
             Assert.Equal(30, profile.Geometry.GetBoundingBox(true).Diagonal.Y, 2);
+
+            // the handles went with the command
+            doc.Objects.Delete(profile.Id, true);
+            doc.Objects.Delete(rail.Id, true);
+            Assert.True(empty == TestHost.View(), "handles still drawn");
         }
 
         [Fact]

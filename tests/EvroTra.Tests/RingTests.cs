@@ -70,6 +70,7 @@ namespace EvroTra.Tests
         public void RingByCurveCutsTheOutlineRoundTheFinger()
         {
             RhinoDoc doc = TestHost.NewDocument();
+            string empty = TestHost.View();
             TestHost.Run("_Circle", "0,0,0", "10");
             RhinoObject outline = doc.Objects.Single();
             TestHost.Run("_Line", "0,0,0", "0,10,0");
@@ -81,6 +82,11 @@ namespace EvroTra.Tests
             Assert.Equal(18, ring.RingByCurve.Parameters.Diameter);
             Assert.True(box.Diagonal.X > 18);
             Assert.Equal(18.0, ring.BrepGeometry.UserDictionary.GetDouble("Diameter"));
+
+            // the handles went with the command
+            foreach (RhinoObject obj in doc.Objects.ToArray())
+                doc.Objects.Delete(obj.Id, true);
+            Assert.True(empty == TestHost.View(), "handles still drawn");
         }
 
         [Fact]
@@ -120,6 +126,7 @@ namespace EvroTra.Tests
         {
             RhinoDoc doc = TestHost.NewDocument();
             doc.Views.ActiveView.ActiveViewport.ZoomBoundingBox(new BoundingBox(-2, -2, -1, 2, 2, 1));
+            string empty = TestHost.View();
             // the width handle sits at half the 1 mm width; dragged to 1 the profile is 2 wide and 1 high
             TestHost.Run("RingProfile", "\"Half Round\"",
                 Mouse("move", 0.5, 0, 0), Mouse("down", 0.5, 0, 0), Mouse("move", 1, 0, 0), Mouse("up", 1, 0, 0), "", "Wide");
@@ -127,6 +134,7 @@ namespace EvroTra.Tests
             EvroTra.Geometry.ProfileTemplateCurve saved = EvroTra.Kernel.LibraryProfiles.FindByName("Wide");
             EvroTra.Kernel.LibraryProfiles.Remove("Wide");
             Assert.Equal(new Vector3d(1, 0.5, 0), saved.Curve.GetBoundingBox(true).Diagonal);
+            Assert.True(empty == TestHost.View(), "handles still drawn");
         }
 
         [Fact]

@@ -27,6 +27,17 @@ namespace EvroTra.Tests
             return doc;
         }
 
+        /// <summary>The active view as a user sees it (its objects and what the display handlers draw), as PNG text.</summary>
+        public static string View()
+        {
+            using (var bitmap = StandInHost.CaptureView(200, 150))
+            using (var stream = new MemoryStream())
+            {
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                return Convert.ToBase64String(stream.ToArray());
+            }
+        }
+
         /// <summary>Runs script lines as a user types them; returns what the stand-in wrote to the command line.</summary>
         public static string Run(params string[] lines)
         {

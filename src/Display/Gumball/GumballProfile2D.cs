@@ -105,6 +105,7 @@ namespace EvroTra.Display.Gumball
             set
             {
                 //Event handlers for creating the bbox and drawing the conduit.
+                if (_enableGumball == value) return;
                 _enableGumball = value;
                 this.Enabled = value;
                 if (_enableGumball)
