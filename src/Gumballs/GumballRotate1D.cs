@@ -369,7 +369,7 @@ namespace EvroTra.Gumballs
         {
             if (_isOver == true)
             {
-                double dist = Distance;
+                double dist = Angle;
                 this._typeNumberDlg = new TypeNumberDlg( dist);
                 this._typeNumberDlg.FormClosed += _typeNumberDlg_FormClosed;
                 System.Drawing.Point p = e.View.ClientToScreen(e.ViewportPoint);

@@ -157,6 +157,11 @@ namespace EvroTra.Tests
             // its circle is 100 pixels wide in radius
             double r = Pixels(doc, 100, Point3d.Origin);
             TestHost.Run(Mouse("move", r, 0, 0), Mouse("down", r, 0, 0), Mouse("move", 0, r, 0), Mouse("up", 0, r, 0));
+            // a double click opens the number dialog at the angle
+            TestHost.Run(Mouse("dblclick", 0, r, 0), Mouse("up", 0, r, 0));
+            TypeNumberDlg dialog = Application.OpenForms.OfType<TypeNumberDlg>().Single();
+            double offered = dialog.num;
+            dialog.Close();
             rotate.EnableGumball = false;
 
             // a sector of 60 degrees centred on the Y axis; its handle is at 30 degrees from Y
@@ -171,6 +176,7 @@ namespace EvroTra.Tests
             big.EnableGumball = false;
 
             Assert.Equal(90, rotate.Angle, 3);
+            Assert.Equal(90, offered, 3);
             Assert.Equal(90, big.Angle, 3);
             Assert.Equal(1, changes);
         }
