@@ -158,6 +158,7 @@ namespace EvroTra.Tests
         public void ProfileOnRailSweepsTheDraggedProfileAndFollowsTheRail()
         {
             RhinoDoc doc = TestHost.NewDocument();
+            string empty = TestHost.View();
             TestHost.Run("_Line", "0,0,0", "0,20,0");
             RhinoObject rail = doc.Objects.Single(o => o.ObjectType == ObjectType.Curve);
             Plane frame;
@@ -177,6 +178,11 @@ namespace EvroTra.Tests
             doc.Objects.Replace(new ObjRef(rail), new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 30, 0)));
             profile = doc.Objects.OfType<DynamicProfileObject>().Single();
             Assert.Equal(30, profile.Geometry.GetBoundingBox(true).Diagonal.Y, 2);
+
+            // the handles went with the command
+            doc.Objects.Delete(profile.Id, true);
+            doc.Objects.Delete(rail.Id, true);
+            Assert.True(empty == TestHost.View(), "handles still drawn");
         }
 
         [Fact]
@@ -200,6 +206,12 @@ namespace EvroTra.Tests
             Assert.Equal(5.5, shell.Geometry.GetBoundingBox(true).Center.Z, 2);
             doc.Objects.Transform(circle.Id, Transform.Translation(0, 0, 4), true);
             Assert.Equal(9.5, doc.Objects.OfType<ShellCurveObject>().Single().Geometry.GetBoundingBox(true).Center.Z, 2);
+
+            shell = doc.Objects.OfType<ShellCurveObject>().Single();
+            Point3d origin = shell.Plane.Origin;
+            doc.Objects.Transform(shell.Id, Transform.Translation(3, 0, 0), true);
+            shell = doc.Objects.OfType<ShellCurveObject>().Single();
+            Assert.Equal(0, shell.Plane.Origin.DistanceTo(origin + new Vector3d(3, 0, 0)), 6);
         }
     }
 }

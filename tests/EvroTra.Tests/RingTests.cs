@@ -81,6 +81,7 @@ namespace EvroTra.Tests
         public void RingByCurveCutsTheOutlineRoundTheFinger()
         {
             RhinoDoc doc = TestHost.NewDocument();
+            string empty = TestHost.View();
             TestHost.Run("_Circle", "0,0,0", "10");
             RhinoObject outline = doc.Objects.Single();
             TestHost.Run("_Line", "0,0,0", "0,10,0");
@@ -97,6 +98,11 @@ namespace EvroTra.Tests
             string output = TestHost.Run("_SelNone", "RingByCurve", side.Id.ToString(), outline.Id.ToString(), "18", "");
             Assert.Contains("Unknown answer to \"Select ring outline (closed curve)\": " + side.Id, output);
             Assert.DoesNotContain("NullReferenceException", output);
+
+            // the handles went with the command
+            foreach (RhinoObject obj in doc.Objects.ToArray())
+                doc.Objects.Delete(obj.Id, true);
+            Assert.True(empty == TestHost.View(), "handles still drawn");
         }
 
         [Fact]
@@ -136,6 +142,7 @@ namespace EvroTra.Tests
         {
             RhinoDoc doc = TestHost.NewDocument();
             doc.Views.ActiveView.ActiveViewport.ZoomBoundingBox(new BoundingBox(-2, -2, -1, 2, 2, 1));
+            string empty = TestHost.View();
             // the width handle sits at half the 1 mm width; dragged to 1 the profile is 2 wide and 1 high
             TestHost.Run("RingProfile", "\"Half Round\"",
                 Mouse("move", 0.5, 0, 0), Mouse("down", 0.5, 0, 0), Mouse("move", 1, 0, 0), Mouse("up", 1, 0, 0), "", "Wide");
@@ -143,6 +150,7 @@ namespace EvroTra.Tests
             EvroTra.Geometry.ProfileTemplateCurve saved = EvroTra.Kernel.LibraryProfiles.FindByName("Wide");
             EvroTra.Kernel.LibraryProfiles.Remove("Wide");
             Assert.Equal(new Vector3d(1, 0.5, 0), saved.Curve.GetBoundingBox(true).Diagonal);
+            Assert.True(empty == TestHost.View(), "handles still drawn");
         }
 
         [Fact]
