@@ -36,6 +36,10 @@ namespace EvroTra.Tests
             Assert.Equal(6, box.Diagonal.X, 1);
             Assert.Equal(8, box.Diagonal.Y, 1);
             Assert.Equal(6.0, cabochon.Geometry.UserDictionary.GetDouble("cabochonX"));
+            // the girdle curve, the section at the girdle plane, runs round the whole stone
+            BoundingBox girdle = cabochon.GetCabochon().Parameters.Curve.GetBoundingBox(true);
+            Assert.Equal(-3, girdle.Min.X, 1);
+            Assert.Equal(3, girdle.Max.X, 1);
         }
 
         [Fact]

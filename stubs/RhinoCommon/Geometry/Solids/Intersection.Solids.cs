@@ -66,7 +66,8 @@ namespace Rhino.Geometry.Intersect
       return pts.ToArray();
     }
 
-    /// <summary>The mesh's section by the plane, as chained polylines (empty when they do not meet).</summary>
+    /// <summary>The mesh's section by the plane, as chained polylines (empty when they do not meet); points within
+    /// SolidKit.TopologyTolerance of the plane count as on it.</summary>
     public static Polyline[] MeshPlane(Mesh mesh, Plane plane)
     {
       var segs = new List<(Point3d, Point3d)>();
@@ -74,7 +75,7 @@ namespace Rhino.Geometry.Intersect
       foreach (var (_, a, b, c) in mesh.IndexedTriangles())
       {
         var tri = new[] { a, b, c };
-        var d = tri.Select(p => (p - plane.Origin) * n).ToArray();
+        var d = tri.Select(p => (p - plane.Origin) * n).Select(x => Math.Abs(x) <= SolidKit.TopologyTolerance ? 0 : x).ToArray();
         if (d.All(x => x == 0))
           continue;
         var cut = new List<Point3d>();
