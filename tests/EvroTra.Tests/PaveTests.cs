@@ -27,6 +27,17 @@ namespace EvroTra.Tests
             Assert.Equal(new[] { 0.0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, gems.Select(g => System.Math.Round(g.GetPlane().Origin.X, 3)).OrderBy(x => x).ToArray());
             Assert.All(gems, g => Assert.Equal(3, g.GetPlane().Origin.Y, 3));
             Assert.All(gems, g => Assert.Equal(1, g.GetX(), 3));
+
+            // on a sphere the handle lands where the camera ray first meets it, on the side facing the camera
+            doc = TestHost.NewDocument();
+            TestHost.Run("_Sphere", "0,0,0", "20");
+            surface = doc.Objects.Single().Id;
+            double y = -System.Math.Sqrt(350), z = System.Math.Sqrt(50);
+            TestHost.Run("Pave", surface.ToString(), "1", "0,-20,0", "",
+                Mouse("move", 0, -20, 0), Mouse("down", 0, -20, 0), Mouse("move", 0, y, z), Mouse("up", 0, y, z), "");
+            gems = doc.Objects.OfType<GemObject>().ToArray();
+            Assert.NotEmpty(gems);
+            Assert.All(gems, g => Assert.Equal(z, g.GetPlane().Origin.Z, 1));
         }
     }
 }

@@ -195,9 +195,9 @@ namespace Rhino.Display
       near = m_parallel ? -far : far / 10000.0;
     }
 
-    /// <summary>The world line, from the near to the far clipping plane, that projects to client pixel (screenX, screenY).
-    /// A pixel covers an area: for the pixel of the last mouse event (camera unchanged since) the line passes through that
-    /// event's world point, so that a handler finds the point the script gave.</summary>
+    /// <summary>The world line, from the far to the near clipping plane as Rhino gives it, that projects to client pixel
+    /// (screenX, screenY). A pixel covers an area: for the pixel of the last mouse event (camera unchanged since) the line
+    /// passes through that event's world point, so that a handler finds the point the script gave.</summary>
     public bool GetFrustumLine(double screenX, double screenY, out Line worldLine)
     {
       GetNearFar(out double near, out double far);
@@ -229,7 +229,7 @@ namespace Rhino.Display
         from = m_location + ray * near;
         to = m_location + ray * far;
       }
-      worldLine = new Line(from, to);
+      worldLine = new Line(to, from);
       return true;
     }
 
