@@ -106,7 +106,7 @@ namespace EvroTra.Gumballs
 		{
 			double index = 1.0;
 			double pixel_size;
-			if (e.Viewport.GetWorldToScreenScale(this._crv1.PointAt(0), out pixel_size))
+			if (e.Viewport.GetWorldToScreenScale(this._crv1.PointAtStart, out pixel_size))
 			{
 				if (pixel_size > Rhino.RhinoMath.SqrtEpsilon)
 				{
@@ -120,7 +120,7 @@ namespace EvroTra.Gumballs
 			// The tolerance is updated even while disabled; only the arrow drawing is skipped.
 			if (EnabledGumball == false) return;
 			double distanceP = 4;
-			Point3d puntP1 = this._crv1.PointAt(0);
+			Point3d puntP1 = this._crv1.PointAtStart;
 			// The tip lies 4 times index along the curve's arc length, about 80 pixels, and the
 			// drawn line is the straight chord to it.
 			Point3d puntP2 = this._crv1.PointAtLength(index * distanceP);

@@ -555,9 +555,13 @@ namespace Rhino.Geometry
       return poly;
     }
 
+    /// <summary>Reverses the curve's direction; its domain [a, b] becomes [-b, -a], as in Rhino.</summary>
     public bool Reverse()
     {
+      var d = GetDomain();
       bool rc = ReverseCore();
+      if (rc)
+        SetDomain(new Interval(-d.T1, -d.T0));
       Changed();
       return rc;
     }
