@@ -87,6 +87,15 @@ namespace EvroTra.Tests
                 Assert.Equal(0, centers[i].Y, 3);
             }
             Assert.Equal(0, link.Geometry.GetBoundingBox(true).Center.DistanceTo(new Point3d(0, 20, 0)), 6);
+
+            // on a closed rail the links go round it, as many as asked
+            doc = TestHost.NewDocument();
+            TestHost.Run("_Sphere", "0,20,0", "1");
+            link = doc.Objects.Single();
+            TestHost.Run("_Circle", "0,0,0", "10");
+            rail = doc.Objects.Last();
+            TestHost.Run("Chain", link.Id.ToString(), rail.Id.ToString(), "8");
+            Assert.Equal(8, doc.Objects.Count(o => o.Id != link.Id && o.Id != rail.Id));
         }
 
         [Fact]

@@ -349,7 +349,8 @@ namespace Rhino.Geometry
     public Point3d PointAtLength(double length) => Evaluate(ParameterAtLength(length));
     public Point3d PointAtNormalizedLength(double length) => Evaluate(ParameterAtLength(length * GetLength()));
 
-    /// <summary>Parameters of segmentCount equal-length pieces; a closed curve gives no point at its end.</summary>
+    /// <summary>Parameters of segmentCount equal-length pieces, the start only when includeEnds; a closed curve gives no
+    /// point at its end.</summary>
     public double[] DivideByCount(int segmentCount, bool includeEnds)
     {
       if (segmentCount < 1)
@@ -360,10 +361,7 @@ namespace Rhino.Geometry
       for (int i = 0; i <= segmentCount; i++)
       {
         if (!includeEnds && (i == 0 || i == segmentCount))
-        {
-          if (!(closed && i == 0))
-            continue;
-        }
+          continue;
         if (closed && i == segmentCount)
           continue;
         list.Add(i == 0 ? GetDomain().T0 : (i == segmentCount ? GetDomain().T1 : ParameterAtLength(len * i / segmentCount)));
