@@ -80,6 +80,8 @@ namespace EvroTra.Tests
             BoundingBox box = ring.BrepGeometry.GetBoundingBox(true);
             Assert.Equal(18, ring.RingByCurve.Parameters.Diameter);
             Assert.True(box.Diagonal.X > 18);
+            // top and bottom start equal: the ring reaches as far above the finger as below it
+            Assert.Equal(box.Max.Z, -box.Min.Z, 1);
             Assert.Equal(18.0, ring.BrepGeometry.UserDictionary.GetDouble("Diameter"));
         }
 

@@ -100,7 +100,8 @@ namespace Rhino.Geometry.Intersect
       }
     }
 
-    /// <summary>Sign changes of the samples' signed distances, bisected on the exact curve.</summary>
+    /// <summary>Sign changes of the samples' signed distances (a closed curve's last sample taken as its first), bisected
+    /// on the exact curve.</summary>
     public static CurveIntersections CurvePlane(Curve curve, Plane plane, double tolerance)
     {
       var events = new List<IntersectionEvent>();
@@ -110,6 +111,8 @@ namespace Rhino.Geometry.Intersect
       var z = plane.ZAxis;
       Func<double, double> dist = t => (curve.PointAt(t) - plane.Origin) * z;
       var d = sp.Select(p => (p - plane.Origin) * z).ToArray();
+      if (curve.IsClosed && d.Length > 1)
+        d[d.Length - 1] = d[0];
       for (int i = 0; i < st.Length; i++)
       {
         double t;
