@@ -201,13 +201,13 @@ namespace Rhino.Geometry
 
     public static Curve[] JoinCurves(IEnumerable<Curve> inputCurves, double joinTolerance) => JoinCurves(inputCurves, joinTolerance, false);
 
-    /// <summary>Chains curves whose ends meet within the tolerance (reversing where allowed); a chain of
-    /// several becomes a PolyCurve whose segments are moved to meet exactly.</summary>
+    /// <summary>Chains curves whose ends meet within the tolerance (the document's absolute tolerance when none is
+    /// given), reversing where allowed; a chain of several becomes a PolyCurve whose segments are moved to meet exactly.</summary>
     public static Curve[] JoinCurves(IEnumerable<Curve> inputCurves, double joinTolerance, bool preserveDirection)
     {
       if (inputCurves == null)
         return new Curve[0];
-      double tol = joinTolerance > 0 ? joinTolerance : 1e-6;
+      double tol = joinTolerance > 0 ? joinTolerance : RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
       var pool = inputCurves.Where(c => c != null).Select(c => c.Copy()).ToList();
       var result = new List<Curve>();
       while (pool.Count > 0)
