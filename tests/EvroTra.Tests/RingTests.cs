@@ -120,6 +120,14 @@ namespace EvroTra.Tests
             BoundingBox bb = flowed.GetBoundingBox(true);
             Assert.InRange(bb.Diagonal.X, 17, 21);
             Assert.InRange(bb.Diagonal.Z, 17, 21);
+
+            // a box bends round the finger with its whole section, not only at its corners
+            TestHost.Run("_SelNone", "_Box", "-10,-2,0", "10,2,0", "2");
+            RhinoObject box = doc.Objects.Last();
+            TestHost.Run("RingByObjects", box.Id.ToString(), "", "17", "30", "");
+            Brep bent = (Brep)doc.Objects.Last().Geometry;
+            Assert.True(bent.IsSolid);
+            Assert.InRange(bent.GetVolume(), 300, 420);
         }
 
         [Fact]
