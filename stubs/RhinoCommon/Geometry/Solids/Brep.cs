@@ -373,18 +373,35 @@ namespace Rhino.Geometry
       return b == null ? null : new[] { b };
     }
 
-    /// <summary>One planar face per closed planar curve (a curve inside another is not made a hole).</summary>
+    /// <summary>One planar face per closed planar curve; a curve inside another in its plane is a hole of it
+    /// (and a curve inside that hole a face again).</summary>
     public static Brep[] CreatePlanarBreps(IEnumerable<Curve> inputLoops)
     {
-      var res = new List<Brep>();
+      var curves = new List<Curve>();
+      var loops = new List<List<Point3d>>();
+      var planes = new List<Plane>();
       foreach (var c in inputLoops ?? Enumerable.Empty<Curve>())
       {
         if (c == null || !c.IsClosed)
           continue;
         var loop = SolidKit.CleanLoop(SolidKit.CurvePolyline(c));
-        if (!SolidKit.LoopPlane(loop, out _, out double dev) || dev > 1e-6 * Math.Max(1, c.GetBoundingBox(true).Diagonal.Length))
+        if (!SolidKit.LoopPlane(loop, out var plane, out double dev) || dev > 1e-6 * Math.Max(1, c.GetBoundingBox(true).Diagonal.Length))
           continue;
-        var face = PlanarFace(loop);
+        curves.Add(c);
+        loops.Add(loop);
+        planes.Add(plane);
+      }
+      // which loops hold which, among loops in one plane
+      var holders = loops.Select((l, i) => Enumerable.Range(0, loops.Count).Where(j => j != i
+        && Math.Abs(Math.Abs(planes[i].ZAxis * planes[j].ZAxis) - 1) < 1e-9 && Math.Abs(planes[j].DistanceTo(l[0])) < 1e-6 * Math.Max(1, curves[j].Size)
+        && curves[j].Contains(l[0], planes[j], 0) == PointContainment.Inside).ToList()).ToList();
+      var res = new List<Brep>();
+      for (int i = 0; i < loops.Count; i++)
+      {
+        if (holders[i].Count % 2 == 1)
+          continue;
+        var holes = Enumerable.Range(0, loops.Count).Where(j => holders[j].Count == holders[i].Count + 1 && holders[j].Contains(i)).Select(j => loops[j]).ToList();
+        var face = PlanarFace(SolidKit.BridgeHoles(loops[i], holes));
         if (face == null)
           continue;
         var b = new Brep();

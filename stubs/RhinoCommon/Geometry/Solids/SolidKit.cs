@@ -1,6 +1,7 @@
 // RhinoCommon stand-in: internal helpers shared by the mesh, surface and brep stand-ins (sampling, topology, triangulation).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Rhino.Geometry
 {
@@ -23,7 +24,8 @@ namespace Rhino.Geometry
       return pts;
     }
 
-    /// <summary>The points of a curve as a polyline: the corners of a polyline, otherwise even parameter samples.</summary>
+    /// <summary>The points of a curve as a polyline: the corners of a polyline, a polycurve's segments' points one after
+    /// the other, otherwise even parameter samples.</summary>
     internal static List<Point3d> CurvePolyline(Curve curve)
     {
       if (curve.TryGetPolyline(out Polyline pl))
@@ -33,6 +35,8 @@ namespace Rhino.Geometry
           list.Add(pl[i]);
         return list;
       }
+      if (curve is PolyCurve poly && poly.SegmentCount > 1)
+        return poly.DuplicateSegments().SelectMany((c, i) => CurvePolyline(c).Skip(i > 0 ? 1 : 0)).ToList();
       return new List<Point3d>(SampleCurve(curve, CurveSamples));
     }
 
@@ -116,6 +120,53 @@ namespace Rhino.Geometry
       return true;
     }
 
+    /// <summary>One loop from an outer loop and the holes inside it: each hole, turned against the outer loop, is joined
+    /// to the loop by a cut there and back between their nearest points that the cut can join without crossing an edge.</summary>
+    internal static List<Point3d> BridgeHoles(List<Point3d> outer, List<List<Point3d>> holes)
+    {
+      var result = new List<Point3d>(outer);
+      if (holes.Count == 0 || !LoopPlane(outer, out var plane, out _))
+        return result;
+      var rest = holes.Select(h => NewellNormal(h) * plane.ZAxis > 0 ? Enumerable.Reverse(h).ToList() : new List<Point3d>(h)).ToList();
+      while (rest.Count > 0)
+      {
+        var hole = rest[0];
+        rest.RemoveAt(0);
+        var edges = new List<(Point3d, Point3d)>();
+        foreach (var l in rest.Concat(new[] { result, hole }))
+          for (int k = 0; k < l.Count; k++)
+            edges.Add((l[k], l[(k + 1) % l.Count]));
+        var pairs = from a in Enumerable.Range(0, hole.Count) from b in Enumerable.Range(0, result.Count)
+                    orderby hole[a].DistanceToSquared(result[b]) select (a, b);
+        foreach (var (a, b) in pairs)
+        {
+          if (edges.Any(e => Crosses(plane, hole[a], result[b], e.Item1, e.Item2)))
+            continue;
+          var cut = new List<Point3d>();
+          for (int k = 0; k <= hole.Count; k++)
+            cut.Add(hole[(a + k) % hole.Count]);
+          cut.Add(result[b]);
+          result.InsertRange(b + 1, cut);
+          break;
+        }
+      }
+      return result;
+    }
+
+    /// <summary>True when segments pq and rs cross in the plane at a point that is not an end of both.</summary>
+    static bool Crosses(Plane plane, Point3d p, Point3d q, Point3d r, Point3d s)
+    {
+      if (p.DistanceTo(r) < 1e-12 || p.DistanceTo(s) < 1e-12 || q.DistanceTo(r) < 1e-12 || q.DistanceTo(s) < 1e-12)
+        return false;
+      plane.ClosestParameter(p, out double px, out double py);
+      plane.ClosestParameter(q, out double qx, out double qy);
+      plane.ClosestParameter(r, out double rx, out double ry);
+      plane.ClosestParameter(s, out double sx, out double sy);
+      double d1 = (qx - px) * (ry - py) - (qy - py) * (rx - px), d2 = (qx - px) * (sy - py) - (qy - py) * (sx - px);
+      double d3 = (sx - rx) * (py - ry) - (sy - ry) * (px - rx), d4 = (sx - rx) * (qy - ry) - (sy - ry) * (qx - rx);
+      return d1 * d2 <= 0 && d3 * d4 <= 0;
+    }
+
     /// <summary>Ear-clipping triangulation of a simple closed loop; triangles follow the loop's own turning (Newell normal).</summary>
     internal static List<int[]> Triangulate(IList<Point3d> loop)
     {
@@ -146,7 +197,7 @@ namespace Rhino.Geometry
           bool inside = false;
           foreach (int p in idx)
           {
-            if (p == a || p == b || p == c) continue;
+            if (p == a || p == b || p == c || loop[p] == loop[a] || loop[p] == loop[b] || loop[p] == loop[c]) continue;
             if (InTriangle(u[p], v[p], u[a], v[a], u[b], v[b], u[c], v[c])) { inside = true; break; }
           }
           if (inside) continue;
