@@ -1,5 +1,6 @@
 // RhinoCommon stand-in: Rhino.Geometry.Mesh, a real vertex/face list with computed normals, topology, volume and area.
 // CreateBooleanUnion appends the operands into one mesh; CreateBooleanDifference returns copies of the first operands unchanged.
+// Vertices that callers set (the vertex list, CreateFromPlane) are held in single precision, as Rhino's Point3f vertices are.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -35,6 +36,9 @@ namespace Rhino.Geometry
     // ---- copies, transforms, boxes
 
     public Mesh DuplicateMesh() => (Mesh)Duplicate();
+
+    /// <summary>The point rounded to single precision, as a Point3f vertex holds it.</summary>
+    internal static Point3d Single(Point3d p) => new Point3d((float)p.X, (float)p.Y, (float)p.Z);
 
     public override bool Transform(Transform xform)
     {
@@ -585,7 +589,7 @@ namespace Rhino.Geometry
       var m = new Mesh();
       for (int j = 0; j <= yCount; j++)
         for (int i = 0; i <= xCount; i++)
-          m.m_vertices.Add(plane.PointAt(xInterval.T0 + xInterval.Length * i / xCount, yInterval.T0 + yInterval.Length * j / yCount));
+          m.m_vertices.Add(Single(plane.PointAt(xInterval.T0 + xInterval.Length * i / xCount, yInterval.T0 + yInterval.Length * j / yCount)));
       for (int j = 0; j < yCount; j++)
         for (int i = 0; i < xCount; i++)
         {

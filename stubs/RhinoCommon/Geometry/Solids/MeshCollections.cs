@@ -29,19 +29,19 @@ namespace Rhino.Geometry.Collections
       set { m_mesh.m_vertices[index] = new Point3d(value.X, value.Y, value.Z); }
     }
 
-    public int Add(Point3d vertex) { m_mesh.m_vertices.Add(vertex); return m_mesh.m_vertices.Count - 1; }
+    public int Add(Point3d vertex) { m_mesh.m_vertices.Add(Mesh.Single(vertex)); return m_mesh.m_vertices.Count - 1; }
     public int Add(Point3f vertex) => Add(new Point3d(vertex.X, vertex.Y, vertex.Z));
     public int Add(double x, double y, double z) => Add(new Point3d(x, y, z));
     public int Add(float x, float y, float z) => Add(new Point3d(x, y, z));
 
-    public void AddVertices(IEnumerable<Point3d> vertices) { m_mesh.m_vertices.AddRange(vertices); }
+    public void AddVertices(IEnumerable<Point3d> vertices) { m_mesh.m_vertices.AddRange(vertices.Select(Mesh.Single)); }
     public void AddVertices(IEnumerable<Point3f> vertices) { foreach (var p in vertices) Add(p); }
 
     public bool SetVertex(int index, Point3d vertex)
     {
       if (index == m_mesh.m_vertices.Count) { Add(vertex); return true; } // as in Rhino: one past the end appends
       if (index < 0 || index > m_mesh.m_vertices.Count) return false;
-      m_mesh.m_vertices[index] = vertex;
+      m_mesh.m_vertices[index] = Mesh.Single(vertex);
       return true;
     }
 
