@@ -41,6 +41,16 @@ namespace EvroTra.Tests
             Assert.InRange(box.Max.X, 2, 12);
             Assert.InRange(box.Diagonal.Y, 2.5, 6);
             Assert.Equal(0, box.Diagonal.Z, 6);
+
+            // extruded 1 deep: the A's counter is a hole of the A, not a letter of its own that gets dropped
+            doc = TestHost.NewDocument();
+            TestHost.Run("_Circle", "0,0,0", "20");
+            RhinoObject circle = Last(doc);
+            TestHost.Run("TextOnCurve", circle.Id.ToString(), "HA", "", "5", "1");
+            Brep[] letters = doc.Objects.Select(o => o.Geometry).OfType<Brep>().ToArray();
+            Assert.Equal(2, letters.Length);
+            Assert.All(letters, b => Assert.True(b.IsSolid));
+            Assert.All(letters, b => Assert.InRange(Math.Abs(b.GetVolume()), 3, 5));
         }
 
         [Fact]
@@ -91,11 +101,22 @@ namespace EvroTra.Tests
             }
 
             Mesh relief = (Mesh)Last(doc).Geometry;
-            var left = relief.Vertices.Where(v => v.X < -0.1).Select(v => v.Z).Distinct().ToList();
-            var right = relief.Vertices.Where(v => v.X > 0.1).Select(v => v.Z).Distinct().ToList();
+            BoundingBox box = relief.GetBoundingBox(true);
+            Func<Point3f, bool> inside = v => v.X > box.Min.X + 1e-4 && v.X < box.Max.X - 1e-4 && v.Y > box.Min.Y + 1e-4 && v.Y < box.Max.Y - 1e-4;
+            var left = relief.Vertices.Where(v => v.X < -0.1 && inside(v)).Select(v => v.Z).Distinct().ToList();
+            var right = relief.Vertices.Where(v => v.X > 0.1 && inside(v)).Select(v => v.Z).Distinct().ToList();
             Assert.Single(left);
             Assert.Single(right);
             Assert.Equal(1, Math.Abs(left[0] - right[0]), 6);
+            // the raised colour stands on walls along the image's border
+            int walls = relief.Faces.Count(f =>
+            {
+                Point3f[] p = { relief.Vertices[f.A], relief.Vertices[f.B], relief.Vertices[f.C], relief.Vertices[f.D] };
+                return p.Max(v => v.Z) - p.Min(v => v.Z) > 0.5 && (p.All(v => Math.Abs(v.X - box.Min.X) < 1e-4)
+                    || p.All(v => Math.Abs(v.X - box.Max.X) < 1e-4) || p.All(v => Math.Abs(v.Y - box.Min.Y) < 1e-4)
+                    || p.All(v => Math.Abs(v.Y - box.Max.Y) < 1e-4));
+            });
+            Assert.NotEqual(0, walls);
         }
 
         [Fact]
