@@ -12,13 +12,27 @@ namespace Rhino.Geometry
     /// <summary>Distance under which two mesh vertices are one topological vertex.</summary>
     internal const double TopologyTolerance = 1e-6;
 
-    /// <summary>n+1 points at even parameter steps over the curve's domain; a closed curve ends where it starts.</summary>
+    /// <summary>n+1 points at even parameter steps over the curve's domain (a polycurve: over each segment's domain, the
+    /// segments sharing the steps by their lengths); a closed curve ends where it starts.</summary>
     internal static Point3d[] SampleCurve(Curve curve, int n)
     {
       var pts = new Point3d[n + 1];
       var d = curve.Domain;
       for (int i = 0; i <= n; i++)
         pts[i] = curve.PointAt(d.T0 + (d.T1 - d.T0) * i / n);
+      if (curve is PolyCurve poly && poly.SegmentCount > 1 && poly.SegmentCount <= n)
+      {
+        var segs = poly.DuplicateSegments();
+        double total = curve.GetLength(), run = 0;
+        for (int k = 0, i0 = 0; k < segs.Length; k++)
+        {
+          run += segs[k].GetLength();
+          int i1 = k == segs.Length - 1 ? n : Math.Max(i0 + 1, Math.Min(n - (segs.Length - 1 - k), (int)Math.Round(n * run / total)));
+          for (int i = i0; i <= i1; i++)
+            pts[i] = segs[k].PointAt(segs[k].Domain.ParameterAt((i - i0) / (double)(i1 - i0)));
+          i0 = i1;
+        }
+      }
       if (curve.IsClosed)
         pts[n] = pts[0];
       return pts;
