@@ -1,5 +1,6 @@
 // RhinoCommon stand-in: Rhino.Geometry.SweepOneRail and SweepTwoRail: the cross-sections are carried along the rails
-// (blended between neighbouring sections) into a grid surface (one rail: u along the rail, v along the sections).
+// (blended between neighbouring sections) into a grid surface (one rail: u along the rail, v along the sections);
+// a closed section is turned so that the surface faces outward.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -86,7 +87,9 @@ namespace Rhino.Geometry
       var local = order.Select(k =>
       {
         var f = frameOf[shapeT[k]];
-        return rows[k].Select(p => { var d = p - f.Origin; return new Vector3d(d * f.XAxis, d * f.YAxis, d * f.ZAxis); }).ToArray();
+        // a closed section turns against the rail, so that the swept surface faces outward
+        var row = shapes[k].IsClosed && SolidKit.NewellNormal(rows[k]) * f.ZAxis > 0 ? rows[k].Reverse().ToArray() : rows[k];
+        return row.Select(p => { var d = p - f.Origin; return new Vector3d(d * f.XAxis, d * f.YAxis, d * f.ZAxis); }).ToArray();
       }).ToList();
       var ts = order.Select(k => shapeT[k]).ToList();
       bool wrap = closed && rail.IsClosed;
@@ -176,6 +179,8 @@ namespace Rhino.Geometry
         rail1.ClosestPoint(end, out double t);
         shapeS[k] = rail1.Domain.Length == 0 ? 0 : (t - rail1.Domain.T0) / rail1.Domain.Length;
         Station(rail1, rail2, shapeS[k], out var o, out var x, out var y, out var z, out double len);
+        if (shapes[k].IsClosed && SolidKit.NewellNormal(row) * z < 0)
+          row = row.Reverse().ToArray();
         local.Add(row.Select(p => { var d = p - o; return new Vector3d(d * x / len, d * y / len, d * z / len); }).ToArray());
       }
       var order = Enumerable.Range(0, shapes.Count).OrderBy(k => shapeS[k]).ToList();
