@@ -62,6 +62,8 @@ namespace EvroTra.Tests
             Assert.Equal(1.0 / 6, head.Parameters.Prongs[1].PositionOnGemCurve, 6);
             BoundingBox box = head.Geometry.GetBoundingBox(true);
             Assert.InRange(box.Diagonal.X, 6.5, 8);
+            // the rings add to the prongs: six prongs of about 2.5 and two rings of about 6.7
+            Assert.InRange(head.BrepGeometry.GetVolume(), 25, 32);
         }
 
         [Fact]
@@ -159,7 +161,7 @@ namespace EvroTra.Tests
             Point3d tip = frame.Origin + frame.YAxis;
             double grab = Pixels(doc, 30, tip);
 
-            TestHost.Run(Lines("ProfileOnRail", rail.Id.ToString(), "Width", "3",
+            TestHost.Run(Lines("ProfileOnRail", rail.Id.ToString(), "Width", "3", "Thickness", "0.2",
                 Drag(tip + frame.YAxis * grab, tip + frame.YAxis * (grab + 1)), ""));
 
             DynamicProfileObject profile = doc.Objects.OfType<DynamicProfileObject>().Single();
@@ -167,6 +169,8 @@ namespace EvroTra.Tests
             Assert.Equal(20, box.Diagonal.Y, 2);
             Assert.Equal(2, profile.DynamicProfile.Profiles[0].Parameters.Height, 3);
             Assert.Equal(3, profile.DynamicProfile.Profiles[0].Parameters.Witdh, 6);
+            // the whole band of the profile, 0.2 thick under its 3 x 2 arch, is swept along the 20 of the rail
+            Assert.InRange(profile.DynamicProfile.Brep.GetVolume(), 18, 24);
 
             doc.Objects.Replace(new ObjRef(rail), new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 30, 0)));
             profile = doc.Objects.OfType<DynamicProfileObject>().Single();
