@@ -62,8 +62,8 @@ namespace EvroTra.Tests
             Assert.Equal(1.0 / 6, head.Parameters.Prongs[1].PositionOnGemCurve, 6);
             BoundingBox box = head.Geometry.GetBoundingBox(true);
             Assert.InRange(box.Diagonal.X, 6.5, 8);
-            // the rings add to the prongs: six prongs of about 2.5 and two rings of about 6.7
-            Assert.InRange(head.BrepGeometry.GetVolume(), 25, 32);
+            // the rings add to the prongs: six prongs of about 2.5 and four rings of about 6.7
+            Assert.InRange(head.BrepGeometry.GetVolume(), 38, 46);
         }
 
         [Fact]
