@@ -120,6 +120,21 @@ namespace Rhino.Geometry
 
     public Brep DuplicateBrep() => (Brep)Duplicate();
 
+    /// <summary>A deep copy of the faces' grids and meshes (no serialization round trip).</summary>
+    public override GeometryBase Duplicate()
+    {
+      var b = (Brep)CopyMembers();
+      b.m_faces = new List<BrepFace>();
+      foreach (var f in m_faces)
+      {
+        var g = (BrepFace)f.CopyMembers();
+        g.m_grid = (Point3d[,])f.m_grid.Clone();
+        g.m_mesh = (Mesh)f.m_mesh.Duplicate();
+        b.AddFace(g);
+      }
+      return b;
+    }
+
     public override bool Transform(Transform xform)
     {
       foreach (var f in m_faces)

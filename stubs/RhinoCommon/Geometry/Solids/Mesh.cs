@@ -37,6 +37,19 @@ namespace Rhino.Geometry
 
     public Mesh DuplicateMesh() => (Mesh)Duplicate();
 
+    /// <summary>A deep copy of the lists (no serialization round trip).</summary>
+    public override GeometryBase Duplicate()
+    {
+      var m = (Mesh)CopyMembers();
+      m.m_vertices = new List<Point3d>(m_vertices);
+      m.m_faces = new List<MeshFace>(m_faces);
+      m.m_normals = new List<Vector3f>(m_normals);
+      m.m_face_normals = new List<Vector3f>(m_face_normals);
+      m.m_colors = new List<Color>(m_colors);
+      m.m_texture = new List<Point2f>(m_texture);
+      return m;
+    }
+
     /// <summary>The point rounded to single precision, as a Point3f vertex holds it.</summary>
     internal static Point3d Single(Point3d p) => new Point3d((float)p.X, (float)p.Y, (float)p.Z);
 
@@ -217,7 +230,9 @@ namespace Rhino.Geometry
       return res;
     }
 
-    internal static long EdgeKey(int a, int b) => a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
+    /// <summary>One key per undirected edge; the low half mixes both ends, so that the key's hash spreads over big meshes.</summary>
+    internal static long EdgeKey(int a, int b)
+      => ((long)Math.Max(a, b) << 32) | ((uint)Math.Min(a, b) ^ (uint)Math.Max(a, b) * 2654435761u);
 
     /// <summary>The directed edges of a face, without the ones that collapse to a point.</summary>
     internal static IEnumerable<(int, int)> FaceEdges(MeshFace f)

@@ -141,17 +141,41 @@ namespace Rhino.Geometry
     public Brep[] PerformSweepRebuild(Curve rail1, Curve rail2, IEnumerable<Curve> crossSections, int rebuildCount)
       => PerformSweep(rail1, rail2, crossSections);
 
-    /// <summary>Frame at a place s (0..1) on both rails: origin on rail 1, x towards rail 2, scaled by the rails' distance.</summary>
+    /// <summary>Frame at a place s (0..1) on rail 1: origin on rail 1, x towards where rail 2 crosses rail 1's normal plane
+    /// (rail 2's point at the same fraction when it does not cross near it), scaled by the rails' distance.</summary>
     static void Station(Curve r1, Curve r2, double s, out Point3d o, out Vector3d x, out Vector3d y, out Vector3d z, out double len)
     {
       double t1 = r1.Domain.T0 + r1.Domain.Length * s, t2 = r2.Domain.T0 + r2.Domain.Length * s;
       o = r1.PointAt(t1);
+      var tan = r1.TangentAt(t1);
+      if (tan.Unitize())
+      {
+        double t = t2, h = r2.Domain.Length * 1e-6;
+        for (int i = 0; i < 30 && h > 0; i++)
+        {
+          double f = (r2.PointAt(t) - o) * tan, th = t + h > r2.Domain.T1 ? t - h : t + h;
+          double df = ((r2.PointAt(th) - o) * tan - f) / (th - t);
+          if (Math.Abs(df) < 1e-12)
+            break;
+          t -= f / df;
+          if (r2.IsClosed)
+            t = r2.Domain.T0 + ((t - r2.Domain.T0) % r2.Domain.Length + r2.Domain.Length) % r2.Domain.Length;
+          else
+            t = Math.Max(r2.Domain.T0, Math.Min(r2.Domain.T1, t));
+          if (Math.Abs(f / df) < h * 1e-6)
+            break;
+        }
+        var q = r2.PointAt(t);
+        if (Math.Abs((q - o) * tan) < 1e-6 * (1 + (q - o).Length) && q.DistanceTo(o) <= 2 * r2.PointAt(t2).DistanceTo(o) + 1e-9)
+          t2 = t;
+      }
       var p2 = r2.PointAt(t2);
       x = p2 - o;
       len = x.Length;
       if (!x.Unitize())
         x = Vector3d.XAxis;
-      var tan = r1.TangentAt(t1) + r2.TangentAt(t2);
+      if (!tan.IsValid || tan.IsZero)
+        tan = r2.TangentAt(t2);
       z = tan - x * (tan * x);
       if (!z.Unitize())
         z = Vector3d.CrossProduct(x, Math.Abs(x.Z) < 0.9 ? Vector3d.ZAxis : Vector3d.XAxis);
@@ -165,7 +189,18 @@ namespace Rhino.Geometry
     {
       if (rail1 == null || rail2 == null || shapes == null || shapes.Count == 0)
         return null;
+      // as many stations as keep the section turning (rail 2 round rail 1) by at most 3 degrees between two stations
       int m = SolidKit.CurveSamples;
+      double turn = 0;
+      Vector3d xPrev = Vector3d.Unset;
+      for (int i = 0; i <= m; i++)
+      {
+        Station(rail1, rail2, (double)i / m, out _, out var xi, out _, out _, out _);
+        if (i > 0)
+          turn += Vector3d.VectorAngle(xPrev, xi);
+        xPrev = xi;
+      }
+      m = Math.Min(16 * SolidKit.CurveSamples, Math.Max(m, (int)Math.Ceiling(turn / (Math.PI / 60) / 8) * 8));
       var rows = Brep.SectionRows(shapes);
       var shapeS = new double[shapes.Count];
       var local = new List<Vector3d[]>();

@@ -73,6 +73,15 @@ namespace Rhino.Geometry
       }
     }
 
+    /// <summary>A member-wise copy with its own user strings and dictionary; subclasses copy their lists after it.</summary>
+    internal GeometryBase CopyMembers()
+    {
+      var g = (GeometryBase)MemberwiseClone();
+      g.m_user_dictionary = m_user_dictionary?.Clone();
+      g.m_user_strings = m_user_strings == null ? null : new Dictionary<string, string>(m_user_strings);
+      return g;
+    }
+
     public bool Translate(Vector3d translationVector) => Transform(Geometry.Transform.Translation(translationVector));
 
     public bool Translate(double x, double y, double z) => Transform(Geometry.Transform.Translation(x, y, z));
