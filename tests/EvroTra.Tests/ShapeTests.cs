@@ -89,6 +89,12 @@ namespace EvroTra.Tests
 
             TestHost.Run("_SelNone", "Rope", line.Id.ToString(), "3", "1", "Cap", "4");
             Assert.True(((Brep)doc.Objects.Last().Geometry).IsSolid);
+
+            // on a circle the threads (3 of diameter 1: 2.2203 mm2) twist round it 5 times and keep their cross-section
+            TestHost.Run("_SelNone", "_Circle", "0,0,0", "10");
+            RhinoObject circle = doc.Objects.Last();
+            TestHost.Run("Rope", circle.Id.ToString(), "3", "1", "5");
+            Assert.InRange(((Brep)doc.Objects.Last().Geometry).GetVolume() / (2.2203 * 2 * System.Math.PI * 10), 0.99, 1.01);
         }
 
         [Fact]
