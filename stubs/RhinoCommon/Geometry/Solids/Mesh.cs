@@ -435,7 +435,7 @@ namespace Rhino.Geometry
       var segs = new List<(Point3d, Point3d)>();
       foreach (var kv in map)
       {
-        int a = (int)(kv.Key >> 32), b = (int)(kv.Key & 0xffffffff);
+        int b = (int)(kv.Key >> 32), a = (int)((uint)kv.Key ^ (uint)b * 2654435761u);
         bool outline = kv.Value.Count == 1;
         if (!outline)
         {
