@@ -96,6 +96,8 @@ namespace EvroTra.Analyze
         {
             if (e.Button != MouseButtons.Left)
                 return;
+            if (m_startPoint == Point3d.Unset || m_endPoint == Point3d.Unset)
+                return;
             Random rand = new Random();
             Color color = Color.FromArgb(rand.Next(255), rand.Next(255), rand.Next(255));
             Lines.Add(new Line(m_startPoint,m_endPoint));
