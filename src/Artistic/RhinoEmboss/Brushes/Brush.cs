@@ -102,7 +102,12 @@ namespace EvroTra.Artistic.RhinoEmboss.Brushes
             set
             {
                 m_Bitmap.Clear();
-                m_Curve = value;
+                m_Curve = value == null ? null : value.DuplicateCurve();
+                if (m_Curve != null)
+                {
+                    mCurrentProfile.Clear();
+                    CheckCurve(ref m_Curve);
+                }
             }
         }
 
@@ -194,9 +199,14 @@ namespace EvroTra.Artistic.RhinoEmboss.Brushes
                 points.Add(new PointF((float)p.X, (float)p.Y));
             }
             points.Add(new PointF(1, 0));
-            g.FillClosedCurve(new SolidBrush(Color.PeachPuff), points.ToArray(),FillMode.Winding, 0f);
+            using (SolidBrush fill = new SolidBrush(Color.PeachPuff))
+                g.FillClosedCurve(fill, points.ToArray(),FillMode.Winding, 0f);
             points.RemoveAt(points.Count - 1);
-            g.DrawCurve(new Pen(Color.Brown, 0f), points.ToArray());
+            using (Pen outline = new Pen(Color.Brown, 0f))
+                g.DrawCurve(outline, points.ToArray());
+            g.Dispose();
+            black.Dispose();
+            path.Dispose();
             bitmap1.RotateFlip(RotateFlipType.Rotate180FlipX);
             m_Bitmap.Add(size, new Bitmap(bitmap1));
             bitmap1.Dispose();
@@ -209,7 +219,11 @@ namespace EvroTra.Artistic.RhinoEmboss.Brushes
 
             Plane planarCurve;
             if (!m_Curve.TryGetPlane(out planarCurve))
+            {
                 m_Curve.Transform(Transform.PlanarProjection(Plane.WorldXY));
+                if (!m_Curve.TryGetPlane(out planarCurve))
+                    planarCurve = Plane.WorldXY;
+            }
 
             Vector3d vect = planarCurve.Normal;
             vect.Unitize();
