@@ -32,7 +32,11 @@ namespace EvroTra.Artistic.RhinoEmboss.Brushes
 		public double Offset
 		{
 			get { return m_Distance; }
-			set { m_Distance = value; }
+			set
+			{
+				m_Distance = value;
+				Scale();
+			}
 		}
 
 		public bool IsClosed
@@ -79,7 +83,10 @@ namespace EvroTra.Artistic.RhinoEmboss.Brushes
 					return true;
 				}
 				if (distance < RhinoDoc.ActiveDoc.ModelAbsoluteTolerance)
+				{
 					delta = m_Height;
+					return true;
+				}
 			}
 			else
 				if (distance >= m_Distance)
