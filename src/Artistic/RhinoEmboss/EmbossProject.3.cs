@@ -288,6 +288,8 @@ namespace EvroTra.Artistic.RhinoEmboss
                             KeyValuePair<double, List<int>> keyValuePair = pairs[j];
                             foreach (int key in keyValuePair.Value)
                             {
+                                if (_operations[key].Enable == false)
+                                    continue;
                                 int indexForOperation = key;
                                 allowedFaces.AddRange(GetAllowedFacesToChange(
                                     drilledMeshForRecoverDeletedFaces,
@@ -408,12 +410,12 @@ namespace EvroTra.Artistic.RhinoEmboss
                                                     if (IsIntersect(
                                                         drilledMeshForRecoverDeletedFacesForMultiThreading,
                                                         indexFace,
-                                                        sortedCurvesOfOneOperation[0]))
+                                                        sortedCurvesOfOneOperation[j]))
                                                     {
                                                         #region second complex
 
                                                         double max2 = GetMaxside(drilledMeshForRecoverDeletedFacesForMultiThreading, indexFace);
-                                                        if (max2 < minEdgeSize)
+                                                        if (max2 >= minEdgeSize)
                                                         {
                                                             #region second if
                                                             bool c = IsIntersect(
