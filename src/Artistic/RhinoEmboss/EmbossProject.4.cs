@@ -353,6 +353,12 @@ namespace EvroTra.Artistic.RhinoEmboss
 
       // part 4: delete the old faces
       int nMeshDeleted = mesh.Faces.DeleteFaces(sliceFace_sliceIndices);
+      var deletedFaceIndices = sliceFace_sliceIndices.Distinct().ToList();
+      for (int i = 0; i < newFace_sliceIndices.Count; i++)
+      {
+        int newIndex = newFace_sliceIndices[i];
+        newFace_sliceIndices[i] = newIndex - deletedFaceIndices.Count(d => d < newIndex);
+      }
 
       // Checking things
       string message;
