@@ -255,6 +255,7 @@ namespace EvroTra.Artistic.RhinoEmboss
         private void GetLocalRemeshedEdgePoints(Curve c, Mesh m, ConcurrentDictionary<int, List<Point3d>> keyPoints, ConcurrentBag<List<Point3d>> curves)
         {
             List<Task> tasks = new List<Task>();
+            ConcurrentBag<int> notIntersectedFaces = new ConcurrentBag<int>();
 
             int inc = m.Faces.Count / 32;
 
@@ -355,8 +356,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                         if (ip == null || ip2 == null || ip.Count < 1 || ip2.Count < 1)
                         {
 
-                            System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
-                            Guid id = Rhino.RhinoDoc.ActiveDoc.Objects.AddTextDot("Points not Intersected Man!", m.Faces.GetFaceCenter(i));
+                            notIntersectedFaces.Add(i);
                             continue;
                         }
                         Point3d p3 = c.PointAt(ip[0].ParameterB);
@@ -479,6 +479,15 @@ namespace EvroTra.Artistic.RhinoEmboss
             }
 
             Task.WaitAll(tasks.ToArray());
+
+            if (notIntersectedFaces.Count > 0)
+            {
+                System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
+                foreach (int fi in notIntersectedFaces)
+                {
+                    Guid id = Rhino.RhinoDoc.ActiveDoc.Objects.AddTextDot("Points not Intersected Man!", m.Faces.GetFaceCenter(fi));
+                }
+            }
 
 
         }
