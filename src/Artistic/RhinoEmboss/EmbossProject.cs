@@ -195,7 +195,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                 for (int i = 0; i < inputMesh.Vertices.Count; i++)
                 {
-                    double offset = heighField.GetPosition(inputMesh, i);
+                    double offset = heighField.GetPosition(inputExternalMesh, i);
                     var toBrig = inputMesh.Vertices[i];
                     toBrig.Z += (float) offset;
 
