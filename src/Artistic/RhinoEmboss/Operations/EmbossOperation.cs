@@ -204,15 +204,16 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
             graphics.TranslateTransform(horAliCoef, alignmentCoef);
             foreach (var listPointsColor in closedCurves)
             {
-                var pen = new Pen(listPointsColor.Value, size.Height / 25f);
-                graphics.DrawPolygon(pen, listPointsColor.Key);
+                using (var pen = new Pen(listPointsColor.Value, size.Height / 25f))
+                    graphics.DrawPolygon(pen, listPointsColor.Key);
             }
             foreach (var listPointsColor in openCurves)
             {
-                var pen = new Pen(listPointsColor.Value, size.Height / 25f);
-                graphics.DrawCurve(pen, listPointsColor.Key);
+                using (var pen = new Pen(listPointsColor.Value, size.Height / 25f))
+                    graphics.DrawCurve(pen, listPointsColor.Key);
             }
 
+            graphics.Dispose();
             bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
             return bitmap;
         }
@@ -324,7 +325,9 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
                     Offset = _offset,
                     MeshOperation = MeshOperation,
                     NeedToBeCalculate = NeedToBeCalculate,
-                    Position = Position
+                    Position = Position,
+                    Up = _up,
+                    SharpBorder = SharpBorder
                 };
             return dupOperation;
         }
