@@ -61,7 +61,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
                 Enable = this.Enable,
                 Height = this.Height,
                 _brush = _brush,
-                CurvesID = this.CurvesID,
+                CurvesID = new List<Guid>(this.CurvesID),
                 MinEdgeSize = this.MinEdgeSize,
                 Offset = this._offset,
                 MeshOperation = this.MeshOperation,
