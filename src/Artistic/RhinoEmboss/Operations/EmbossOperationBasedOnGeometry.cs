@@ -165,6 +165,8 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
             newOperation.CurvesID = this.CurvesID;
             newOperation.MinEdgeSize = this.MinEdgeSize;
             newOperation.Offset = this._offset;
+            newOperation.UpSide = this._upSide;
+            newOperation.Geometry = new List<Guid>(this._geometry);
             newOperation.MeshOperation = this.MeshOperation;
             newOperation.NeedToBeCalculate = this.NeedToBeCalculate;
             newOperation.Position = Position;            
