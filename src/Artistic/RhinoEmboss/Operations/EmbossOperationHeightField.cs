@@ -78,6 +78,8 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       }
       set
       {
+        if (value == null)
+          return;
         this.Grayscale(value);
         this.ComputeTextureMesh(true, true);
       }
@@ -91,6 +93,8 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       }
       set
       {
+        if (this._displayMaterial != null && this._displayMaterial != value)
+          this._displayMaterial.Dispose();
         this._displayMaterial = value;
       }
     }
@@ -198,8 +202,10 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
 
     private double GetPositionFromXY(int x, int y)
     {
-      if (x >= this._bitmapToWork.Width || y >= this._bitmapToWork.Height)
-        return 0.0;
+      if (x >= this._bitmapToWork.Width)
+        x = this._bitmapToWork.Width - 1;
+      if (y >= this._bitmapToWork.Height)
+        y = this._bitmapToWork.Height - 1;
       double num = (double) this._bitmapToWork.GetPixel(x, y).R / (double) byte.MaxValue;
       return this.Height * num;
     }
@@ -219,6 +225,11 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       }));
       graphics.DrawImage((Image) bmp, new Rectangle(0, 0, image.Width, image.Height), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAttributes);
       graphics.Dispose();
+      imageAttributes.Dispose();
+      if (this._bitmap != null)
+        this._bitmap.Dispose();
+      if (this._bitmapToWork != null)
+        this._bitmapToWork.Dispose();
       this._bitmap = new Bitmap((Image) image);
       this._bitmapToWork = new Bitmap((Image) image);
       image.Dispose();
@@ -250,7 +261,20 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         if (curves.Count > 1)
         {
           Curve[] curveArray = Curve.CreateBooleanUnion((IEnumerable<Curve>) curves);
-          this._mesh = Mesh.CreateFromPlanarBoundary(curveArray[0], mp);
+          this._mesh = (Mesh) null;
+          if (curveArray != null)
+          {
+            foreach (Curve curve in curveArray)
+            {
+              Mesh region = Mesh.CreateFromPlanarBoundary(curve, mp);
+              if (region == null)
+                continue;
+              if (this._mesh == null)
+                this._mesh = region;
+              else
+                this._mesh.Append(region);
+            }
+          }
         }
         else
           this._mesh = Mesh.CreateFromPlanarBoundary(curves[0], mp);
@@ -280,7 +304,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         _distanceBboxX = this._distanceBboxX, 
         _distanceBboxY = this._distanceBboxY, 
         Angle = this._angle, 
-        DisplayMaterial = this.DisplayMaterial, 
+        DisplayMaterial = (DisplayMaterial) null, 
         Plane = this.Plane, 
         IntervalX = this.IntervalX, 
         IntervalY = this.IntervalY, 
