@@ -99,7 +99,8 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
                 if (string.IsNullOrEmpty(str))
                     return false;
                 List<Curve> TextSrv = new List<Curve>();
-                GetTextCurve(str, fontName, textSize, distanceBetweenLetters, fontStyle, verticalFlip, horizontalFlip, ref TextSrv);
+                if (!GetTextCurve(str, fontName, textSize, distanceBetweenLetters, fontStyle, verticalFlip, horizontalFlip, ref TextSrv))
+                    return false;
                 BoundingBox bat = default(BoundingBox);
                 Geometry.GetBoundingBox(TextSrv.ToArray(), true, ref bat);
                 double railLenth = railCrv.GetLength();
@@ -163,10 +164,9 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
                     return;
 
                 GraphicsPath graphicsPath = new GraphicsPath();
-                Font font = new Font(fontName, (float) textSize, fontStyle);
-
-                StringFormat format = new StringFormat();
-                graphicsPath.AddString(theChar.ToString(System.Globalization.CultureInfo.InvariantCulture), font.FontFamily, (int)font.Style, font.Size, new PointF(0f, 0f), format);
+                using (Font font = new Font(fontName, (float) textSize, fontStyle))
+                using (StringFormat format = new StringFormat())
+                    graphicsPath.AddString(theChar.ToString(System.Globalization.CultureInfo.InvariantCulture), font.FontFamily, (int)font.Style, font.Size, new PointF(0f, 0f), format);
                 List<Point3d> ptsOnCrv = new List<Point3d>();
                 Point3d pStart = new Point3d();
                 List<Curve> allCrv = new List<Curve>();
@@ -241,6 +241,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
                             break;
                     }
                 }
+                graphicsPath.Dispose();
 
                 List<Curve> joined = allCrv;
                 IEnumerable<NurbsCurve> rebuild = joined.Select(c => c.Rebuild(15, 3, true));
