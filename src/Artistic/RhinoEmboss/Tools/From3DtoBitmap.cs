@@ -127,6 +127,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
             MyBitmap.RotateFlip(RotateFlipType.Rotate270FlipNone);
 
             M_Bitmap = new Bitmap(MyBitmap);
+            MyBitmap.Dispose();
         }
 
         #region UTILPACK
