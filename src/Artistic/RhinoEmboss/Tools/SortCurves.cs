@@ -15,12 +15,14 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
         List<Curve> _curves;
         List<Curve> _openCurves;
         List<List<Curve>> _curvesClosedSorted;
+        Plane _plane;
         #endregion
 
         #region Constructor
 
         public SortCurves(IEnumerable<Curve> curves, Plane plane)
         {
+            _plane = plane;
             _curves = new List<Curve>();
             foreach (Curve c in curves)
             {                 
@@ -104,7 +106,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
         {
             foreach (var c in curves)
             {
-                if (c.Contains(p) == Rhino.Geometry.PointContainment.Inside)
+                if (c.Contains(p, _plane) == Rhino.Geometry.PointContainment.Inside)
                 {
                     return true;
                 }
@@ -180,9 +182,9 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
             if (!a.IsClosed)
             {
                 var t = a.DivideByCount(10, true);
-                return (t.All(p => b.Contains(a.PointAt(p)) != PointContainment.Outside));
+                return (t.All(p => b.Contains(a.PointAt(p), _plane) != PointContainment.Outside));
             }
-            else if (Rhino.Geometry.Curve.PlanarClosedCurveRelationship(a, b, Plane.WorldXY, 0.001) ==
+            else if (Rhino.Geometry.Curve.PlanarClosedCurveRelationship(a, b, _plane, 0.001) ==
                 RegionContainment.AInsideB)
             {
                 return true;
