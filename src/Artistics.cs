@@ -26,6 +26,8 @@ namespace EvroTra
 
                 path.AddString(str1.ToString(CultureInfo.InvariantCulture),
                     font.FontFamily, (int)font.Style, font.Size, new PointF(0, 0), format);
+                font.Dispose();
+                format.Dispose();
 
                 List<Point3d> lPath = new List<Point3d>();
                 Point3d plast = new Point3d();
@@ -105,6 +107,7 @@ namespace EvroTra
                     }
 
                 }
+                path.Dispose();
                 var explodedCurveList = (from splitCurve in crvList
                                          select splitCurve.Rebuild(15, 3, true)
                                              into rebuildedSplitCurve
@@ -166,6 +169,8 @@ namespace EvroTra
 
                 path.AddString(str1.ToString(CultureInfo.InvariantCulture),
                     font.FontFamily, (int)font.Style, font.Size, new PointF(0, 0), format);
+                font.Dispose();
+                format.Dispose();
 
                 List<Point3d> lPath = new List<Point3d>();
                 Point3d plast = new Point3d();
@@ -242,6 +247,7 @@ namespace EvroTra
                             break;
                     }
                 }
+                path.Dispose();
                 //Rebuild
                 var explodedCurveList = (from splitCurve in crvList
                                          select splitCurve.Rebuild(15, 3, true)
@@ -370,17 +376,20 @@ namespace EvroTra
                     }
 
                     var crvBreps = Brep.CreatePlanarBreps(joinSecondListCrv);
-                    var startBrep = crvBreps[0].DuplicateBrep();
-                    var endBrep = crvBreps[0].DuplicateBrep();
-                    endBrep.Translate(0, 0, distance);
-                    tempList.Add(startBrep);
-                    tempList.Add(endBrep);
+                    foreach (var capBrep in crvBreps)
+                    {
+                        var startBrep = capBrep.DuplicateBrep();
+                        var endBrep = capBrep.DuplicateBrep();
+                        endBrep.Translate(0, 0, distance);
+                        tempList.Add(startBrep);
+                        tempList.Add(endBrep);
+                    }
 
                     var joinTemp = Brep.JoinBreps(tempList, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
-                    if (joinTemp != null && joinTemp.Length == 1)
+                    if (joinTemp != null && joinTemp.Length >= 1)
                     {
                         var testResult = new List<Brep>();
-                        testResult.Add(joinTemp[0].DuplicateBrep());
+                        foreach (var jb in joinTemp) testResult.Add(jb.DuplicateBrep());
 
                         resultBrep = testResult.ToArray();
 

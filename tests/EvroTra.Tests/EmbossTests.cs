@@ -51,6 +51,15 @@ namespace EvroTra.Tests
             Assert.Equal(2, letters.Length);
             Assert.All(letters, b => Assert.True(b.IsSolid));
             Assert.All(letters, b => Assert.InRange(Math.Abs(b.GetVolume()), 3, 5));
+
+            // a percent sign keeps its three parts (two rings and the slash), each a solid
+            doc = TestHost.NewDocument();
+            TestHost.Run("_Circle", "0,0,0", "20");
+            circle = Last(doc);
+            TestHost.Run("TextOnCurve", circle.Id.ToString(), "%", "", "5", "1");
+            letters = doc.Objects.Select(o => o.Geometry).OfType<Brep>().ToArray();
+            Assert.Equal(3, letters.Length);
+            Assert.All(letters, b => Assert.True(b.IsSolid));
         }
 
         [Fact]
