@@ -233,7 +233,7 @@ namespace EvroTra.Display.Gumball
 
                 _getPoint.AcceptPoint(true);
                 _getPoint.AcceptNothing(true);
-
+                _getPoint.MouseMove += cutCornerGetMesh_GetMouseMove;
                 _gettingPoint = true;
 
 
@@ -300,8 +300,8 @@ namespace EvroTra.Display.Gumball
             bbox.Union(_widthPoint);
             bbox.Union(_heightPoint);
             var xaxis = _plane.XAxis;
-            bbox.Union(new Point3d(xaxis.X+2, _plane.XAxis.Y+2, _plane.XAxis.Z+2));
-            bbox.Union(new Point3d(_plane.XAxis.Y + 2, _plane.YAxis.Y + 2, _plane.YAxis.Z + 2));
+            bbox.Union(_widthPoint + xaxis * 2);
+            bbox.Union(_heightPoint + _plane.YAxis * 2);
             if (_profileCurve != null) //if there is a profile curve.
                 e.IncludeBoundingBox(bbox);
         }
