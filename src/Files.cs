@@ -81,6 +81,8 @@ public static class Files
     // Get path to exe
     var pathExe = Path.Combine(FileSettings.ExecutableFolder, "Rhino.exe");
 
+    path = pathExe;
+
     return File.Exists(pathExe);
   }
 
