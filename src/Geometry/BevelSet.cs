@@ -67,7 +67,6 @@ namespace EvroTra.Geometry
                             b.OnChangeAllEnd += new EventHandler(OnVariableChangeAllEnd);
                             b.OnChangeStart += new EventHandler(OnVariableChangeAltA);
                             b.OnChangeEnd += new EventHandler(OnVariableChangeAltB);
-                            b.OnChangeAllEnd += new EventHandler(OnVariableChangeAllEnd);
                             _bevels.Add(b);
                         }
                         break;
