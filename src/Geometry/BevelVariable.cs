@@ -262,7 +262,7 @@ namespace EvroTra.Geometry
             Brep newTube = tube.CapPlanarHoles(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
             if (newTube == null)
             {
-                RhinoDoc.ActiveDoc.Objects.AddBrep(tube); // DEBUG
+                return null;
             }
 
             Sphere startSphere = new Sphere(frame, (diameterStart / 2));
