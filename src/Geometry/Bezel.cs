@@ -67,7 +67,7 @@ namespace EvroTra.Geometry
             _bezelCutter = new BezelCutter(_gem);
             _bezelCutter.OnChange += BezelCutter_OnChange;
 
-            _currentLayerColor = RhinoDoc.ActiveDoc.Layers[RhinoDoc.ActiveDoc.Layers.ActiveCount].Color;
+            _currentLayerColor = RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color;
 
             if (_currentLayerColor == Color.Black)
             {
@@ -110,7 +110,7 @@ namespace EvroTra.Geometry
             _bezelCutter = new BezelCutter(_gem);
             _bezelCutter.OnChange += BezelCutter_OnChange;
 
-            _currentLayerColor = RhinoDoc.ActiveDoc.Layers[RhinoDoc.ActiveDoc.Layers.ActiveCount].Color;
+            _currentLayerColor = RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color;
 
             if (_currentLayerColor == Color.Black)
             {
@@ -151,6 +151,8 @@ namespace EvroTra.Geometry
             {
                 if (value)
                 {
+                    if (_gumballOnPlaneTopBumping != null)
+                        return;
                     Plane gPlane = _plane;
                     gPlane.Origin = (_gumballOnPlane2.CurrentPlane.Origin + _gumballOnPlane3.CurrentPlane.Origin)/2;
                     _gumballOnPlaneTopBumping = new GumballOnPlane(gPlane);
@@ -184,6 +186,8 @@ namespace EvroTra.Geometry
             {
                 if (value)
                 {
+                    if (_gumballOnPlaneSideBumping != null)
+                        return;
                     Plane gPlane = _plane;
                     gPlane.Origin = (_gumballOnPlane3.CurrentPlane.Origin + _gumballOnPlane4.CurrentPlane.Origin)/2;
                     _gumballOnPlaneSideBumping = new GumballOnPlane(gPlane);
@@ -215,6 +219,8 @@ namespace EvroTra.Geometry
             {
                 if (value)
                 {
+                    if (_gumballOnPlaneBottomBumping != null)
+                        return;
                     Plane gPlane = _plane;
                     gPlane.Origin = (_gumballOnPlane4.CurrentPlane.Origin + _gumballOnPlane5.CurrentPlane.Origin)/2;
                     _gumballOnPlaneBottomBumping = new GumballOnPlane(gPlane);
@@ -275,6 +281,9 @@ namespace EvroTra.Geometry
 
                 if (_enable)
                 {
+                    DisplayPipeline.DrawOverlay -= DisplayPipeline_DrawOverlay;
+                    DisplayPipeline.PostDrawObjects -= DisplayPipeline_PostDrawObjects;
+                    DisplayPipeline.CalculateBoundingBox -= DisplayPipeline_CalculateBoundingBox;
                     DisplayPipeline.DrawOverlay += DisplayPipeline_DrawOverlay;
                     DisplayPipeline.PostDrawObjects += DisplayPipeline_PostDrawObjects;
                     DisplayPipeline.CalculateBoundingBox += DisplayPipeline_CalculateBoundingBox;
@@ -1779,6 +1788,7 @@ namespace EvroTra.Geometry
             var p = new Pen(Color.Brown, size.Height/25);
 
             grfx.DrawPolygon(p, lP.ToArray());
+            p.Dispose();
 
             bImg.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
             grfx.Dispose();
