@@ -184,6 +184,7 @@ namespace EvroTra.Geometry
                 #region
 
                 _parameters = value;
+                if (_gumballOnPlane == null || _gumballX == null || _gumballY == null) return;
                 GumballOnPlaneUpdate();
                 UpdateGumball();
                 _crvOnGumball = CurveOnGumball();
@@ -272,6 +273,7 @@ namespace EvroTra.Geometry
                 if (value)
                 {
                     #region
+                    DisplayPipeline.PostDrawObjects -= DisplayPipelineOnPostDrawObjects;
                     DisplayPipeline.PostDrawObjects += DisplayPipelineOnPostDrawObjects;
                     #endregion
                 }
@@ -544,6 +546,7 @@ namespace EvroTra.Geometry
 
             sweepOneRail.ClosedSweep = false;
             Brep[] bs = sweepOneRail.PerformSweep(line, _crvOnGumball);
+            if (bs == null || bs.Length == 0) return;
             Brep b1 = bs[0];
 
             // CapPlanarHoles returns null when it cannot close the ends; the list then stays
@@ -579,8 +582,8 @@ namespace EvroTra.Geometry
             _parameters.Enable = value;
             // The draw handler is attached or detached before the handle checks, so this runs even
             // on a copy without handles, which then stops here.
+            DisplayPipeline.PostDrawObjects -= DisplayPipelineOnPostDrawObjects;
             if (value) DisplayPipeline.PostDrawObjects += DisplayPipelineOnPostDrawObjects;
-            else DisplayPipeline.PostDrawObjects -= DisplayPipelineOnPostDrawObjects;
             if (_gumballOnPlane == null) return;
             _gumballOnPlane.EnableGumball = value;
             if (_gumballX == null) return;

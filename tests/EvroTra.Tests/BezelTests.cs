@@ -58,6 +58,16 @@ namespace EvroTra.Tests
             Assert.Equal(10, moved.Center.X, 6);
             Assert.Equal(2 * box.Diagonal.X, moved.Diagonal.X, 6);
             Assert.Equal(2 * box.Diagonal.Z, moved.Diagonal.Z, 6);
+
+            // cutouts chosen twice: the cutter's profile still goes with the command
+            doc = TestHost.NewDocument();
+            string empty = TestHost.View();
+            TestHost.Run("Gem", "Brilliant", "6.5", "0,0,0");
+            gem = doc.Objects.OfType<GemObject>().Single();
+            TestHost.Run("Bezel", gem.Id.ToString(), "Cutouts=Yes", "Cutouts=Yes", "");
+            doc.Objects.Delete(doc.Objects.OfType<BezelObject>().Single().Id, true);
+            doc.Objects.Delete(gem.Id, true);
+            Assert.True(empty == TestHost.View(), "cutter still drawn");
         }
 
         [Fact]
