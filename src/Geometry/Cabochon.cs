@@ -92,6 +92,7 @@ namespace EvroTra.Geometry
             nCaboc._parameters = new CabochonPamaters
                 {
                     BottomHeight = this._parameters.BottomHeight,
+                    BottomAngle = this._parameters.BottomAngle,
                     GirdleHeight = this._parameters.GirdleHeight,
                     X = this._parameters.X,
                     Y = this._parameters.Y,
@@ -113,6 +114,7 @@ namespace EvroTra.Geometry
             nCaboc._parameters = new CabochonPamaters
             {
                 BottomHeight = this._parameters.BottomHeight,
+                BottomAngle = this._parameters.BottomAngle,
                 GirdleHeight = this._parameters.GirdleHeight,
                 X = this._parameters.X,
                 Y = this._parameters.Y,
@@ -129,6 +131,7 @@ namespace EvroTra.Geometry
 
         private void Update()
         {
+            var previousBrep = _brep;
             switch (_tipus)
             {
                 case CabochonType.Round:
@@ -147,7 +150,8 @@ namespace EvroTra.Geometry
 
             if (Plane != Plane.Unset && Plane != Plane.WorldXY && Plane.IsValid)
             {
-                _brep.Transform(Rhino.Geometry.Transform.PlaneToPlane(Plane.WorldXY, Plane));
+                if (_brep != null && !ReferenceEquals(_brep, previousBrep))
+                    _brep.Transform(Rhino.Geometry.Transform.PlaneToPlane(Plane.WorldXY, Plane));
             }
             else
             {
