@@ -380,7 +380,7 @@ namespace EvroTra.Geometry
             {
                 foreach (Transform item in transformList)
                 {
-                    GeometryBase geo = FindGeometryReference();
+                    GeometryBase geo = FindGeometryReference().Duplicate();
                     geo.Transform(item);
                     geometryList.Add(geo);
                 }

@@ -124,6 +124,19 @@ namespace EvroTra.Tests
             rail = doc.Objects.Last();
             TestHost.Run("Chain", link.Id.ToString(), rail.Id.ToString(), "8");
             Assert.Equal(8, doc.Objects.Count(o => o.Id != link.Id && o.Id != rail.Id));
+
+            // a gem as the link: each copy is the gem moved once, and the gem stays where it was
+            doc = TestHost.NewDocument();
+            TestHost.Run("Gem", "Brilliant", "2", "0,20,0");
+            link = doc.Objects.Single();
+            Point3d gemCenter = link.Geometry.GetBoundingBox(true).Center;
+            rail = Line(doc, "0,0,0", "40,0,0");
+            TestHost.Run("Chain", link.Id.ToString(), rail.Id.ToString(), "5");
+            centers = doc.Objects.Where(o => o.Id != link.Id && o.Id != rail.Id)
+                .Select(o => o.Geometry.GetBoundingBox(true).Center).OrderBy(p => p.X).ToArray();
+            for (int i = 0; i < 5; i++)
+                Assert.Equal(40.0 * (i + 1) / 6, centers[i].X, 3);
+            Assert.Equal(0, link.Geometry.GetBoundingBox(true).Center.DistanceTo(gemCenter), 6);
         }
 
         [Fact]
