@@ -48,6 +48,9 @@ namespace EvroTra.Geometry
       m_RailId = railID;
       m_Parameters.Interval = new Interval(m_RailCurveOriginal.Domain);
 
+      GemsToDraw = new List<Mesh>();
+      GemTransforms = new List<Transform>();
+
       if(Kernel.LibraryGemTemplates.GemTemplateList.Count<2)
         return;
 
@@ -59,9 +62,6 @@ namespace EvroTra.Geometry
       bool s = gem_size.SetSize(axis_size);
       m_GemsSize = gem_size;
       bool sg = m_Gem.SetSizes(GemsSize);
-
-      GemsToDraw = new List<Mesh>();
-      GemTransforms = new List<Transform>();
 
       UpdateGeometry();
     }
@@ -161,7 +161,7 @@ namespace EvroTra.Geometry
                 {
                     update = true;
                 }
-                else if (m_Parameters.FlipGems != value.FlipGems)
+                if (m_Parameters.FlipGems != value.FlipGems)
                 {
                     double rsc = 0;
                     if (m_Parameters.FlipGems)
@@ -231,10 +231,11 @@ namespace EvroTra.Geometry
 
           Curve curve = (rail_object.Geometry as Curve);
           
+          bool domain_changed = m_RailCurveOriginal == null || !m_RailCurveOriginal.Domain.Equals(curve.Domain);
           m_RailCurveOriginal = curve.DuplicateCurve();
           m_RailId = value;
 
-          if (curve.IsClosed)
+          if (curve.IsClosed || domain_changed)
           {
             Parameters.Interval = m_RailCurveOriginal.Domain;
           }
@@ -333,7 +334,7 @@ namespace EvroTra.Geometry
       c.m_MeshToOrientOn = m_MeshToOrientOn;
       c.BrepGeometryChannel = BrepGeometryChannel;
       c.ChannelCaps = ChannelCaps;
-      c.GemTransforms = GemTransforms;
+      c.GemTransforms = new List<Transform>(GemTransforms);
       return c;
     }
 
@@ -342,7 +343,8 @@ namespace EvroTra.Geometry
       Channel c = new Channel(m_RailId);
       c.m_RailId = System.Guid.Empty;
       c.m_Gem = m_Gem.Duplicate();
-      c.m_RailCurveOriginal = m_RailCurveOriginal;
+      c.m_RailCurveOriginal = m_RailCurveOriginal.DuplicateCurve();
+      bool rt = c.m_RailCurveOriginal.Transform(t);
       c.m_OrientObjectId = m_OrientObjectId;
       c.m_Parameters = m_Parameters.Duplicate();
       c.m_RailCurve = m_RailCurve.DuplicateCurve();
@@ -350,6 +352,11 @@ namespace EvroTra.Geometry
       c.m_GemTemplate = m_GemTemplate;
       c.m_GemsSize = m_GemsSize.Duplicate();
       c.m_MeshToOrientOn = m_MeshToOrientOn;
+      if (m_MeshToOrientOn != null)
+      {
+        c.m_MeshToOrientOn = m_MeshToOrientOn.DuplicateMesh();
+        bool mt = c.m_MeshToOrientOn.Transform(t);
+      }
 
       if (BrepGeometryChannel != null)
       {
@@ -385,12 +392,21 @@ namespace EvroTra.Geometry
 
           for (int i = 0; i < gem_trans.Count; i++)
           {
-            gem_trans[i] = gem_trans[i] * t;
+            gem_trans[i] = t * gem_trans[i];
           }
 
           c.GemTransforms = gem_trans;
         }
       }
+
+      List<Mesh> gem_meshes = new List<Mesh>();
+      foreach (Mesh gm in GemsToDraw)
+      {
+        Mesh dm = gm.DuplicateMesh();
+        bool gt = dm.Transform(t);
+        gem_meshes.Add(dm);
+      }
+      c.GemsToDraw = gem_meshes;
 
       return c;
     }
@@ -546,7 +562,7 @@ namespace EvroTra.Geometry
     {
       GemsToDraw.Clear();
       GemTransforms.Clear();
-      Gems.Clear();
+      if (m_Gem != null) Gems.Clear();
 
         if(m_RailCurveOriginal == null)
             return;
@@ -669,7 +685,7 @@ namespace EvroTra.Geometry
       }
        Brep curve_res = res2[0];
 
-      if (m_Parameters.GemElements > 1)
+      if (m_Parameters.GemElements > 1 && m_Gem != null)
       {
         double gem_size = GemsSize.XGirdle;
 
@@ -739,6 +755,8 @@ namespace EvroTra.Geometry
         }
       }
 
+      ChannelCaps = null;
+
       if (!rail_curve.IsClosed)
       {
         if (m_Parameters.ChannelCapDistance > 0)
@@ -757,6 +775,10 @@ namespace EvroTra.Geometry
       }
 
       Curve profile = CreateChannelProfile();
+      if (profile == null)
+      {
+        return;
+      }
       Curve per_curve = m_RailCurveOriginal.Trim(m_Parameters.Interval);
       double per_curve_length = per_curve.GetLength();
       Interval ch = per_curve.Domain;
@@ -776,11 +798,6 @@ namespace EvroTra.Geometry
         Plane cha;
         bool m1 = per_curve.PerpendicularFrameAt(c.Domain.Min, out cha);
 
-        if (m_Parameters.FlipChannel)
-        {
-          cha.Rotate(Math.PI, cha.XAxis);
-        }
-
         if (MeshToOrient != null)
         {
           Vector3d v = MeshToOrient.ClosestPoint(cha.Origin) - cha.Origin;
@@ -790,6 +807,11 @@ namespace EvroTra.Geometry
           double cy = Vector3d.VectorAngle(v, cha.YAxis, cha);
           cy = Math.PI * 2 - cy;
           bool df = cha.Rotate(cy, cha.ZAxis);
+        }
+
+        if (m_Parameters.FlipChannel)
+        {
+          cha.Rotate(Math.PI, cha.XAxis);
         }
 
         Curve cross = profile.DuplicateCurve();
