@@ -171,6 +171,8 @@ namespace EvroTra.Geometry
             g.TranslateTransform(tranformCenterX, tranformCenterY);
             Pen pen = new Pen(Color.Brown, (float)(size.Height/25));
             g.DrawCurve(pen, points.ToArray());
+            pen.Dispose();
+            g.Dispose();
             bmp.RotateFlip(RotateFlipType.Rotate180FlipX);
 
             return bmp;
@@ -200,10 +202,12 @@ namespace EvroTra.Geometry
 
                 if (File.Exists(path)) return false;
                 BinaryFormatter format = new BinaryFormatter();
-                FileStream f = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
-                format.Serialize(f, this);
-                f.Close();
-                f.Dispose();
+                using (FileStream f = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
+                {
+                    format.Serialize(f, this);
+                    f.Close();
+                    f.Dispose();
+                }
                 return true;
             }
             catch (Exception e)
