@@ -35,7 +35,7 @@ namespace EvroTra.Geometry
             for (int i = 1; i <= 180; i++)
             {
                 Plane t = new Plane(basePlane);
-                bool v = t.Rotate((Math.PI / (double)i), basePlane.Normal);
+                bool v = t.Rotate((Math.PI * (double)i / 180.0), basePlane.Normal);
                 planes.Add(t);
                 BoundingBox bt = c.GetBoundingBox(t);
                 ancho.Add(Math.Abs(bt.Max.X - bt.Min.X));
@@ -102,6 +102,8 @@ namespace EvroTra.Geometry
             c.Add(down);
 
             Brep[] brep = Brep.CreateFromLoft(c, top2, bottom, LoftType.Straight, true);
+
+            if (brep == null || brep.Length == 0) return null;
 
             return brep[0];
         }

@@ -58,6 +58,13 @@ namespace EvroTra.Tests
             gem = doc.Objects.OfType<CustomGemObject>().Single();
             Assert.Equal(16, gem.GetX(), 1);
             Assert.Equal(20, gem.GetPlane().Origin.X, 3);
+
+            // an oval turned 120 degrees: the gem's X runs along its widest direction
+            Plane turned = Plane.WorldXY;
+            turned.Rotate(2 * System.Math.PI / 3, Vector3d.ZAxis);
+            System.Guid oval = doc.Objects.AddCurve(new Ellipse(turned, 5, 2).ToNurbsCurve());
+            TestHost.Run("_SelNone", "CustomGem", oval.ToString());
+            Assert.Equal(10, doc.Objects.OfType<CustomGemObject>().Single(g => g.GetMotherID() == oval).GetX(), 1);
         }
 
         [Fact]
