@@ -208,7 +208,7 @@ namespace EvroTra.Geometry
 				this.gemDistanceTolerance,
 				true,
 				out divPts));
-			this.initPoints = new List<Point3d>(divPts);
+			this.initPoints = divPts == null ? null : new List<Point3d>(divPts);
 			#endregion
 			#region 2.6.Check Init Points
 			if (this.initPoints == null)
@@ -307,6 +307,11 @@ namespace EvroTra.Geometry
 
 				Plane plane;
 				this.calculateCircle(this.initPoints[i],this.curve1, this.Curve1WithMiddle, ref this.nextPoint,out plane);
+				if (!plane.IsValid)
+				{
+					i++;
+					continue;
+				}
 
 				Circle circle2;
 				bool success = GeometryHelper.CircleBy2Points(plane, this.lastPoint, this.nextPoint, out circle2);
@@ -417,13 +422,13 @@ namespace EvroTra.Geometry
 			{
 				return;
 			}
-			Point3d[] points = new Point3d[divisions];
+			Point3d[] points = new Point3d[pointArray.Length];
 			this.progressMaxValue = divisions;
 			if (this.ProgressChangedMaxValue != null)
 			{
 				this.ProgressChangedMaxValue(this, null);
 			}
-			for (int i = 0; i < divisions; i++)
+			for (int i = 0; i < pointArray.Length; i++)
 			{
 				if (this.IsCancelling)
 					return;
@@ -546,6 +551,8 @@ namespace EvroTra.Geometry
 				Plane plane = new Plane(tmpBarCurve.PointAt(param), tmpBarCurve.TangentAt(param));
 				Point3d a = new Point3d();
 				bool intersected = GeometryHelper.CurvePlaneIntersection(targetCurve, plane, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, ref a);
+				if (!intersected)
+					return;
 				Point3d Pt2 = new Point3d(plane.Origin);
 				Transform xform = Transform.Translation(plane.Normal);
 				Pt2.Transform(xform);
