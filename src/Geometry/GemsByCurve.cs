@@ -318,6 +318,10 @@ namespace EvroTra.Geometry
             // Need accumulate all of them, when is GemType GemSequence
             double totalDist = 0;
             int count = 0;
+            this.m_gemVectors.Clear();
+            this.m_xForms.Clear();
+            this.m_gemScaleVectors.Clear();
+            this.m_planes.Clear();
 
           // In a regular loop, per size we add to the m_sizes list, we create a planes of current size.
           // It's used to set gem distance
@@ -358,7 +362,7 @@ namespace EvroTra.Geometry
 
               if (this.m_matchToStart & !geomC.IsClosed)
               {
-                  m_distance = crvLen / (totc - 1);
+                  m_distance = (crvLen - totalDist + (this.m_sizes[0] + this.m_sizes[totc - 1]) / 2.0) / (totc - 1);
               }
 
               if (!this.m_matchToStart & geomC.IsClosed)
@@ -539,7 +543,7 @@ namespace EvroTra.Geometry
           }
 
           // Make our frames from the parameters above 
-          if (prms.Count < 0)
+          if (prms.Count < 1)
           {
               return false;
           }
@@ -574,10 +578,15 @@ namespace EvroTra.Geometry
                   bool testClose = this.m_sfc.ClosestPoint(p.Origin, out u, out w);
 
                   Vector3d pt = this.m_sfc.NormalAt(u, w);
+                  if (this.m_surfaceFlip)
+                  {
+                      pt.Reverse();
+                  }
                   bool result = p.Transform(Rhino.Geometry.Transform.Rotation(p.Normal, pt, p.Origin));
               }
 
               bool r2 = p.Rotate(RhinoMath.ToRadians(this.m_rotation), p.XAxis, p.Origin);
+              p.Origin = p.Origin + (p.ZAxis * this.m_normalDistance);
 
               this.m_planes.Add(p);
           }
