@@ -106,6 +106,23 @@ namespace EvroTra.Geometry.Head.HeadProngs
             // Makes the geometry of the prongs
             //-----------------------------------
             _geometry = new HeadProngGeometry(param);
+
+            //----------------------------
+            // Prong gets a default material
+            //----------------------------
+            Kernel.LibraryMaterial.GetDefaultMetalMaterial(out ProngMaterial);
+
+            //----------------------------
+            // Creates gumballs profiles
+            //----------------------------
+            GumballProngTable = new GumballProng2(param.PlaneProng, param.TablePoint, param.RadiusTable, true, 0);
+            GumballProngPavillion = new GumballProng2(param.PlaneProng, param.PavillionPoint, param.RadiusPavillion, true, 0);
+            GumballProngGirdle = new GumballProng2(param.PlaneProng, new Point2d(0,0), param.RadiusGirdle,false, 0);
+
+            //------------------------------------------
+            // Creates gumball on prong's position curve
+            //------------------------------------------
+            GumballPosition = new GumballProngCurve(_geometry.Parameters.GemCurve, _geometry.Parameters.T);
         }
 
 
