@@ -215,6 +215,18 @@ namespace EvroTra.Geometry.Head.HeadProngs
             {
                 return false;
             }
+            if (other.T != this.T || other.GemInside != this.GemInside)
+            {
+                return false;
+            }
+            if (other.OrientationTable != this.OrientationTable || other.OrientationGirdle != this.OrientationGirdle || other.OrientationPavillion != this.OrientationPavillion)
+            {
+                return false;
+            }
+            if (other.SmoothCap != this.SmoothCap || other.CapHeight != this.CapHeight)
+            {
+                return false;
+            }
 
 
             return true;
@@ -226,7 +238,12 @@ namespace EvroTra.Geometry.Head.HeadProngs
         {
             var params_ = new HeadProngParameters();
             params_.GemPlane = new Plane(GemPlane);
-            params_.GemCurve = GemCurve.DuplicateCurve();
+            params_.GemCurve = GemCurve != null ? GemCurve.DuplicateCurve() : null;
+            params_.T = T;
+            params_.GemInside = GemInside;
+            params_.OrientationTable = OrientationTable;
+            params_.OrientationGirdle = OrientationGirdle;
+            params_.OrientationPavillion = OrientationPavillion;
             params_.PlaneProng = PlaneProng;
             params_.TablePoint = TablePoint;
             params_.PavillionPoint = PavillionPoint;
