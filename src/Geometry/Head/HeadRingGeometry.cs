@@ -81,7 +81,7 @@ namespace EvroTra.Geometry.Head
       {
         if (num14 > Math.PI)
           num14 -= Math.PI;
-        int num15 = nurbsCurve2.Transform(Transform.Rotation(num14, plane.YAxis, plane.Origin)) ? 1 : 0;
+        int num15 = nurbsCurve2.Transform(Transform.Rotation(Vector3d.CrossProduct(plane.XAxis, frame.XAxis) * plane.YAxis < 0.0 ? -num14 : num14, plane.YAxis, plane.Origin)) ? 1 : 0;
       }
       Vector3d origin2 = thisPoint - origin1;
       int num16 = nurbsCurve2.Transform(Transform.Translation(origin2)) ? 1 : 0;
