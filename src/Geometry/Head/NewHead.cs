@@ -125,6 +125,7 @@ namespace EvroTra.Geometry.Head
         }
         public NewHead(HeadObjectParameters parameters, IGem gem, EvsaVanMaterial material)
         {
+            _material = material;
             _prongs = new List<HeadProng>();
             _rings = new List<HeadRing>();
             double factor = gem.GetX();
@@ -772,7 +773,7 @@ namespace EvroTra.Geometry.Head
                 }
             }
 
-            if (value > Rings.Count)
+            while (value > Rings.Count)
             {
                 HeadRing ring;
                 if (Rings.Count == 0)
@@ -974,7 +975,9 @@ namespace EvroTra.Geometry.Head
             if(material == null)
                 Kernel.LibraryMaterial.GetDefaultMetalMaterial(out material);
             NewHead newHead = new NewHead(parameters, gem, material);
-            return newHead.GetHeadObject(mother);
+            var headObject = newHead.GetHeadObject(mother);
+            newHead.Dispose();
+            return headObject;
         }
         #endregion
     }
