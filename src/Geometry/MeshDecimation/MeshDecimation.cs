@@ -190,9 +190,12 @@ namespace EvroTra.Geometry.MeshDecimation
             // GetNakedEdgePointStatus gives one flag per mesh vertex, true for vertices on an edge
             // used by only one face.
             bool[] isBoundary = m.GetNakedEdgePointStatus();
-            for (int i = 0; i < Vertices.Count; i++)
+            for (int i = 0; i < isBoundary.Length; i++)
             {
-                if (isBoundary[i]) BoundaryVertices.Add(i);
+                if (!isBoundary[i]) continue;
+                Point3d bp = m.Vertices[i];
+                int welded = coData[bp];
+                if (!BoundaryVertices.Contains(welded)) BoundaryVertices.Add(welded);
             }
         }
         #endregion Constructors
@@ -249,7 +252,8 @@ namespace EvroTra.Geometry.MeshDecimation
             // (0,0,1) and (1,0,0) give (0.5,0,0.5), which is not rescaled to unit length.
             for (int i = 0; i < Vertices.Count; i++)
             {
-                List<int> faceIndexes = vertexFaces[i];
+                List<int> faceIndexes;
+                if (!vertexFaces.TryGetValue(i, out faceIndexes)) continue;
 
                 Vector3d n = new Vector3d();
 
@@ -346,7 +350,7 @@ namespace EvroTra.Geometry.MeshDecimation
             List<EdgeKey> edgestoaddi;
             // Rewires i's neighbours, then j's. A neighbour n shared by both gets edge (index, n)
             // from the first call carrying i's faces, and the second call merges j's faces into
-            // that key and only marks (j, n) for removal.
+            // that key, drops j from n's neighbours and marks (j, n) for removal.
             collapseedgesaux(i, index, connectedVertices[i], out edgestodeli, out edgestoaddi);
 
             List<EdgeKey> edgestodelj;
@@ -511,6 +515,7 @@ namespace EvroTra.Geometry.MeshDecimation
                             if (!EdgeFaces[k2].Contains(item2))
                                 EdgeFaces[k2].Add(item2);
                         }
+                        connectedVertices[item].Remove(oldvert);
                         removed.Add(k);
                     }
                     else
