@@ -45,7 +45,7 @@ namespace EvroTra.Geometry
             // giving 21 points.
             int numOfPt = (int)rightLength + 1;
 
-            double[] parameters = _curve.DivideByCount(numOfPt, true);
+            double[] parameters = _curve.DivideByLength(_ballRadius * _ballHeight, true);
 
             return true;
         }
