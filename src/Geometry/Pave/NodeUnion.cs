@@ -10,6 +10,7 @@ namespace EvroTra.Geometry.Pave
 
         private double     gap        = 0;
         private double     maxDist    = -1;
+        private double     maxDistClear = -1;
         private double     minDist    = -1;
 
         private Vector3d   force      = Vector3d.Unset;
@@ -45,7 +46,7 @@ namespace EvroTra.Geometry.Pave
 
                 maxDist = node1.StoneRadius + node2.StoneRadius + gap + (node1.StoneRadius + node2.StoneRadius + gap) * MaxLengthFactor;
                 minDist = node1.StoneRadius + node2.StoneRadius + gap;
-                maxDist = node1.StoneRadius + node2.StoneRadius + gap + (node1.StoneRadius + node2.StoneRadius + gap) * 0.1;
+                maxDistClear = node1.StoneRadius + node2.StoneRadius + gap + (node1.StoneRadius + node2.StoneRadius + gap) * 0.1;
                 
             }
         }
@@ -69,11 +70,11 @@ namespace EvroTra.Geometry.Pave
             get
             {
 
-                if (maxDist == -1.0)
+                if (maxDistClear == -1.0)
                 {
-                    maxDist = node1.StoneRadius + node2.StoneRadius + gap + (node1.StoneRadius + node2.StoneRadius + gap) * 0.1;
+                    maxDistClear = node1.StoneRadius + node2.StoneRadius + gap + (node1.StoneRadius + node2.StoneRadius + gap) * 0.1;
                 }
-                return maxDist;
+                return maxDistClear;
 
             }
         }
@@ -100,12 +101,12 @@ namespace EvroTra.Geometry.Pave
             force = node2.Coord - node1.Coord;
             if (type == ForceType.EndPoint)
             {
-                if (force.Length < minDist + 0.01)
+                if (force.Length < MinDist + 0.01)
                 {
                     force.Reverse();
                     force = force * MaxDist * 100;
                 }
-                if (force.Length > maxDist)
+                else if (force.Length > MaxDist)
                 {
                     // the stone is dropped off
                     force = new Vector3d(0, 0, 0);
@@ -152,6 +153,7 @@ namespace EvroTra.Geometry.Pave
         public void UpdateSize()
         {
             maxDist = -1.0;
+            maxDistClear = -1.0;
             minDist = -1.0;
             force   = Vector3d.Unset;
         }
