@@ -145,6 +145,11 @@ namespace EvroTra.Geometry.Pave
                 }
             }
 
+            if (intersections.Count == 0)
+            {
+                return null;
+            }
+
             intersections.Add(intersections[0]);
             var outputCrv = new PolylineCurve(intersections);
             PolylineCurve resultCrv;
