@@ -72,6 +72,14 @@ namespace EvroTra.Geometry.Pave
             return _indicies.GetHashCode();
         }
 
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                return ((A * 397) ^ B) * 397 ^ C;
+            }
+        }
+
         public bool Equals(Triangle other)
         {
             if (A != other.A)
