@@ -160,6 +160,19 @@ namespace EvroTra.Geometry
 					m_gumball.OnDrag += new EventHandler(m_gumball_OnDragging);
 
 					m_gumball.OnDoubleClick += new EventHandler(m_gumball_OnDoubleClick);
+
+					if (!m_gumball.EnableGumball)
+					{
+						m_gumball.EnableGumball = true;
+						m_gumballGemSize.EnableGumball = true;
+						m_gumballOk.EnableGumball = true;
+						m_gumballPlus.EnableGumball = true;
+						m_gumballMinus.EnableGumball = true;
+						if (m_gumballStart != null)
+							m_gumballStart.EnableGumball = true;
+						if (m_gumballEnd != null)
+							m_gumballEnd.EnableGumball = true;
+					}
 				}
 				else
 				{
@@ -168,6 +181,7 @@ namespace EvroTra.Geometry
 					DisplayPipeline.CalculateBoundingBoxZoomExtents -= DisplayPipeline_CalculateBoundingBoxZoomExtents;
 					m_gumball.OnChange -= new EventHandler(m_gumball_OnChange);
 					m_gumball.OnDrag -= new EventHandler(m_gumball_OnDragging);
+					m_gumball.OnDoubleClick -= new EventHandler(m_gumball_OnDoubleClick);
 					
 					m_gumball.EnableGumball = false;
 					m_gumballGemSize.EnableGumball = false;
