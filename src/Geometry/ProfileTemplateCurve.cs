@@ -50,7 +50,7 @@ namespace EvroTra.Geometry
             {
                 var duplicate = _curve.DuplicateCurve();
                 var bb = duplicate.GetBoundingBox(false);
-                duplicate.Translate(bb.Center - Plane.WorldXY.Origin);
+                duplicate.Translate(Plane.WorldXY.Origin - bb.Center);
                 return duplicate;
             }
         }
@@ -127,9 +127,12 @@ namespace EvroTra.Geometry
             if (File.Exists(filepath))
             {
                 var bf = new BinaryFormatter();
-                var file = new FileStream(filepath, FileMode.Open, FileAccess.Read,FileShare.Read);
-                object obj = bf.Deserialize(file);
-                file.Close();
+                object obj;
+                using (var file = new FileStream(filepath, FileMode.Open, FileAccess.Read,FileShare.Read))
+                {
+                    obj = bf.Deserialize(file);
+                    file.Close();
+                }
 
                 var profile = (ProfileTemplateCurve)obj;
 
@@ -183,9 +186,11 @@ namespace EvroTra.Geometry
                 String fileName = Name + ".Profiles";
                 String filePath = Path.Combine(Kernel.Settings.FolderProfiles, fileName);
                 var bf = new BinaryFormatter();
-                var file = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None);
-                bf.Serialize(file, this);
-                file.Close();
+                using (var file = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None))
+                {
+                    bf.Serialize(file, this);
+                    file.Close();
+                }
 
                 return true;
             }
@@ -257,6 +262,8 @@ namespace EvroTra.Geometry
             var pen = new Pen(Color.Brown, size.Height / 25);
 
             myGraphics.DrawPolygon(pen, ProfilePtsForPolygon.ToArray());
+            pen.Dispose();
+            myGraphics.Dispose();
             result.RotateFlip(RotateFlipType.Rotate180FlipX);
             
             return result;
