@@ -61,9 +61,8 @@ namespace EvroTra.Geometry.Prongs
             {
                 var id = prongs[i];
                 var prong = doc.Objects.Find(id);
-                // A non-prong id ends the constructor early, so later planes are not recorded and
-                // no display, gumball or mouse handlers are attached.
-                if (!(prong is ProngObject)) return;
+                // A non-prong id is skipped, so no plane is recorded for it.
+                if (!(prong is ProngObject)) continue;
                 var rgprong = prong as ProngObject;
                 var pl = new Plane(rgprong.Parameters.PlaneProng);
                 this.m_planes.Add(pl);
@@ -97,7 +96,7 @@ namespace EvroTra.Geometry.Prongs
         public void Dispose()
         {
             this.Enabled = false;
-            this.m_prong.Dispose();
+            if (this.m_prong != null) this.m_prong.Dispose();
             DisplayPipeline.DrawOverlay -= this.OnDrawOverlay;
             DisplayPipeline.PreDrawObjects -= this.PreDrawObjects;
             Annotations.ProngGumballEvents.RadiusModified -= this.OnProngRadiusModified;
