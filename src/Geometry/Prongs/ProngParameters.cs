@@ -143,7 +143,7 @@ namespace EvroTra.Geometry.Prongs
                     && TableHeight == other.TableHeight
                     && PavillionHeight == other.PavillionHeight
                     && Orientation == other.Orientation
-                    && Shape.Id == other.Shape.Id
+                    && (Shape == null ? other.Shape == null : other.Shape != null && Shape.Id == other.Shape.Id)
                     && RadiusBottom == other.RadiusBottom
                     && RadiusMid == other.RadiusMid
                     && RadiusTop == other.RadiusTop
