@@ -288,7 +288,7 @@ namespace EvroTra.Geometry
             if (mProng1.SolidOrientation() == -1) mProng1.Flip(true, true, true);
             if (mProng2.SolidOrientation() == -1) mProng2.Flip(true, true, true);
 
-            double d1 = Math.Abs(_x);
+            double d1 = Math.Abs(Rotate ? _x : _y);
             double xx = _myr / 2;
 
             if (d1 < xx)
@@ -361,7 +361,7 @@ namespace EvroTra.Geometry
                     dist = _GemCuve.PointAt(t).DistanceTo(pOrigin);
 
                     pTest.Transform(Transform.PlanarProjection(tmpPlaneGumball));
-                    var result = _GemCuve.Contains(pTest);
+                    var result = _GemCuve.Contains(pTest, tmpPlaneGumball);
                     if (result == PointContainment.Inside)
                         dist = dist + (_myr / 2);
                     if (result == PointContainment.Outside)
