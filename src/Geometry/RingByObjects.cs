@@ -188,6 +188,10 @@ namespace EvroTra.Geometry
                     duplic.Flip();
                 }
                 var meshs = Rhino.Geometry.Mesh.CreateFromBrep(duplic, Rhino.Geometry.MeshingParameters.Coarse);
+                if (meshs == null)
+                {
+                    continue;
+                }
                 foreach (var mesh in meshs)
                 {
                     m_originalMesh.Append(mesh);
