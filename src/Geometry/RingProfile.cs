@@ -89,6 +89,7 @@ namespace EvroTra.Geometry
             : this(plane)
         {
             m_profileType = profile;
+            UpdateCurve();
         }
 
         public RingProfile(Plane plane, ProfileTemplateCurve profile, double height, double witdh)
@@ -96,6 +97,7 @@ namespace EvroTra.Geometry
         {
             m_height = height;
             m_width = witdh;
+            UpdateCurve();
         }
 
         public RingProfile(Plane plane, ProfileTemplateCurve profile, double height, double witdh, double thickness, System.Drawing.Color color)
@@ -103,6 +105,7 @@ namespace EvroTra.Geometry
         {
             m_thickness = thickness;
             m_color = color;
+            UpdateCurve();
         }
         #endregion
 
