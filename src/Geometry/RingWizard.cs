@@ -145,7 +145,7 @@ namespace EvroTra.Geometry
                 if (_gNdiameter == 0)
                     _gNdiameter = 0.01;
                 double radius = Convert.ToDouble(_gNdiameter / 2d);
-                _ring = new Circle(Plane.WorldZX, radius).ToNurbsCurve();
+                _ring = new Circle(_pl, radius).ToNurbsCurve();
 
                 if (Profiles == null || Profiles.Count != Profilecount || _ring == null)
                     return;
@@ -239,14 +239,15 @@ namespace EvroTra.Geometry
             Brep b = null;
             if (Brep != null)
                 b = Brep.DuplicateBrep();
+            var pl = _pl;
             if (transform != Transform.Unset)
                 if (transform.IsValid)
                 {
                     if (Brep != null)
                         b.Transform(transform);
-                    _pl.Transform(transform);
+                    pl.Transform(transform);
                 }
-            RingWizard newRingWizard = new RingWizard(_gNdiameter, Plane);
+            RingWizard newRingWizard = new RingWizard(_gNdiameter, pl);
             newRingWizard.EnabledProfiles = new List<int>();
             if (EnabledProfiles != null)
             {
@@ -277,6 +278,13 @@ namespace EvroTra.Geometry
             var success = _pl.Transform(trasnform);
             if (Brep != null)
                 Brep.Transform(trasnform);
+            if (_ring != null)
+            {
+                _ring = _ring.DuplicateCurve();
+                _ring.Transform(trasnform);
+            }
+            if (_secondRingCurve != null)
+                _secondRingCurve.Transform(trasnform);
             var tpp = Transform.PlaneToPlane(prevPlane, Plane);
             foreach (var profile in Profiles)
             {
@@ -479,6 +487,7 @@ namespace EvroTra.Geometry
                         EnabledProfiles.Add(Profiles.IndexOf(profile));
                 }
             }
+            EnabledProfiles.Sort();
         }
 
         private void ComputeRingMesh()
@@ -496,7 +505,11 @@ namespace EvroTra.Geometry
             ResetEnabledProfileList();
             #region profiles population
             if (EnabledProfiles == null || !EnabledProfiles.Any())
+            {
+                Brep = null;
+                DisplayMesh = null;
                 return;
+            }
             foreach (var profile in EnabledProfiles)
             {
                 profilesExterior.Add(Profiles[profile].CurveProfileExternal);
@@ -518,11 +531,12 @@ namespace EvroTra.Geometry
                     externalmesh == null || !externalmesh.Any())
                 {
                     Brep = null;
+                    DisplayMesh = null;
                     return;
                 }
                 var joined = Brep.JoinBreps(new Brep[] { internalmesh[0], externalmesh[0] }, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
-                Brep = joined[0];
-                if (Brep.SolidOrientation == BrepSolidOrientation.Inward)
+                Brep = (joined != null && joined.Length > 0) ? joined[0] : null;
+                if (Brep != null && Brep.SolidOrientation == BrepSolidOrientation.Inward)
                     Brep.Flip();
 
                 MeshingParameters mps = new MeshingParameters();
@@ -568,7 +582,7 @@ namespace EvroTra.Geometry
                 c = c.ToNurbsCurve();
                 c2 = c2.ToNurbsCurve();
                 sailings.AddRange(profilesExterior);
-                sailings.Add(sailings[sailings.Count - 1]);
+                sailings.Add(sailings[0]);
                 var result = s.PerformSweep(c, c2, sailings);
                 result = s.PerformSweepRebuild(c, c2, sailings, 10);
 
@@ -610,6 +624,8 @@ namespace EvroTra.Geometry
         {
             if (profiles.Count < 3)
                 return false;
+            if (_tempObjGUID == null)
+                _tempObjGUID = new List<Guid>();
             for (int i = 0; i < profiles.Count - 1; i++)
             {
                 var profile1 = profiles[i].DuplicateCurve();
@@ -653,6 +669,7 @@ namespace EvroTra.Geometry
                     foreach (var b in geo)
                     {
                         var objid = RhinoDoc.ActiveDoc.Objects.AddBrep(b);
+                        _tempObjGUID.Add(objid);
                     }
                 }
                 else
@@ -661,6 +678,10 @@ namespace EvroTra.Geometry
                     var r2obj = RhinoDoc.ActiveDoc.Objects.AddCurve(newRail2);
                     var p1obj = RhinoDoc.ActiveDoc.Objects.AddCurve(profile1);
                     var p2obj = RhinoDoc.ActiveDoc.Objects.AddCurve(profile2);
+                    _tempObjGUID.Add(r1obj);
+                    _tempObjGUID.Add(r2obj);
+                    _tempObjGUID.Add(p1obj);
+                    _tempObjGUID.Add(p2obj);
                 }
             }
             return true;
