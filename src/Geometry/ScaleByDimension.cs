@@ -75,10 +75,10 @@ namespace EvroTra.Geometry
         public ScaleByDimension(Guid objectToScale)
         {
             m_objectToScaleID = objectToScale;
-            this.m_x = 1;
-            this.m_y = 1;
-            this.m_z = 1;
             calculateOriginalScaleDimensions();
+            this.m_x = this.m_originalX;
+            this.m_y = this.m_originalY;
+            this.m_z = this.m_originalZ;
         }
        
         #endregion
