@@ -52,6 +52,7 @@ namespace EvroTra.Geometry
 			set
 			{
 				if (value != null) m_density = value.Density;
+				m_Weigth = m_Volume * m_density / 1000;
 				ComputeScale();
 			}
 		}
