@@ -117,6 +117,8 @@ namespace EvroTra.Geometry
 
             System.Drawing.Pen p1 = new System.Drawing.Pen(System.Drawing.Color.Brown, size.Height/25);
             g.DrawCurve(p1, pointList.ToArray());
+            p1.Dispose();
+            g.Dispose();
 
 
             bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
@@ -148,9 +150,10 @@ namespace EvroTra.Geometry
 
 
                 IFormatter formatter = new BinaryFormatter();
-                System.IO.Stream stream = new System.IO.FileStream(location, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
-                formatter.Serialize(stream, this);
-                stream.Close();
+                using (System.IO.Stream stream = new System.IO.FileStream(location, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                {
+                    formatter.Serialize(stream, this);
+                }
 
                 return true;
             }
