@@ -370,6 +370,7 @@ namespace EvroTra.Geometry
             catch (Exception)
             {
                 _Brep = recCopy;
+                return false;
             }
 
 
