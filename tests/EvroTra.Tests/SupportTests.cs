@@ -85,6 +85,21 @@ namespace EvroTra.Tests
             Assert.True(((Brep)plate.Geometry).IsSolid);
         }
 
+        [Fact]
+        public void SupportBaseKeepsTheDraggedWidthWhenAnOptionIsTyped()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Box", "-5,-5,4", "5,5,4", "6");
+            RhinoObject model = doc.Objects.Single();
+            // drag the bottom X arrow (tip at 3.75) out to 5, then type a new height
+            TestHost.Run("SupportBase", model.Id.ToString(), "mouse move 4.75,0,0", "mouse move 4.75,0,0",
+                "mouse down 4.75,0,0", "mouse move 6,0,0", "mouse up 6,0,0", "构件高度=3", "");
+
+            BoundingBox box = doc.Objects.Single(o => o.Id != model.Id).Geometry.GetBoundingBox(true);
+            Assert.Equal(10, box.Diagonal.X, 1);
+            Assert.Equal(3, box.Max.Z, 6);
+        }
+
         [Theory]
         [InlineData("Lineal")]
         [InlineData("Vector")]

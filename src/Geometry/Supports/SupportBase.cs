@@ -187,6 +187,11 @@ namespace EvroTra.Geometry.Supports
             while (true)
             {
                 getOption.ClearCommandOptions();
+                icoDimension.CurrentValue = dbasePlateHeight;
+                width.CurrentValue = BottonX;
+                height.CurrentValue = BottonY;
+                radius.CurrentValue = bottomDiameter1X;
+                wallThickness.CurrentValue = bottomDiameter1Y;
                 int icoIndex = getOption.AddOptionDouble("构件高度", ref icoDimension);    //首先添加Z方向控件
                 int widthIndex = getOption.AddOptionDouble("底部宽度X", ref width);
                 int heightIndex=getOption.AddOptionDouble("底部宽度Y", ref height);
@@ -197,12 +202,18 @@ namespace EvroTra.Geometry.Supports
                     break;
                 else if (GetResult.Option == res)
                 {
-                    getOption.Option();
-                    BottonX = width.CurrentValue;
-                    BottonY = height.CurrentValue;
-                    bottomDiameter1X = radius.CurrentValue;
-                    bottomDiameter1Y = wallThickness.CurrentValue;
-                    dbasePlateHeight = icoDimension.CurrentValue;
+                    int optionIndex = getOption.Option().Index;
+                    if (optionIndex == widthIndex)
+                        BottonX = width.CurrentValue;
+                    else if (optionIndex == heightIndex)
+                        BottonY = height.CurrentValue;
+                    else if (optionIndex == radiusIndex)
+                        bottomDiameter1X = radius.CurrentValue;
+                    else if (optionIndex == wallThicknessIndex)
+                        bottomDiameter1Y = wallThickness.CurrentValue;
+                    else if (optionIndex == icoIndex)
+                        dbasePlateHeight = icoDimension.CurrentValue;
+                    Gumball1MM1(getOption, EventArgs.Empty);
                     Boolean flagg = CreateBase(false);
                     Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
                 }
