@@ -56,7 +56,8 @@ namespace EvroTra.Commands
                     break;
                 case "bridge":
                     var bridge = new SupportBridge(mesh);
-                    bridge.GetSupport();
+                    if (!bridge.GetSupport())
+                        return Result.Failure;
                     support = bridge;
                     break;
                 default:

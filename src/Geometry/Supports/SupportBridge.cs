@@ -117,6 +117,13 @@ namespace EvroTra.Geometry.Supports
             gp.Dispose();
             gp = null;
 
+            if (_topCenter == Point3d.Unset || _baseCenter == Point3d.Unset)
+            {
+                DisplayPipeline.CalculateBoundingBox -= new EventHandler<CalculateBoundingBoxEventArgs>(this.DisplayPipeline_CalculateBoundingBox);
+                DisplayPipeline.PostDrawObjects -= new EventHandler<DrawEventArgs>(this.DisplayPipeline_PostDrawObjects);
+                return false;
+            }
+
 
             _baseWidthGumball = new Gumball1D(_baseCenter, new Point3d(_baseCenter.X + _baseDiameter / 2, _baseCenter.Y, _baseCenter.Z));
             _baseWidthGumball.OnDragging += new EventHandler(this.handlerCurrentPointChange);
@@ -253,7 +260,7 @@ namespace EvroTra.Geometry.Supports
                 }
                 else
                 {
-                    var bs = new List<Brep>(_breps);
+                    var bs = new List<Brep>();
                     bs.Add(br01);
 
                     _breps = bs.ToArray();
