@@ -106,7 +106,7 @@ namespace EvroTra.Geometry.Supports
         {
           m_diameters = new List<double>();
         }
-        for (int p = 0; p <= Points.Count - m_diameters.Count; p++)
+        for (int p = 0; p < Points.Count - m_diameters.Count; p++)
         {
           m_diameters.Add(m_sRadius);
         }
@@ -174,7 +174,7 @@ namespace EvroTra.Geometry.Supports
           if (marging)
           {
             Brep[] union = Brep.CreateBooleanUnion(breps, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
-            if (union.Length == 1)
+            if (union != null && union.Length == 1)
             {
               Brep brep = union[0];
               m_breps.Add(brep.CapPlanarHoles(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance));
@@ -243,6 +243,26 @@ namespace EvroTra.Geometry.Supports
 
       if (Points.Count < 1) return;
       Points.RemoveAt(Points.Count - 1);
+      if (m_bottomHandles != null && m_bottomHandles.Count > Points.Count)
+      {
+        m_bottomHandles[m_bottomHandles.Count - 1].EnableGumball = false;
+        m_bottomHandles.RemoveAt(m_bottomHandles.Count - 1);
+      }
+      if (m_upperHandles != null && m_upperHandles.Count > Points.Count)
+      {
+        m_upperHandles[m_upperHandles.Count - 1].EnableGumball = false;
+        m_upperHandles.RemoveAt(m_upperHandles.Count - 1);
+      }
+      if (m_height != null && m_height.Count > Points.Count)
+      {
+        m_height[m_height.Count - 1].EnableGumball = false;
+        m_height.RemoveAt(m_height.Count - 1);
+      }
+      if (m_gumballOnPlane != null && m_gumballOnPlane.Count > Points.Count)
+      {
+        m_gumballOnPlane[m_gumballOnPlane.Count - 1].EnableGumball = false;
+        m_gumballOnPlane.RemoveAt(m_gumballOnPlane.Count - 1);
+      }
       if (BottomDiameters.Count < 1) return;
       BottomDiameters.RemoveAt(BottomDiameters.Count - 1);
       if (m_diameters.Count < 1) return;
@@ -307,7 +327,7 @@ namespace EvroTra.Geometry.Supports
         m_points[i] = point;
       }
       bool result = UpdateBrep();
-      return false;
+      return result;
     }
     public bool GetSupport()
     {
