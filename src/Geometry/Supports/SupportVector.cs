@@ -360,7 +360,10 @@ namespace EvroTra.Geometry.Supports
                 c1 = stim.ToNurbsCurve();
                 c2 = topp.ToNurbsCurve();
                 if (c1 == null || c2 == null)
+                {
+                    i++;
                     continue;
+                }
                 curves = new List<Curve>();
                 curves.Add(c1);
                 curves.Add(c2);
