@@ -35,6 +35,11 @@ public static class WeigthByArea
               totalArea += props.Area;
             }
             break;
+          case ObjectType.Extrusion:
+            var ext = go as Extrusion;
+            if (ext != null)
+              totalArea += ext.ToBrep().GetArea();
+            break;
           case ObjectType.Brep:
             var brep = go as Brep;
             if (brep != null)
