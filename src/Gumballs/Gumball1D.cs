@@ -544,7 +544,7 @@ namespace EvroTra.Gumballs
         {
             if (_leftMouseDown && OnChange != null)
             {
-                _distance = _newlocation.DistanceTo(_center);
+                _distance = _newlocation.DistanceTo(_center)*(_distance < 0 ? -1 : 1);
                 OnChange(this, null);
             }
             _leftMouseDown = false;
