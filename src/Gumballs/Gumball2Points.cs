@@ -203,7 +203,7 @@ namespace EvroTra.Gumballs
 		{
 			get
 			{
-				return this._currentPlane.Origin.DistanceTo(this._currentPlane.Origin);
+				return this._point1.DistanceTo(this._point2);
 			}
 		}
 
@@ -475,7 +475,7 @@ namespace EvroTra.Gumballs
 			if (highlight1 == true || highlight2 == true)
 			{
 				bool test = this.gumballShowRectangle;
-				if (test == false)
+				if (test == true)
 				{
 					e.Display.DrawBox(new BoundingBox(this._point1, this._point2), this.mColorOver);
 				}
@@ -492,7 +492,10 @@ namespace EvroTra.Gumballs
 			{
 				e.Display.DrawLine(line.Line, this.Color);
 			}
-			e.Display.DrawBox(new BoundingBox(this._point1, this._point2), System.Drawing.Color.Red);
+			if (this.gumballShowRectangle && !highlight1 && !highlight2)
+			{
+				e.Display.DrawBox(new BoundingBox(this._point1, this._point2), System.Drawing.Color.Red);
+			}
 		}
 	}
 }
