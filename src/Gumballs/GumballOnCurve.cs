@@ -256,7 +256,6 @@ namespace EvroTra.Gumballs
             set
             {
                 _interval = value;
-                _interval = Curve.Domain;
                 _subCurve = Curve.Trim(_interval);
             }
         }
