@@ -261,6 +261,7 @@ namespace EvroTra.Gumballs
             {
                 double inter;
                 bool bHasIntersection = Rhino.Geometry.Intersect.Intersection.LinePlane(l, m_currentPlane, out inter);
+                if (!bHasIntersection) { base.OnMouseMove(e); return; }
                 Point3d pt = l.PointAt(inter);
                 pt.Transform(Transform.PlanarProjection(m_currentPlane));
                 m_currentPlane.Origin = pt;
