@@ -64,6 +64,7 @@ namespace EvroTra.Gumballs
                 U_ = s.Domain(0).Mid;
                 V_ = s.Domain(1).Mid;
                 pt_ = s.PointAt(U_, V_);
+                surface_ = s;
             }
             DrawCurve = false;
             ColorCurve = Color.Black;
