@@ -95,7 +95,8 @@ namespace EvroTra.Gumballs
 
             Point2d cursorPoint = new Point2d(gaze.X, gaze.Y);
 
-            double disToRect = cursorPoint.DistanceTo(clientCursor);
+            Point2d clientPoint = e.View.ActiveViewport.WorldToClient(Point3D);
+            double disToRect = cursorPoint.DistanceTo(new Point2d(clientPoint.X + deltaX, clientPoint.Y + deltaY));
 
             if (disToRect < 8)
             {
