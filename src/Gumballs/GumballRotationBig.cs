@@ -189,8 +189,9 @@ namespace EvroTra.Gumballs
                 }
                 else if (centerDistance < (_gumballSelectionSize * 2))
                 {
-                    if (!_overGumballIndicator)
+                    if (!_overGumballIndicator || _overGumballArrow)
                     {
+                        _overGumballArrow = false;
                         _overGumballIndicator = true;
                         e.View.Redraw();
                     }
@@ -347,6 +348,7 @@ namespace EvroTra.Gumballs
                 updateGumbalBig();
                 Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
             }
+            getPoint.Dispose();
             Vector3d v22 = _plane.YAxis;
             Vector3d v11 = _arrowPoint - _gumballCircle.Center;
             _angle = RhinoMath.ToDegrees(Vector3d.VectorAngle(v22, v11, _plane));
