@@ -70,7 +70,10 @@ namespace EvroTra
                             string destFile = Path.Combine(targetFolder, dName);
 
                             // Execute the recursion to copy the files in the subfolders
-                            CopyFolder(fi, destFile, true);
+                            if (!CopyFolder(fi, destFile, true))
+                            {
+                                return false;
+                            }
                         }
                     }
 
@@ -178,11 +181,13 @@ namespace EvroTra
         public static void LoadRecentFiles(out List<string> files)
         {
             files = new List<string>();
+            RegistryKey key = null;
+            RegistryKey keyMac = null;
 
             try
             {
-                var key = Registry.CurrentUser.OpenSubKey(@"Software\McNeel\Rhinoceros\Display\Plug-ins\Common File Dialog\Recent Folders\MelraBex.RGK\Files");
-                var keyMac = Registry.CurrentUser.OpenSubKey(@"Software\McNeel\Rhinoceros\Files");
+                key = Registry.CurrentUser.OpenSubKey(@"Software\McNeel\Rhinoceros\Display\Plug-ins\Common File Dialog\Recent Folders\MelraBex.RGK\Files");
+                keyMac = Registry.CurrentUser.OpenSubKey(@"Software\McNeel\Rhinoceros\Files");
                 RegistryKey rk = null;
 
                 if ((key == null) && (keyMac == null))
@@ -268,6 +273,18 @@ namespace EvroTra
                     Kernel.Log(type.ToString(), MethodBase.GetCurrentMethod().ToString(), exc);
                 }
             }
+            finally
+            {
+                if (key != null)
+                {
+                    key.Close();
+                }
+
+                if (keyMac != null)
+                {
+                    keyMac.Close();
+                }
+            }
         } // load recent files
  
         /// <summary>
@@ -291,8 +308,10 @@ namespace EvroTra
         /// <param name="windowTitle">Dialog window title</param>
         public static void ExtractZipFileWithDialog(string fileName, string password, string outFolder, string windowTitle)
         {
-            var zip = new ZipDlg(fileName, password, outFolder, windowTitle);
-            var drDlg = zip.ShowDialog();
+            using (var zip = new ZipDlg(fileName, password, outFolder, windowTitle))
+            {
+                var drDlg = zip.ShowDialog();
+            }
         } // end ExtractZipFileWithDialog
 
         /// <summary>
@@ -306,9 +325,10 @@ namespace EvroTra
         public static void ExtractZipFile(string fileName, string password, string outFolder)
         {
             ZipFile zf = null;
+            FileStream fs = null;
             try
             {
-                FileStream fs = File.OpenRead(fileName);
+                fs = File.OpenRead(fileName);
                 zf = new ZipFile(fs);
 
                 if (!String.IsNullOrEmpty(password))
@@ -338,7 +358,7 @@ namespace EvroTra
                     string entryFileName = zipEntry.Name;
 
                     // Define the path of extracted file, it must stay inside the output folder
-                    string fullZipToPath = Path.Combine(outFolder, entryFileName);
+                    string fullZipToPath = Path.Combine(outFolderFullPath, entryFileName);
                     if (!Path.GetFullPath(fullZipToPath).StartsWith(outFolderFullPath, StringComparison.OrdinalIgnoreCase))
                     {
                         continue;
@@ -371,6 +391,7 @@ namespace EvroTra
                     {
                         zipStream.Close();
                         zipStream.Dispose();
+                        throw;
                     }
 
                     zipStream.Close();
@@ -385,6 +406,18 @@ namespace EvroTra
             catch (Exception exc)
             {
                 System.Windows.Forms.MessageBox.Show(exc.ToString());
+            }
+            finally
+            {
+                if (zf != null)
+                {
+                    zf.IsStreamOwner = true;
+                    zf.Close();
+                }
+                else if (fs != null)
+                {
+                    fs.Dispose();
+                }
             }
         } // extract zip file
 
