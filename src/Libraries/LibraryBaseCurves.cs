@@ -50,15 +50,18 @@ namespace EvroTra.Libraries
                     {
                         //deserializamos
                         BinaryFormatter bf = new BinaryFormatter();
-                        FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
-                        Object obj = bf.Deserialize(fs);
-                        fs.Close();
+                        Object obj;
+                        using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                        {
+                            obj = bf.Deserialize(fs);
+                        }
 
                         BaseCurves bc = (BaseCurves)obj;
                         baseCurves.Add(bc);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        RhinoApp.WriteLine("Could not load base curve file {0}: {1}", file, ex.Message);
                     }
                 }
             }
