@@ -21,6 +21,7 @@ namespace EvroTra.Libraries
         List<string> familyNames;
         string materialFullPath;
         string[] arrayFilesPath;
+        bool replaceExistingRhinoMaterial;
 
         public List<string> FamilyNames { get => familyNames; set => familyNames = value; }
         public string MaterialFullPath { get => materialFullPath; set => materialFullPath = value; }
@@ -55,14 +56,17 @@ namespace EvroTra.Libraries
                 FamilyNames = list;
                 foreach (string filename in ArrayFilesPath)
                 {
-                    EvsaVanMaterial newMaterial = list.Where(folderName => filename.Contains(folderName)).Select(folderName => new EvsaVanMaterial(filename, folderName)).FirstOrDefault();
-                    EvsaVanMaterials.Add(newMaterial);
+                    EvsaVanMaterial newMaterial = list.Where(folderName => filename.StartsWith(Path.Combine(Kernel.Settings.FolderMaterials, folderName) + Path.DirectorySeparatorChar, StringComparison.Ordinal)).Select(folderName => new EvsaVanMaterial(filename, folderName)).FirstOrDefault();
+                    if (newMaterial != null)
+                        EvsaVanMaterials.Add(newMaterial);
                 }
                 return true;
             }
             catch (Exception ex)
             {
                 Type type = System.Reflection.MethodBase.GetCurrentMethod().DeclaringType;
+                if (type != null)
+                    Kernel.Log(type.ToString(), System.Reflection.MethodBase.GetCurrentMethod().ToString(), ex);
                 return false;
             }
         }
@@ -337,7 +341,7 @@ namespace EvroTra.Libraries
                     }
                 }
 
-                if (index != -1)
+                if (index != -1 && !replaceExistingRhinoMaterial)
                     return true;
 
                 Bitmap image = material.Image;
@@ -516,7 +520,9 @@ namespace EvroTra.Libraries
                 if (GetRhinoIndexMaterialByMaterial(newMaterial) > -1)
                 {
                     int newMaterialRhinoIndexMaterial = 0;
+                    replaceExistingRhinoMaterial = true;
                     bool t = SetMaterialToRhinoMaterialTable(newMaterial, out newMaterialRhinoIndexMaterial);
+                    replaceExistingRhinoMaterial = false;
                     if (newMaterialRhinoIndexMaterial == -1)
                         return false;
                 }
@@ -542,6 +548,8 @@ namespace EvroTra.Libraries
         {
             if (newMaterial.IsValid)
                 EvsaVanMaterials.Add(newMaterial);
+            else
+                return;
             // SAVE FILE TO FOLDER NAME
             string fileFullPath = Kernel.Settings.FolderMaterials;
             fileFullPath = System.IO.Path.Combine(fileFullPath, newMaterial.Family);

@@ -70,6 +70,27 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void MaterialStillWorksWithAMaterialFileOutsideTheFamilyFolders()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            string loose = Path.Combine(Kernel.Settings.FolderMaterials, "Loose.irg");
+            File.Copy(Path.Combine(Kernel.Settings.FolderMaterials, "Metals", "Yellow Gold.irg"), loose);
+            try
+            {
+                Kernel.LibraryMaterial.LoadMaterialFiles();
+                TestHost.Run("_Box", "0,0,0", "10,10,0", "10", "_SelAll", "Material", "\"Yellow Gold\"");
+
+                Assert.Equal(Rhino.Commands.Result.Success, Rhino.Runtime.StandInHost.LastResult);
+                Assert.Equal(Rhino.DocObjects.ObjectMaterialSource.MaterialFromObject, doc.Objects.Single().Attributes.MaterialSource);
+            }
+            finally
+            {
+                File.Delete(loose);
+                Kernel.LibraryMaterial.LoadMaterialFiles();
+            }
+        }
+
+        [Fact]
         public void WeightFollowsFromVolumeDensityAndTheSettings()
         {
             TestHost.NewDocument();
