@@ -142,7 +142,10 @@ namespace EvroTra.Libraries
 				if (string.IsNullOrEmpty(name))
 					return false;
 
-				File.Delete(Path.Combine(Kernel.Settings.FolderGemTemplates, name + GemTemplate._fileExtensionStr));
+				string[] files = Directory.GetFiles(Kernel.Settings.FolderGemTemplates, name + GemTemplate._fileExtensionStr, SearchOption.AllDirectories);
+				if (files.Length == 0)
+					return false;
+				File.Delete(files[0]);
 
 				return refreshGemInfo();
 			}
