@@ -39,9 +39,7 @@ namespace EvroTra.Libraries
                 if(this.profiles != null)
                     this.profiles.Add(profile);
 
-                Save();
-
-                return true;
+                return Save();
             }
             return false;
         }
@@ -111,7 +109,7 @@ namespace EvroTra.Libraries
         {
             // Matches by exact, case-sensitive name and returns the first match, or null if there
             // is none.
-            ProfileTemplateCurve profileFound = this.profiles.Find(delegate(ProfileTemplateCurve p)
+            ProfileTemplateCurve profileFound = Profiles.Find(delegate(ProfileTemplateCurve p)
                 {
                     return p.Name == name;
                 });
