@@ -84,10 +84,10 @@ namespace EvroTra.Libraries
         {
             string[] files = Directory.GetFiles(Kernel.Settings.FolderTripods, "*.tri");
             System.Array.Sort(files, System.StringComparer.Ordinal);
-            var find = files.ToList().Find(d => d.Contains(name));
+            var find = files.ToList().Find(d => d == Path.Combine(Kernel.Settings.FolderTripods, name + ".tri"));
 
             if (find == Path.Combine(Kernel.Settings.FolderTripods, name + ".tri"))
-                return Path.GetFileName(files.ToList().Find(d => d.Contains(name)));
+                return Path.GetFileName(find);
             else return string.Empty;
         }
         /// <summary>
