@@ -19,6 +19,8 @@ namespace EvroTra.Manufacturing.Export
             }
             string nombreExportacion = fileName;
             System.IO.StreamWriter sw = new System.IO.StreamWriter(nombreExportacion, false);
+            try
+            {
             sw.WriteLine("IN;");
             sw.WriteLine("SP1;");
             sw.WriteLine("PU;");
@@ -34,7 +36,11 @@ namespace EvroTra.Manufacturing.Export
                 }
             }
 
-            sw.Close();
+            }
+            finally
+            {
+                sw.Close();
+            }
             return true;
         }
 
