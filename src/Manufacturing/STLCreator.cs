@@ -54,7 +54,7 @@ namespace EvroTra.Manufacturing
 
         private bool RepairMesh()
         {
-            Mesh mesh = outMesh[0];
+            Mesh mesh = outMesh.Count > 0 ? outMesh[0] : null;
 
             if (mesh != null)
             {
@@ -169,6 +169,12 @@ namespace EvroTra.Manufacturing
                 mP.GridAngle = meshingParams.Angle;
 
                 Mesh[] aRectangularMesh = Mesh.CreateFromBrep(breps[0], mP);
+                if (aRectangularMesh == null)
+                {
+                    FaultyObjs = new List<GeometryBase>(breps);
+                    if (Progress != null) Progress(this, new STLCreationEA() { JoinObjects = 1, CreatedMesh = -1, Reparing = 0 });
+                    return false;
+                }
 
                 Mesh aMesh = new Mesh();
 
@@ -190,6 +196,12 @@ namespace EvroTra.Manufacturing
                 }
 
                 Mesh[] uMesh = Mesh.CreateBooleanUnion(outMesh);
+                if (uMesh == null)
+                {
+                    FaultyObjs = new List<GeometryBase>(outMesh);
+                    if (Progress != null) Progress(this, new STLCreationEA() { JoinObjects = 1, CreatedMesh = -1, Reparing = 0 });
+                    return false;
+                }
                 Mesh vMesh = new Mesh();
 
                 foreach (Mesh mesh in uMesh)
