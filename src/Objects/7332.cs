@@ -76,6 +76,7 @@ namespace EvroTra.Objects
             if (src == null) return;
 
             this.plane_ = new Plane(src.plane);
+            this.goldMaterial_ = src.goldMaterial_;
             this.Gem = src.Gem.DuplicateBrep();
             curve_ = src.curve_.DuplicateCurve().ToNurbsCurve();
             Params = src.Params.Duplicate();
@@ -102,7 +103,7 @@ namespace EvroTra.Objects
         public void OnConduitDraw(DrawEventArgs e, DisplayMaterial mat, bool selected)
         {
             var wireColor = selected ? Rhino.ApplicationSettings.AppearanceSettings.SelectedObjectColor : e.RhinoDoc.Layers.CurrentLayer.Color;
-            switch (e.Viewport.DisplayMode.EnglishName)
+            switch (e.Viewport.DisplayMode.EnglishName.ToLowerInvariant())
             {
                 case "wireframe":
                     e.Display.DrawBrepWires(Gem, wireColor);
@@ -200,7 +201,9 @@ namespace EvroTra.Objects
             var ok=p.Transform(trans);
             var g=Gem.DuplicateBrep();
             var ok1=g.Transform(trans);
-            return new CustomGemObject(p, Guid.Empty, this.Params, g, curve_.DuplicateCurve());
+            var c=curve_.DuplicateCurve();
+            c.Transform(trans);
+            return new CustomGemObject(p, Guid.Empty, this.Params, g, c);
         }
 
         public double GetUnitaryX()
