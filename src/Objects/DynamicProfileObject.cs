@@ -25,7 +25,7 @@ namespace EvroTra.Objects
             {
                 return;
             }
-            this.DynamicProfile = sourcePerfil.DynamicProfile;
+            this.DynamicProfile = sourcePerfil.DynamicProfile == null ? null : sourcePerfil.DynamicProfile.Duplicate();
             base.OnDuplicate(source);
         }
         public override string ShortDescription(bool plural)
