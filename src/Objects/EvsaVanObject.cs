@@ -64,5 +64,9 @@ namespace EvroTra.Objects {
 
             return false;
         }
+
+        public override int GetHashCode() {
+            return ID.GetHashCode();
+        }
     }
 }
