@@ -212,6 +212,7 @@ namespace EvroTra.Objects
 			GemObject duplicate = source as GemObject;
 			_gemGeometry = duplicate._gemGeometry.Duplicate();
 			_showInfo = duplicate._showInfo;
+			_visualizationSimple = duplicate._visualizationSimple;
 			base.OnDuplicate(source);
 		}
 
