@@ -135,6 +135,7 @@ namespace EvroTra.Objects
             {
                 surfaceToOrientID = value;
                 brepMesh = GetBrep();
+                UpdateBakedProfile(false);
                 this.RaiseOnBakedProfile();
             }
         }
@@ -264,12 +265,12 @@ namespace EvroTra.Objects
                     curveGumball.T = t;
             }
 
+            UpdateBakedProfile(trhowOnChange);
+
             rotationGumball.SetOriginPoint(pla.Origin);
             Plane rotationPlane = rotationGumball.CurrentPlane;
             rotationPlane.Origin = pla.Origin;
             rotationGumball.CurrentPlane = pla;
-
-            UpdateBakedProfile(trhowOnChange);
         }
 
         #endregion
@@ -385,6 +386,8 @@ namespace EvroTra.Objects
                 witdhGumball.EnableGumball = true;
                 curveGumball.EnableGumball = true;
                 rotationGumball.EnableGumball = true;
+                if (!orientationButton.EnableGumball)
+                    orientationButton.EnableGumball = true;
             }
             else 
             {
@@ -619,6 +622,7 @@ namespace EvroTra.Objects
                 return;
 
             e.IncludeBoundingBox(this.curveRail.GetBoundingBox(false));
+            e.IncludeBoundingBox(this.bakedProfile.GetBoundingBox(false));
         }
         private void DisplayPipeline_PostDrawObjects(object sender, DrawEventArgs e)
         {
