@@ -144,7 +144,7 @@ namespace EvroTra.Objects
 
     protected override void OnTransform(Transform transform)
     {
-      _transform *= transform;
+      _transform = transform * _transform;
       _brep.Transform(transform);
       base.OnTransform(transform);
     }

@@ -216,6 +216,11 @@ namespace EvroTra.Tests
             doc.Objects.Transform(shell.Id, Transform.Translation(3, 0, 0), true);
             shell = doc.Objects.OfType<ShellCurveObject>().Single();
             Assert.Equal(0, shell.Plane.Origin.DistanceTo(origin + new Vector3d(3, 0, 0)), 6);
+            // a turn after the move turns the moved shell
+            Point3d moved = origin + new Vector3d(3, 0, 0);
+            doc.Objects.Transform(shell.Id, Transform.Rotation(System.Math.PI / 2, Vector3d.ZAxis, Point3d.Origin), true);
+            shell = doc.Objects.OfType<ShellCurveObject>().Single();
+            Assert.Equal(0, shell.Plane.Origin.DistanceTo(new Point3d(-moved.Y, moved.X, moved.Z)), 6);
         }
     }
 }
