@@ -14,6 +14,7 @@ public static class Plugins
 
     if (ExistsKey32 != null)
     {
+      ExistsKey32.Close();
       return true;
     }
 
@@ -23,6 +24,7 @@ public static class Plugins
 
     if (ExistsKey64 != null)
     {
+      ExistsKey64.Close();
       return true;
     }
 
@@ -39,6 +41,7 @@ public static class Plugins
 
     if (ExistsKey32 != null)
     {
+      ExistsKey32.Close();
       return true;
     }
 
@@ -48,6 +51,7 @@ public static class Plugins
 
     if (ExistsKey64 != null)
     {
+      ExistsKey64.Close();
       return true;
     }
 
@@ -65,6 +69,7 @@ public static class Plugins
 
     if (ExistsKey32 != null)
     {
+      ExistsKey32.Close();
       return true;
     }
 
@@ -74,6 +79,7 @@ public static class Plugins
 
     if (ExistsKey64 != null)
     {
+      ExistsKey64.Close();
       return true;
     }
 
