@@ -291,10 +291,20 @@ namespace EvroTra.RTF.Contents
 		private void Init(Bitmap bitmap, RtfImageFormat format)
 		{
 			float dpiX, dpiY;
-			using (Graphics g = Graphics.FromImage(bitmap))
+			try
 			{
-				dpiX = g.DpiX;
-				dpiY = g.DpiY;
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					dpiX = g.DpiX;
+					dpiY = g.DpiY;
+				}
+			}
+			catch (Exception)
+			{
+				// Indexed pixel formats cannot host a Graphics object; read the resolution directly.
+				if (bitmap == null) throw;
+				dpiX = bitmap.HorizontalResolution;
+				dpiY = bitmap.VerticalResolution;
 			}
 			
 			Init(bitmap, format, dpiX, dpiY);
