@@ -49,7 +49,15 @@ namespace EvroTra.RTF.Contents
         this.Add(rtfParagraph);
     }
 
-    public void Clear() => this.paragraphs.Clear();
+    public void Clear()
+    {
+      foreach (RtfParagraph paragraph in this.paragraphs)
+      {
+        if (paragraph != null && paragraph.ParentContainer == this.owner)
+          paragraph.ParentContainer = null;
+      }
+      this.paragraphs.Clear();
+    }
 
     public bool Contains(RtfParagraph rtfParagraph) => this.paragraphs.Contains(rtfParagraph);
 
