@@ -244,7 +244,7 @@ namespace EvroTra.RTF
          }
 
          // Überlauf verhindern.
-         if (cellsWidthFull > 9797)
+         if (cellsWidthFull > rowWidth)
             throw new InvalidOperationException("Die Zelldefinition führt zu unsichtbaren Zellen.");
       }
 
