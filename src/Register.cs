@@ -106,6 +106,7 @@ namespace EvroTra
             if (rk != null)
             {
                 res = rk.GetValue(key, string.Empty).ToString();
+                rk.Close();
             }
 
             return res;
@@ -132,6 +133,7 @@ namespace EvroTra
                     // Check the object
                     if (o == null)
                     {
+                        rk.Close();
                         return string.Empty;
                     }
 
@@ -167,6 +169,7 @@ namespace EvroTra
                 }
             }
 
+            rk.Close();
             return true;
         } // was the open successful?
 
@@ -190,6 +193,7 @@ namespace EvroTra
                 }
             }
 
+            rk.Close();
             return true;
         } // was the open successful?
     } // class
