@@ -157,6 +157,18 @@ namespace EvroTra.Tests
             var onLine = embossed.Vertices.Where(v => v.Y > 15.9 && v.X > 9.9).Select(v => Math.Round(v.Z, 6)).ToList();
             Assert.Equal(new[] { 1.0, 1.0, 1.0, 1.0 }, onLine);
             Assert.Equal(1, embossed.Vertices[embossed.Vertices.Count - 1].Z, 6);
+
+            // a line whose middle is the world origin: the vertices on it rise too
+            doc = TestHost.NewDocument();
+            meshId = doc.Objects.AddMesh(Mesh.CreateFromPlane(Plane.WorldXY, new Interval(-8, 8), new Interval(-8, 8), 8, 8));
+            TestHost.Run("_Line", "-4,0,0", "4,0,0");
+            line = Last(doc);
+            TestHost.Run("_Polyline", "0,0,0", "1,1.5,0", "3,2,0", "");
+            profile = Last(doc);
+            TestHost.Run("Emboss", meshId.ToString(), line.Id.ToString(), "", "", profile.Id.ToString(), "");
+            embossed = (Mesh)doc.Objects.Find(meshId).Geometry;
+            onLine = embossed.Vertices.Where(v => Math.Abs(v.Y) < 0.1 && Math.Abs(v.X) < 4.1).Select(v => Math.Round(v.Z, 6)).ToList();
+            Assert.Equal(new[] { 1.0, 1.0, 1.0, 1.0, 1.0 }, onLine);
         }
 
         [Fact]

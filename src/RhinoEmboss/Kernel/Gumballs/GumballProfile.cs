@@ -73,6 +73,8 @@ namespace RhinoEmboss.Kernel.Gumballs
 			o_startPoint = gumballPoints.Key;
 			a_mousePoint = gumballPoints.Value;
 
+			reCalculate();
+
 			var update = Update();
 		}
 
@@ -220,8 +222,8 @@ namespace RhinoEmboss.Kernel.Gumballs
             double offset = Math.Abs(bbox.Min.X - bbox.Max.X);
             double height = Math.Abs(bbox.Min.Y - bbox.Max.Y);
 
-            var uniformXYScale = offset / 1.0;
-            var uniformYScaleUp = height / 1.0;
+            var uniformXYScale = 1.0 / offset;
+            var uniformYScaleUp = 1.0 / height;
 
             var tYinitialShrink = curveToMove.Transform(Transform.Scale(plane, uniformXYScale, uniformYScaleUp, 1));
 
@@ -234,11 +236,11 @@ namespace RhinoEmboss.Kernel.Gumballs
 
 			if (operationCurve.IsClosed == false)
 			{
-				_plane.Origin = operationCurve.PointAt(operationCurve.Domain.Mid);
+				operationCurve.PerpendicularFrameAt(operationCurve.Domain.Mid, out _plane);
 				var B = _plane.Rotate(RhinoMath.ToRadians(180), _plane.YAxis);
 				vX1 = _plane.ZAxis;
 				var blm = vX1.Unitize();
-				return new KeyValuePair<Point3d, Point3d> (_plane.Origin, new Point3d(vX1 * _offset));
+				return new KeyValuePair<Point3d, Point3d> (_plane.Origin, _plane.Origin + vX1 * _offset);
 			}
 
 			var xPoints = new List<double>(operationCurve.DivideByCount(100, true));
@@ -293,7 +295,8 @@ namespace RhinoEmboss.Kernel.Gumballs
 
 				}
 
-				dividedIntervalsList.Add(new Interval(startParameter, endParameter));
+				if (startParameter != -1 && endParameter != -1)
+					dividedIntervalsList.Add(new Interval(startParameter, endParameter));
 			}
 
 			// Get side center
@@ -322,6 +325,7 @@ namespace RhinoEmboss.Kernel.Gumballs
 					plane.ZAxis.Reverse();
 
 					plane = new Plane(pointMid, v0, Plane.WorldXY.ZAxis);
+					curveFrame = new Line(pointMid, -plane.ZAxis * 800).ToNurbsCurve();
 					CI = Rhino.Geometry.Intersect.Intersection.CurveCurve(curveFrame, operationCurve, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
 				}
 
@@ -621,7 +625,7 @@ namespace RhinoEmboss.Kernel.Gumballs
 				_oMove = false;
 				_aMove = false;
 
-				RhinoApp.SendKeystrokes($"{Color.Green}", true);
+				RhinoApp.SendKeystrokes(string.Empty, false);
 
 				reCalculate();
 
