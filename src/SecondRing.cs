@@ -69,14 +69,20 @@ namespace EvroTra
                     else
                     {
                         m_SRGumball_Top.EnableGumball = true;
+                        m_SRGumball_Top.OnDragging -= new EventHandler(m_SRGumball_Top_OnDragging);
+                        m_SRGumball_Top.OnChange -= new EventHandler(m_SRGumball_Top_OnChange);
                         m_SRGumball_Top.OnDragging += new EventHandler(m_SRGumball_Top_OnDragging);
                         m_SRGumball_Top.OnChange += new EventHandler(m_SRGumball_Top_OnChange);
 
                         m_SRGumball_Mid.EnableGumball = true;
+                        m_SRGumball_Mid.OnDragging -= new EventHandler(m_SRGumball_Mid_OnDragging);
+                        m_SRGumball_Mid.OnChange -= new EventHandler(m_SRGumball_Mid_OnChange);
                         m_SRGumball_Mid.OnDragging += new EventHandler(m_SRGumball_Mid_OnDragging);
                         m_SRGumball_Mid.OnChange += new EventHandler(m_SRGumball_Mid_OnChange);
 
                         m_SRGumball_Bottom.EnableGumball = true;
+                        m_SRGumball_Bottom.OnDragging -= new EventHandler(m_SRGumball_Bottom_OnDragging);
+                        m_SRGumball_Bottom.OnChange -= new EventHandler(m_SRGumball_Bottom_OnChange);
                         m_SRGumball_Bottom.OnDragging += new EventHandler(m_SRGumball_Bottom_OnDragging);
                         m_SRGumball_Bottom.OnChange += new EventHandler(m_SRGumball_Bottom_OnChange);
                     }
