@@ -30,32 +30,40 @@ namespace EvroTra.Tools
         {
             DisplayPipeline.PostDrawObjects += OnDrawOverlays;
 
-            _param = param;
-            _curve = curve.DuplicateCurve();
-            _meshToOrient = meshToOrient;
-            if (_meshToOrient != null)
+            try
             {
-                if (_meshToOrient.FaceNormals.Count == 0)
+                _param = param;
+                _curve = curve.DuplicateCurve();
+                _meshToOrient = meshToOrient;
+                if (_meshToOrient != null)
                 {
-                    var computeFaceNormals = _meshToOrient.FaceNormals.ComputeFaceNormals();
+                    if (_meshToOrient.FaceNormals.Count == 0)
+                    {
+                        var computeFaceNormals = _meshToOrient.FaceNormals.ComputeFaceNormals();
+                    }
                 }
-            }
-            ObjectIDs = new List<Guid>(objectIDs);
-            Transforms = new List<Transform>();
+                ObjectIDs = objectIDs != null ? new List<Guid>(objectIDs) : null;
+                Transforms = new List<Transform>();
 
-            if (param == null)
-            {
-                return;
+                if (param == null)
+                {
+                    return;
+                }
+                if (objectIDs == null)
+                {
+                    return;
+                }
+                if (objectIDs.Count < 1)
+                {
+                    return;
+                }
+                Compute();
             }
-            if (objectIDs == null)
+            catch
             {
-                return;
+                DisplayPipeline.PostDrawObjects -= OnDrawOverlays;
+                throw;
             }
-            if (objectIDs.Count < 1)
-            {
-                return;
-            }
-            Compute();
         }
 
         /// <summary>
@@ -138,7 +146,7 @@ namespace EvroTra.Tools
         /// </summary>
         private void Compute()
         {
-            if (ObjectIDs == null || ObjectIDs.Count < 1 || _curve == null)
+            if (ObjectIDs == null || ObjectIDs.Count < 1 || _curve == null || _param == null)
             {
                 return;
             }
@@ -231,17 +239,20 @@ namespace EvroTra.Tools
 
             // Calculem els parametres de la corba per obtenir punts i vectors a traves de distancies
             var parameters = new List<double>(); // Params of curve
+            var parameterIndices = new List<int>(); // Index de l'objecte de cada param
             for (int i = 0; i < distances.Count; i++)
             {
                 if (Math.Abs(distances[i] - 0.0) < RhinoDoc.ActiveDoc.ModelAbsoluteTolerance)
                 {
                     // El param del principi de la triem manualment, NO donarà punts de tg
                     parameters.Add(_trimmedCurve.Domain.Min);
+                    parameterIndices.Add(i);
                 }
                 else if (Math.Abs(distances[i] - _trimmedCurve.GetLength()) < RhinoDoc.ActiveDoc.ModelAbsoluteTolerance)
                 {
                     // El param del final el triem manualment, NO donarà punts de tg
                     parameters.Add(_trimmedCurve.Domain.Max);
+                    parameterIndices.Add(i);
                 }
                 else
                 {
@@ -251,6 +262,7 @@ namespace EvroTra.Tools
                     {
                         var second = t[1];
                         parameters.Add(second);
+                        parameterIndices.Add(i);
                     }
                 }
             }
@@ -304,13 +316,13 @@ namespace EvroTra.Tools
                 switch (_param.VAligment)
                 {
                     case DynamicArrayParameters.VAlign.Top:
-                        vetricalMover.Add(Transform.Translation(0, 0, -trivector[i].Z / 2 + _param.MoveZ)); // Afegim 1/2 de l'objecte al Z del que movam
+                        vetricalMover.Add(Transform.Translation(0, 0, -trivector[parameterIndices[i]].Z / 2 + _param.MoveZ)); // Afegim 1/2 de l'objecte al Z del que movam
                         break;
                     case DynamicArrayParameters.VAlign.Mid:
                         vetricalMover.Add(Transform.Translation(0, 0, 0 + _param.MoveZ));
                         break;
                     case DynamicArrayParameters.VAlign.Bottom:
-                        vetricalMover.Add(Transform.Translation(0, 0, trivector[i].Z / 2 + _param.MoveZ)); // Afegim 1/2 de l'objecte al Z del que movam
+                        vetricalMover.Add(Transform.Translation(0, 0, trivector[parameterIndices[i]].Z / 2 + _param.MoveZ)); // Afegim 1/2 de l'objecte al Z del que movam
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -325,7 +337,7 @@ namespace EvroTra.Tools
             Transforms = new List<Transform>();
             for (int i = 0; i < planeTransforms.Count; i++)
             {
-                var serialTransform = planeTransforms[i] * startAngleTransform * vetricalMover[i] * scaleTransforms[i];
+                var serialTransform = planeTransforms[i] * startAngleTransform * vetricalMover[i] * scaleTransforms[parameterIndices[i]];
                 Transforms.Add(serialTransform);
             }
         }
@@ -446,9 +458,9 @@ namespace EvroTra.Tools
                 var deepFinalObj = deep + Parameters.IncrementZ * i;
 
                 // Calculam els increments per objecte en escala X, Y, Z
-                var scaleFactorX = widthFinalObj/width;
-                var scaleFactorY = heightFinalObj/height;
-                var scaleFactorZ = deepFinalObj/deep;
+                var scaleFactorX = width > 0 ? widthFinalObj/width : 1.0;
+                var scaleFactorY = height > 0 ? heightFinalObj/height : 1.0;
+                var scaleFactorZ = deep > 0 ? deepFinalObj/deep : 1.0;
 
                 // Llista mesures dels nous objectes
                 mesures3D.Add(new Vector3d(widthFinalObj, heightFinalObj, deepFinalObj));
@@ -526,9 +538,9 @@ namespace EvroTra.Tools
                 }
 
                 // Calculem els factors d'escalat per calcular els multiplicadors correctes
-                var scaleFactorX = widthFinalObj / width;
-                var scaleFactorY = heightFinalObj / height;
-                var scaleFactorZ = deepFinalObj / deep;
+                var scaleFactorX = width > 0 ? widthFinalObj / width : 1.0;
+                var scaleFactorY = height > 0 ? heightFinalObj / height : 1.0;
+                var scaleFactorZ = deep > 0 ? deepFinalObj / deep : 1.0;
 
                 // Llista mesures dels nous objectes
                 mesures3D.Add(new Vector3d(widthFinalObj, heightFinalObj, deepFinalObj));
