@@ -24,5 +24,11 @@ namespace EvroTra.Tools
         {
             return (StartPoint == other.EndPoint && EndPoint == other.StartPoint) || (StartPoint == other.StartPoint && EndPoint == other.EndPoint);
         }
+
+        // order-independent hash, consistent with Equals
+        public override int GetHashCode()
+        {
+            return StartPoint ^ EndPoint;
+        }
     }
 }
