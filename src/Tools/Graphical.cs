@@ -208,6 +208,11 @@ namespace EvroTra.Tools
             }
             catch (Exception e)
             {
+                if (doc != null && doc.Views.ActiveView != null)
+                {
+                    doc.Views.ActiveView.ActiveViewport.ConstructionGridVisible = true;
+                    doc.Views.ActiveView.ActiveViewport.ConstructionAxesVisible = true;
+                }
                 // The declaring type name, the current method signature and the exception are
                 // passed to Kernel.Log. Nothing is logged if the type is null.
                 Type t = MethodInfo.GetCurrentMethod().DeclaringType;
@@ -251,13 +256,19 @@ namespace EvroTra.Tools
 
             // A null or empty list returns false before any object is hidden.
             if (objectIDs == null || objectIDs.Count == 0)
+            {
+                RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionGridVisible = true;
+                RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionAxesVisible = true;
                 return false;
+            }
 
             List<Guid> hiddenList = new List<Guid>();
-            // Every object in the table is checked, not only visible ones. All other objects
-            // therefore go into hiddenList and are shown again at the end.
+            // Every object in the table is checked, not only visible ones. Other objects that are
+            // not already hidden go into hiddenList and are shown again at the end.
             foreach (Rhino.DocObjects.RhinoObject rhObj in Rhino.RhinoDoc.ActiveDoc.Objects)
             {
+                if (!objectIDs.Contains(rhObj.Id) && rhObj.IsHidden)
+                    continue;
                 if (!objectIDs.Contains(rhObj.Id))
                 {
                     hiddenList.Add(rhObj.Id);
@@ -297,7 +308,21 @@ namespace EvroTra.Tools
             {
                 prev = Rhino.Display.DisplayPipeline.DrawToBitmap(doc.Views.ActiveView.ActiveViewport, w, h);
                 if (prev == null)
+                {
+                    foreach (Guid guid in hiddenList)
+                        RhinoDoc.ActiveDoc.Objects.Show(guid, true);
+                    if (Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsParallelProjection)
+                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ZoomBoundingBox(currentViewBox);
+                    else
+                    {
+                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.SetCameraLocation(camLocation, false);
+                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.SetCameraTarget(camTarget, false);
+                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.CameraUp = camUpVector;
+                    }
+                    doc.Views.ActiveView.ActiveViewport.ConstructionGridVisible = true;
+                    doc.Views.ActiveView.ActiveViewport.ConstructionAxesVisible = true;
                     return false;
+                }
             }
             catch (Exception e)
             {
@@ -360,7 +385,9 @@ namespace EvroTra.Tools
                 g.DrawImage(original, margin, margin);
 
                 //Draw a border rectangle around the image
-                g.DrawRectangle(new Pen(borderColor), new Rectangle(margin, margin, original.Width, original.Height));
+                using (Pen pen = new Pen(borderColor))
+                    g.DrawRectangle(pen, new Rectangle(margin, margin, original.Width, original.Height));
+                g.Dispose();
 
                 return newImage;
             }
@@ -387,7 +414,7 @@ namespace EvroTra.Tools
             MemoryStream ms = new MemoryStream(bytes);
             System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap)Image.FromStream(ms);
 
-            bitmap.Save(ms, ImageFormat.Bmp);
+            bitmap.Save(new MemoryStream(), ImageFormat.Bmp);
 
             return bitmap;
         }
@@ -440,7 +467,7 @@ namespace EvroTra.Tools
             attributes.SetColorMatrix(colorMatrix);
 
             if (invertColors)
-                attributes.SetColorMatrix(invertColorsMatrix);
+                attributes.SetColorMatrix(MultiplyColorMatrices(colorMatrix, invertColorsMatrix));
 
             g.DrawImage(original, new Rectangle(0, 0, newBitmap.Width, newBitmap.Height),
                         0, 0, newBitmap.Width, newBitmap.Height, GraphicsUnit.Pixel, attributes);
@@ -476,6 +503,20 @@ namespace EvroTra.Tools
             g.Dispose();
 
             return newBitmap;
+        }
+
+        private static ColorMatrix MultiplyColorMatrices(ColorMatrix a, ColorMatrix b)
+        {
+            ColorMatrix product = new ColorMatrix();
+            for (int i = 0; i < 5; i++)
+                for (int j = 0; j < 5; j++)
+                {
+                    float sum = 0;
+                    for (int k = 0; k < 5; k++)
+                        sum += a[i, k] * b[k, j];
+                    product[i, j] = sum;
+                }
+            return product;
         }
             #endregion
     }

@@ -37,6 +37,8 @@ namespace Rhino.DocObjects
 
     public string Name => m_attributes.Name;
 
+    public bool IsHidden => m_attributes.Mode == ObjectMode.Hidden;
+
     /// <summary>From the geometry.</summary>
     public ObjectType ObjectType => m_geometry == null ? ObjectType.None : m_geometry.ObjectType;
 
