@@ -42,7 +42,8 @@ namespace EvroTra
                 if ((brep != null))
                 {
                     VolumeMassProperties vmp = VolumeMassProperties.Compute(brep);
-                    m_volumen += Math.Abs(vmp.Volume);
+                    if (vmp != null)
+                        m_volumen += Math.Abs(vmp.Volume);
                 }
             }
 
@@ -65,6 +66,8 @@ namespace EvroTra
                 return;
 
             VolumeMassProperties vmp = VolumeMassProperties.Compute(brep);
+            if (vmp == null)
+                return;
 
             this.m_volumen = Math.Abs(vmp.Volume);
             if (m_volumen <= 0.0)
@@ -88,6 +91,8 @@ namespace EvroTra
                 return;
 
             VolumeMassProperties vmp = VolumeMassProperties.Compute(mesh);
+            if (vmp == null)
+                return;
 
             this.m_volumen = Math.Abs(vmp.Volume);
             if (m_volumen <= 0.0)
