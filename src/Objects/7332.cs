@@ -162,6 +162,7 @@ namespace EvroTra.Objects
             var plane = GemCreator.GetCurvePlane(curve);
 
             var gem = GemCreator.CreateGem(curve, Params.Table, Params.Crown, Params.Girdle, Params.Pavillion, Params.Size, plane);
+            if (gem == null) return null;
 
             var obj = new CustomGemObject(plane, motherId_, Params, gem,curve);
             return obj;
