@@ -69,7 +69,7 @@ namespace EvroTra.Geometry.Pave
 
         public int GetHashCode(Triangle obj)
         {
-            return _indicies.GetHashCode();
+            return obj.GetHashCode();
         }
 
         public override int GetHashCode()
