@@ -56,9 +56,10 @@ namespace EvroTra.Geometry
                     return false;
 
                 IFormatter formatter = new BinaryFormatter();
-                System.IO.Stream stream = new System.IO.FileStream(location, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
-                formatter.Serialize(stream, this);
-                stream.Close();
+                using (System.IO.Stream stream = new System.IO.FileStream(location, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                {
+                    formatter.Serialize(stream, this);
+                }
 
                 return true;
             }
