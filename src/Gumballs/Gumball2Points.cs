@@ -325,7 +325,7 @@ namespace EvroTra.Gumballs
 					e.View.Redraw();
 				}
 			}
-			else
+			else if (crosP)
 			{
 				if (this.highlight1 == true)
 				{
