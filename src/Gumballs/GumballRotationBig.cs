@@ -212,7 +212,7 @@ namespace EvroTra.Gumballs
                     e.View.Redraw();
                 }
             }
-            else
+            else if (intersect)
             {
                 //dragging the handle
                 if (_overGumballArrow)
