@@ -230,7 +230,7 @@ namespace EvroTra.Gumballs
                     }
                 }
             }
-            else // dragging
+            else if (inter) // dragging
             {
                 _newPoint = _circ.ClosestPoint(pointAlongLine);
 
