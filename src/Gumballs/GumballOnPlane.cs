@@ -194,6 +194,8 @@ namespace EvroTra.Gumballs
                 this.Enabled = value;
                 if (m_enabled)
                 {
+                    DisplayPipeline.CalculateBoundingBox -= new EventHandler<CalculateBoundingBoxEventArgs>(ConduitCalculateBoundingBox);
+                    DisplayPipeline.DrawOverlay -= new EventHandler<DrawEventArgs>(ConduitDraw);
                     DisplayPipeline.CalculateBoundingBox += new EventHandler<CalculateBoundingBoxEventArgs>(ConduitCalculateBoundingBox);
                     DisplayPipeline.DrawOverlay += new EventHandler<DrawEventArgs>(ConduitDraw);
                 }
