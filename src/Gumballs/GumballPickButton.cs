@@ -37,10 +37,9 @@ namespace EvroTra.Gumballs
             {
                 enable = value;
                 this.Enabled = enable;
+                DisplayPipeline.DrawOverlay -= new EventHandler<DrawEventArgs>(DrawOverlay);
                 if (enable)
                     DisplayPipeline.DrawOverlay += new EventHandler<DrawEventArgs>(DrawOverlay);
-                else
-                    DisplayPipeline.DrawOverlay -= new EventHandler<DrawEventArgs>(DrawOverlay);
             }
 
         }
