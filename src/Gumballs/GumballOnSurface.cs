@@ -104,10 +104,9 @@ namespace EvroTra.Gumballs
             {
                 isEnable_ = value;
                 Enabled = value;
+                DisplayPipeline.DrawOverlay -=DisplayPipelineOnDrawOverlay;
                 if (isEnable_)
                     DisplayPipeline.DrawOverlay +=DisplayPipelineOnDrawOverlay;
-                else
-                    DisplayPipeline.DrawOverlay -=DisplayPipelineOnDrawOverlay;
             }
         }
 
