@@ -256,6 +256,7 @@ namespace EvroTra.Artistic.RhinoEmboss
         {
             List<Task> tasks = new List<Task>();
             ConcurrentBag<int> notIntersectedFaces = new ConcurrentBag<int>();
+            bool notIntersected = false;
 
             int inc = m.Faces.Count / 32;
 
@@ -405,7 +406,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                         if (ip == null || ip.Count < 1)
                         {
-                            System.Windows.Forms.DialogResult diag = System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
+                            notIntersected = true;
                             continue;
                         }
                         else
@@ -458,7 +459,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                         if (ip == null || ip2 == null || ip.Count < 1 || ip2.Count < 1)
                         {
-                            System.Windows.Forms.DialogResult diag = System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
+                            notIntersected = true;
                             continue;
                         }
 
@@ -480,7 +481,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
             Task.WaitAll(tasks.ToArray());
 
-            if (notIntersectedFaces.Count > 0)
+            if (notIntersected || notIntersectedFaces.Count > 0)
             {
                 System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
                 foreach (int fi in notIntersectedFaces)
