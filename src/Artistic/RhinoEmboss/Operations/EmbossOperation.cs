@@ -320,7 +320,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
                     Enable = Enable,
                     Height = Height,
                     Brush = _brush,
-                    CurvesID = CurvesID,
+                    CurvesID = new List<Guid>(CurvesID),
                     MinEdgeSize = MinEdgeSize,
                     Offset = _offset,
                     MeshOperation = MeshOperation,

@@ -162,7 +162,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
             newOperation.Height = this.Height;
             // Setting Brush raises the copy's OnChangeBrush, which has no subscribers yet.
             newOperation.Brush = _brush;
-            newOperation.CurvesID = this.CurvesID;
+            newOperation.CurvesID = new List<Guid>(this.CurvesID);
             newOperation.MinEdgeSize = this.MinEdgeSize;
             newOperation.Offset = this._offset;
             newOperation.UpSide = this._upSide;

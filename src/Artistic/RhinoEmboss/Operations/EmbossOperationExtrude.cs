@@ -28,7 +28,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
                     Color = Color,
                     Enable = Enable,
                     Height = Height,
-                    CurvesID = CurvesID,
+                    CurvesID = new List<Guid>(CurvesID),
                     MinEdgeSize = MinEdgeSize,
                     MeshOperation = MeshOperation,
                     NeedToBeCalculate = NeedToBeCalculate,

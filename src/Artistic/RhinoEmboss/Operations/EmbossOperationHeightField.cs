@@ -295,7 +295,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         Color = this.Color, 
         Enable = this.Enable, 
         Height = this.Height, 
-        CurvesID = this.CurvesID, 
+        CurvesID = new List<Guid>(this.CurvesID), 
         MeshOperation = this.MeshOperation, 
         NeedToBeCalculate = this.NeedToBeCalculate, 
         Position = this.Position, 
