@@ -444,6 +444,10 @@ namespace EvroTra
                 var tempCrv = new List<Curve>();
                 var retval2 = GetTextCurve(str, fontName, textSize, distanceBetweenLetters,
                     fontStyle, verticalFlip, horizontalFlip, ref tempCrv);
+                if (!retval2)
+                {
+                    return false;
+                }
 
                 BoundingBox textBoundingBox = new BoundingBox();
 
@@ -561,7 +565,10 @@ namespace EvroTra
 
 
                 var tempBrep = new List<Brep>();
-                GetTextBrep(str, extrudeDistance, fontName, textSize, distanceBetweenLetters, fontStyle, verticalFlip, horizontalFlip, rotationAngle, ref tempBrep);
+                if (!GetTextBrep(str, extrudeDistance, fontName, textSize, distanceBetweenLetters, fontStyle, verticalFlip, horizontalFlip, rotationAngle, ref tempBrep))
+                {
+                    return false;
+                }
 
                 var textBoundingBox = new BoundingBox();
                 var retval1 = EvroTra.Tools.Geometry.GetBoundingBox(tempBrep.ToArray(), true, ref textBoundingBox);
