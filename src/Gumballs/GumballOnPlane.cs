@@ -194,6 +194,8 @@ namespace EvroTra.Gumballs
                 this.Enabled = value;
                 if (m_enabled)
                 {
+                    DisplayPipeline.CalculateBoundingBox -= new EventHandler<CalculateBoundingBoxEventArgs>(ConduitCalculateBoundingBox);
+                    DisplayPipeline.DrawOverlay -= new EventHandler<DrawEventArgs>(ConduitDraw);
                     DisplayPipeline.CalculateBoundingBox += new EventHandler<CalculateBoundingBoxEventArgs>(ConduitCalculateBoundingBox);
                     DisplayPipeline.DrawOverlay += new EventHandler<DrawEventArgs>(ConduitDraw);
                 }
@@ -261,6 +263,7 @@ namespace EvroTra.Gumballs
             {
                 double inter;
                 bool bHasIntersection = Rhino.Geometry.Intersect.Intersection.LinePlane(l, m_currentPlane, out inter);
+                if (!bHasIntersection) { base.OnMouseMove(e); return; }
                 Point3d pt = l.PointAt(inter);
                 pt.Transform(Transform.PlanarProjection(m_currentPlane));
                 m_currentPlane.Origin = pt;

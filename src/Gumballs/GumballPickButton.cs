@@ -37,10 +37,9 @@ namespace EvroTra.Gumballs
             {
                 enable = value;
                 this.Enabled = enable;
+                DisplayPipeline.DrawOverlay -= new EventHandler<DrawEventArgs>(DrawOverlay);
                 if (enable)
                     DisplayPipeline.DrawOverlay += new EventHandler<DrawEventArgs>(DrawOverlay);
-                else
-                    DisplayPipeline.DrawOverlay -= new EventHandler<DrawEventArgs>(DrawOverlay);
             }
 
         }
@@ -95,7 +94,8 @@ namespace EvroTra.Gumballs
 
             Point2d cursorPoint = new Point2d(gaze.X, gaze.Y);
 
-            double disToRect = cursorPoint.DistanceTo(clientCursor);
+            Point2d clientPoint = e.View.ActiveViewport.WorldToClient(Point3D);
+            double disToRect = cursorPoint.DistanceTo(new Point2d(clientPoint.X + deltaX, clientPoint.Y + deltaY));
 
             if (disToRect < 8)
             {

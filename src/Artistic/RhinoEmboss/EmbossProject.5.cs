@@ -255,6 +255,8 @@ namespace EvroTra.Artistic.RhinoEmboss
         private void GetLocalRemeshedEdgePoints(Curve c, Mesh m, ConcurrentDictionary<int, List<Point3d>> keyPoints, ConcurrentBag<List<Point3d>> curves)
         {
             List<Task> tasks = new List<Task>();
+            ConcurrentBag<int> notIntersectedFaces = new ConcurrentBag<int>();
+            bool notIntersected = false;
 
             int inc = m.Faces.Count / 32;
 
@@ -355,8 +357,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                         if (ip == null || ip2 == null || ip.Count < 1 || ip2.Count < 1)
                         {
 
-                            System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
-                            Guid id = Rhino.RhinoDoc.ActiveDoc.Objects.AddTextDot("Points not Intersected Man!", m.Faces.GetFaceCenter(i));
+                            notIntersectedFaces.Add(i);
                             continue;
                         }
                         Point3d p3 = c.PointAt(ip[0].ParameterB);
@@ -405,7 +406,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                         if (ip == null || ip.Count < 1)
                         {
-                            System.Windows.Forms.DialogResult diag = System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
+                            notIntersected = true;
                             continue;
                         }
                         else
@@ -458,7 +459,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                         if (ip == null || ip2 == null || ip.Count < 1 || ip2.Count < 1)
                         {
-                            System.Windows.Forms.DialogResult diag = System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
+                            notIntersected = true;
                             continue;
                         }
 
@@ -479,6 +480,15 @@ namespace EvroTra.Artistic.RhinoEmboss
             }
 
             Task.WaitAll(tasks.ToArray());
+
+            if (notIntersected || notIntersectedFaces.Count > 0)
+            {
+                System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
+                foreach (int fi in notIntersectedFaces)
+                {
+                    Guid id = Rhino.RhinoDoc.ActiveDoc.Objects.AddTextDot("Points not Intersected Man!", m.Faces.GetFaceCenter(fi));
+                }
+            }
 
 
         }

@@ -69,7 +69,15 @@ namespace EvroTra.Geometry.Pave
 
         public int GetHashCode(Triangle obj)
         {
-            return _indicies.GetHashCode();
+            return obj.GetHashCode();
+        }
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                return ((A * 397) ^ B) * 397 ^ C;
+            }
         }
 
         public bool Equals(Triangle other)
