@@ -54,19 +54,19 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                 for (var i = 0; i < threadsToUse; i++)
                 {
-                    var v3_2_ = new V3_2();
-                    v3_2_.meshInverted = meshInverted;
-                    v3_2_.doneTriangles = doneTriangles;
-                    v3_2_.newMeshTriangles = newMeshTriangles;
-                    v3_2_.curve = curve;
+                    var splitter = new CrossedTriangleSplitter();
+                    splitter.meshInverted = meshInverted;
+                    splitter.doneTriangles = doneTriangles;
+                    splitter.newMeshTriangles = newMeshTriangles;
+                    splitter.curve = curve;
 
                     // alam kung hanggang asan lang ang datos
-                    v3_2_.start = countPerThread * i;
-                    v3_2_.end = (countPerThread * (i + 1));
+                    splitter.start = countPerThread * i;
+                    splitter.end = (countPerThread * (i + 1));
                     if (i == threadsToUse - 1)
-                        v3_2_.end += countForLastThread;
+                        splitter.end += countForLastThread;
 
-                    var task = Task.Factory.StartNew(v3_2_.V3_2_);
+                    var task = Task.Factory.StartNew(splitter.SplitTriangles);
                     separatedTasks.Add(task);
 
                 }
@@ -387,17 +387,17 @@ namespace EvroTra.Artistic.RhinoEmboss
 
             for (var i = 0; i < threadsToUse; i++)
             {
-                var v3_3_ = new V3_3();
-                v3_3_.mesh = mesh;
-                v3_3_.curve = curve;
-                v3_3_.selectedVertIDS = selectedVertIDS;
+                var finder = new VerticesInsideCurveFinder();
+                finder.mesh = mesh;
+                finder.curve = curve;
+                finder.selectedVertIDS = selectedVertIDS;
 
-                v3_3_.start = countPerThread * i;
-                v3_3_.end = (countPerThread * (i + 1));
+                finder.start = countPerThread * i;
+                finder.end = (countPerThread * (i + 1));
                 if (i == threadsToUse - 1)
-                    v3_3_.end += countForLastThread;
+                    finder.end += countForLastThread;
 
-                var task = Task.Factory.StartNew(v3_3_.V3_3_);
+                var task = Task.Factory.StartNew(finder.FindVertices);
                 separatedTasks.Add(task);
             }
 
@@ -425,18 +425,18 @@ namespace EvroTra.Artistic.RhinoEmboss
 
             for (var i = 0; i < threadsToUse; i++)
             {
-                var v3_4_ = new V3_4();
-                v3_4_.mesh = mesh;
-                v3_4_.curve = curve;
-                v3_4_.tolerance = tolerance;
-                v3_4_.selectedVertIDS = selectedVertIDS;
+                var finder = new VerticesNearCurveFinder();
+                finder.mesh = mesh;
+                finder.curve = curve;
+                finder.tolerance = tolerance;
+                finder.selectedVertIDS = selectedVertIDS;
 
-                v3_4_.start = countPerThread * i;
-                v3_4_.end = (countPerThread * (i + 1));
+                finder.start = countPerThread * i;
+                finder.end = (countPerThread * (i + 1));
                 if (i == threadsToUse - 1)
-                    v3_4_.end += countForLastThread;
+                    finder.end += countForLastThread;
 
-                var task = Task.Factory.StartNew(v3_4_.V3_4_);
+                var task = Task.Factory.StartNew(finder.FindVertices);
                 separatedTasks.Add(task);
             }
 

@@ -6,7 +6,7 @@ namespace EvroTra.Artistic.RhinoEmboss
     /// <summary>
     /// Collects the vertices start..end (exclusive) of a mesh that lie inside a closed curve.
     /// </summary>
-    public class V3_3
+    public class VerticesInsideCurveFinder
     {
         public Mesh mesh;
         public Curve curve;
@@ -14,7 +14,7 @@ namespace EvroTra.Artistic.RhinoEmboss
         public int start;
         public int end;
 
-        public void V3_3_()
+        public void FindVertices()
         {
             for (int i = start; i < end; i++)
             {

@@ -6,7 +6,7 @@ namespace EvroTra.Artistic.RhinoEmboss
     /// <summary>
     /// Collects the vertices start..end (exclusive) of a mesh that lie within tolerance of a curve.
     /// </summary>
-    public class V3_4
+    public class VerticesNearCurveFinder
     {
         public Mesh mesh;
         public Curve curve;
@@ -15,7 +15,7 @@ namespace EvroTra.Artistic.RhinoEmboss
         public int start;
         public int end;
 
-        public void V3_4_()
+        public void FindVertices()
         {
             for (int i = start; i < end; i++)
             {

@@ -8,7 +8,7 @@ namespace EvroTra.Artistic.RhinoEmboss
     /// Splits the triangles start..end (inclusive; a face that two workers share is split once) of a mesh that a closed curve crosses: the corner alone on its side
     /// of the curve keeps a triangle (doneTriangles, by face index), the other two a quad (newMeshTriangles).
     /// </summary>
-    public class V3_2
+    public class CrossedTriangleSplitter
     {
         public Mesh meshInverted;
         public ConcurrentDictionary<int, List<Point3d>> doneTriangles;
@@ -17,7 +17,7 @@ namespace EvroTra.Artistic.RhinoEmboss
         public int start;
         public int end;
 
-        public void V3_2_()
+        public void SplitTriangles()
         {
             for (int i = start; i <= end; i++)
             {
