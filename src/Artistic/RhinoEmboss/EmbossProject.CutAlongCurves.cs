@@ -19,7 +19,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 {
     public partial class EmbossProject
     {
-        void V3_GenerateCut5AddBase(int indexOperation, ref Mesh mesh)
+        void CutAlongCurves(int indexOperation, ref Mesh mesh)
         {
             var curves = _operations[indexOperation].GetCurves();
 
@@ -137,7 +137,7 @@ namespace EvroTra.Artistic.RhinoEmboss
             }
 
             #endregion
-            var baseDict = getSectionCrv(mesh, curvesOpen);
+            var baseDict = GetFacesCrossedByCurves(mesh, curvesOpen);
 
             var slicedTetVertices = new List<List<Point3d>>();
             var missedTri = new List<int>();
@@ -171,30 +171,30 @@ namespace EvroTra.Artistic.RhinoEmboss
                         {
                             if (intersC.Count == 1)
                             {
-                                var PEUNT2A = crv.PointAt(intersA[0].ParameterB);
-                                var PEUNT2C = crv.PointAt(intersC[0].ParameterB);
+                                var onCurveA = crv.PointAt(intersA[0].ParameterB);
+                                var onCurveC = crv.PointAt(intersC[0].ParameterB);
 
-                                slicedTetVertices.Add(new List<Point3d> { ptA, PEUNT2A, PEUNT2C });
-                                slicedTetVertices.Add(new List<Point3d> { ptB, ptC, PEUNT2C, PEUNT2A });
+                                slicedTetVertices.Add(new List<Point3d> { ptA, onCurveA, onCurveC });
+                                slicedTetVertices.Add(new List<Point3d> { ptB, ptC, onCurveC, onCurveA });
                             }
                         }
 
                         if (intersA.Count == 1 && intersB.Count == 1)
                         {
-                            var PEUNT2A = crv.PointAt(intersA[0].ParameterB);
-                            var PEUNT2B = crv.PointAt(intersB[0].ParameterB);
+                            var onCurveA = crv.PointAt(intersA[0].ParameterB);
+                            var onCurveB = crv.PointAt(intersB[0].ParameterB);
 
-                            slicedTetVertices.Add(new List<Point3d> { ptB, PEUNT2A, PEUNT2B });
-                            slicedTetVertices.Add(new List<Point3d> { ptA, ptC, PEUNT2B, PEUNT2A });
+                            slicedTetVertices.Add(new List<Point3d> { ptB, onCurveA, onCurveB });
+                            slicedTetVertices.Add(new List<Point3d> { ptA, ptC, onCurveB, onCurveA });
                         }
 
                         if (intersC.Count == 1 && intersB.Count == 1)
                         {
-                            var PEUNT2C = crv.PointAt(intersC[0].ParameterB);
-                            var PEUNT2B = crv.PointAt(intersB[0].ParameterB);
+                            var onCurveC = crv.PointAt(intersC[0].ParameterB);
+                            var onCurveB = crv.PointAt(intersB[0].ParameterB);
 
-                            slicedTetVertices.Add(new List<Point3d> { ptC, PEUNT2C, PEUNT2B });
-                            slicedTetVertices.Add(new List<Point3d> { ptA, ptB, PEUNT2B, PEUNT2C });
+                            slicedTetVertices.Add(new List<Point3d> { ptC, onCurveC, onCurveB });
+                            slicedTetVertices.Add(new List<Point3d> { ptA, ptB, onCurveB, onCurveC });
                         }
                     }
                 }
@@ -321,7 +321,7 @@ namespace EvroTra.Artistic.RhinoEmboss
             return selectedFaces;
         }
 
-        Dictionary<Curve, List<int>> getSectionCrv(Mesh mesh, List<Curve> curves)
+        Dictionary<Curve, List<int>> GetFacesCrossedByCurves(Mesh mesh, List<Curve> curves)
         {
             var dict = new Dictionary<Curve, List<int>>();
             var currentFaceIndex = 0;
@@ -364,9 +364,9 @@ namespace EvroTra.Artistic.RhinoEmboss
             return dict;
         }
 
-        bool getVerticesInBaseFace(Mesh mesh, Curve curve, out int[] idsVrExtBs)
+        bool GetVerticesInsideCurve(Mesh mesh, Curve curve, out int[] indices)
         {
-            idsVrExtBs = null;
+            indices = null;
 
             if (curve == null)
                 return false;
@@ -403,14 +403,14 @@ namespace EvroTra.Artistic.RhinoEmboss
 
             Task.WaitAll(separatedTasks.ToArray());
 
-            idsVrExtBs = selectedVertIDS.ToArray();
+            indices = selectedVertIDS.ToArray();
 
             return true;
         }
 
-        bool getFaceSelected(Mesh mesh, Curve curve, double tolerance, out int[] idsVrExtBs)
+        bool GetVerticesNearCurve(Mesh mesh, Curve curve, double tolerance, out int[] indices)
         {
-            idsVrExtBs = null;
+            indices = null;
 
             if (curve == null)
                 return false;
@@ -442,31 +442,31 @@ namespace EvroTra.Artistic.RhinoEmboss
 
             Task.WaitAll(separatedTasks.ToArray());
 
-            idsVrExtBs = selectedVertIDS.ToArray();
+            indices = selectedVertIDS.ToArray();
 
             return true;
         }
 
-        bool isFaceInsideCurve(Rhino.Geometry.Mesh mesh, int fromfacecenter, Curve crvtoC)
+        bool isFaceInsideCurve(Rhino.Geometry.Mesh mesh, int faceIndex, Curve curve)
         {
-            if (crvtoC.IsClosed == false)
+            if (curve.IsClosed == false)
                 return false;
 
-            Point3f bef1, bef2, bef3, bef4;
-            bool didithappen = mesh.Faces.GetFaceVertices(fromfacecenter, out bef1, out bef2, out bef3, out bef4);
+            Point3f pointA, pointB, pointC, pointD;
+            bool didithappen = mesh.Faces.GetFaceVertices(faceIndex, out pointA, out pointB, out pointC, out pointD);
 
-            bef1.Z = 0;
-            bef2.Z = 0;
-            bef3.Z = 0;
-            bef4.Z = 0;
+            pointA.Z = 0;
+            pointB.Z = 0;
+            pointC.Z = 0;
+            pointD.Z = 0;
 
-            if (crvtoC.Contains(bef1) == Rhino.Geometry.PointContainment.Outside)
+            if (curve.Contains(pointA) == Rhino.Geometry.PointContainment.Outside)
                 return false;
-            if (crvtoC.Contains(bef2) == Rhino.Geometry.PointContainment.Outside)
+            if (curve.Contains(pointB) == Rhino.Geometry.PointContainment.Outside)
                 return false;
-            if (crvtoC.Contains(bef3) == Rhino.Geometry.PointContainment.Outside)
+            if (curve.Contains(pointC) == Rhino.Geometry.PointContainment.Outside)
                 return false;
-            if (crvtoC.Contains(bef4) == Rhino.Geometry.PointContainment.Outside)
+            if (curve.Contains(pointD) == Rhino.Geometry.PointContainment.Outside)
                 return false;
 
             return true;

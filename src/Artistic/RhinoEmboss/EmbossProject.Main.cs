@@ -93,7 +93,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                 return;
 
             if (_operations[index].SharpBorder)
-                V3_GenerateCut5AddBase(index, ref mesh);
+                CutAlongCurves(index, ref mesh);
             CalculateEmbossOperation(index, mesh);
         }
 
@@ -126,12 +126,12 @@ namespace EvroTra.Artistic.RhinoEmboss
 
         private bool FindVerticesInclosedPolyline(Mesh mesh, Curve curve, out int[] indices)
         {
-            return getVerticesInBaseFace(mesh, curve, out indices);
+            return GetVerticesInsideCurve(mesh, curve, out indices);
         }
 
         private bool FindVerticesInOpenPolyline(Mesh mesh, Curve curve, double offset, out int[] indices)
         {
-            return getFaceSelected(mesh, curve, offset, out indices);
+            return GetVerticesNearCurve(mesh, curve, offset, out indices);
         }
 
         private void LogAdd(string text)
