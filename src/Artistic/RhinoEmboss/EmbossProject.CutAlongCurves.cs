@@ -111,24 +111,11 @@ namespace EvroTra.Artistic.RhinoEmboss
                     {
                         addedVerticesIndices.Add(mesh.Faces.AddFace(mappedVertexIndices[0], mappedVertexIndices[1],
                             mappedVertexIndices[2]));
-
-                        var pointsBaseHolder = new List<Point3d>();
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[1]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[2]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
                     }
                     else if (mappedVertexIndices.Count == 4)
                     {
                         addedVerticesIndices.Add(mesh.Faces.AddFace(mappedVertexIndices[0], mappedVertexIndices[1],
                             mappedVertexIndices[2], mappedVertexIndices[3]));
-
-                        var pointsBaseHolder = new List<Point3d>();
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[1]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[2]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[3]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
                     }
                     else
                         MessageBox.Show("DADADADADADADADA");
@@ -225,12 +212,12 @@ namespace EvroTra.Artistic.RhinoEmboss
 
 
 
-            var idxz = mesh.Vertices.CullUnused();
+            mesh.Vertices.CullUnused();
             mesh.Vertices.CombineIdentical(true, true);
-            var muta = mesh.Compact();
+            mesh.Compact();
 
 
-            var uninam = mesh.UnifyNormals();
+            mesh.UnifyNormals();
 
             mesh.FaceNormals.ComputeFaceNormals();
             if (mesh.Faces.QuadCount > 0)
@@ -253,7 +240,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
             // Delete all trinagles not in baseFace
             meshCpy.Faces.DeleteFaces(selectedFaces);
-            var msomp = meshCpy.Compact();
+            meshCpy.Compact();
 
             return meshCpy;
         }
@@ -336,21 +323,20 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                 foreach (var curve in curves)
                 {
-                    var crv = curve as Curve;
-                    var inters = Rhino.Geometry.Intersect.Intersection.CurveCurve(plyline, crv,
+                    var inters = Rhino.Geometry.Intersect.Intersection.CurveCurve(plyline, curve,
                         RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
 
                     if (inters != null)
                     {
                         if (inters.Count > 0)
                         {
-                            if (dict.ContainsKey(crv))
+                            if (dict.ContainsKey(curve))
                             {
-                                dict[crv].Add(currentFaceIndex);
+                                dict[curve].Add(currentFaceIndex);
                             }
                             else
                             {
-                                dict.Add(crv, new List<int> { currentFaceIndex });
+                                dict.Add(curve, new List<int> { currentFaceIndex });
                             }
 
                             break;
@@ -453,7 +439,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                 return false;
 
             Point3f pointA, pointB, pointC, pointD;
-            bool didithappen = mesh.Faces.GetFaceVertices(faceIndex, out pointA, out pointB, out pointC, out pointD);
+            mesh.Faces.GetFaceVertices(faceIndex, out pointA, out pointB, out pointC, out pointD);
 
             pointA.Z = 0;
             pointB.Z = 0;
