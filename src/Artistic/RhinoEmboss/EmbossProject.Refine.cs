@@ -41,20 +41,20 @@ namespace EvroTra.Artistic.RhinoEmboss
             if (meshFace.IsQuad)
             {
                 List<Point3d> list = new List<Point3d>();
-                list.Add((Point3d)mesh.Vertices[mesh.Faces[faceIndex].A]);
-                list.Add((Point3d)mesh.Vertices[mesh.Faces[faceIndex].B]);
-                list.Add((Point3d)mesh.Vertices[mesh.Faces[faceIndex].C]);
-                list.Add((Point3d)mesh.Vertices[mesh.Faces[faceIndex].D]);
-                list.Add((Point3d)mesh.Vertices[mesh.Faces[faceIndex].A]);
+                list.Add(mesh.Vertices[mesh.Faces[faceIndex].A]);
+                list.Add(mesh.Vertices[mesh.Faces[faceIndex].B]);
+                list.Add(mesh.Vertices[mesh.Faces[faceIndex].C]);
+                list.Add(mesh.Vertices[mesh.Faces[faceIndex].D]);
+                list.Add(mesh.Vertices[mesh.Faces[faceIndex].A]);
                 polyline = new Polyline(list).ToNurbsCurve();
             }
             else
             {
                 List<Point3d> list = new List<Point3d>();
-                list.Add((Point3d)mesh.Vertices[mesh.Faces[faceIndex].A]);
-                list.Add((Point3d)mesh.Vertices[mesh.Faces[faceIndex].B]);
-                list.Add((Point3d)mesh.Vertices[mesh.Faces[faceIndex].C]);
-                list.Add((Point3d)mesh.Vertices[mesh.Faces[faceIndex].A]);
+                list.Add(mesh.Vertices[mesh.Faces[faceIndex].A]);
+                list.Add(mesh.Vertices[mesh.Faces[faceIndex].B]);
+                list.Add(mesh.Vertices[mesh.Faces[faceIndex].C]);
+                list.Add(mesh.Vertices[mesh.Faces[faceIndex].A]);
                 polyline = new Polyline(list).ToNurbsCurve();
             }
             CurveIntersections curveIntersections = Intersection.CurveCurve(
@@ -113,7 +113,7 @@ namespace EvroTra.Artistic.RhinoEmboss
             Polyline polyline = null;
             {
                 Point3f pointA, pointB, pointC, pointD;
-                bool GetFaceVertices = mesh.Faces.GetFaceVertices(faceIndex, out pointA, out pointB, out pointC, out pointD);
+                mesh.Faces.GetFaceVertices(faceIndex, out pointA, out pointB, out pointC, out pointD);
                 if (mesh.Faces[faceIndex].IsQuad)
                 {
                     List<Point3d> list = new List<Point3d>();
@@ -136,7 +136,7 @@ namespace EvroTra.Artistic.RhinoEmboss
             }
             double t;
             Point3d center = mesh.Faces.GetFaceCenter(faceIndex);
-            bool ClosestPoint = curve.ClosestPoint(center, out t);
+            curve.ClosestPoint(center, out t);
             Point3d point = curve.PointAt(t);
             Point3d point1 = polyline.ClosestPoint(point);
             double distance1 = (point - point1).Length;
@@ -147,12 +147,12 @@ namespace EvroTra.Artistic.RhinoEmboss
             Curve polylineCurve = polyline.ToNurbsCurve();
             if (polylineCurve == null)
                 return true;
-            CurveIntersections CurveCurve = Intersection.CurveCurve(
+            CurveIntersections curveIntersections = Intersection.CurveCurve(
                 polylineCurve,
                 curve,
                 RhinoDoc.ActiveDoc.ModelAbsoluteTolerance,
                 RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
-            if (CurveCurve.Count > 0)
+            if (curveIntersections.Count > 0)
                 return true;
             else
                 return false;
@@ -170,9 +170,9 @@ namespace EvroTra.Artistic.RhinoEmboss
             int indexD;
             Point3d pointA;
             Point3d pointB;
-            Point3d pointC;
-            double dd1;
-            double dd2;
+            Point3d pointD;
+            double lengthAB;
+            double lengthAD;
             {
                 MeshFace face = mesh.Faces.GetFace(faceIndex);
                 indexA = face.A;
@@ -186,24 +186,24 @@ namespace EvroTra.Artistic.RhinoEmboss
             indexD = mesh.Faces.GetFace(faceIndex).D;
             pointA = mesh.Vertices[indexA];
             pointB = mesh.Vertices[indexB];
-            pointC = mesh.Vertices[indexD];
+            pointD = mesh.Vertices[indexD];
 
             {
                 Vector3d vec = pointB - pointA;
-                dd1 = vec.Length;
+                lengthAB = vec.Length;
             }
 
             {
-                Vector3d vec = pointC - pointA;
-                dd2 = vec.Length;
+                Vector3d vec = pointD - pointA;
+                lengthAD = vec.Length;
             }
 
-            if (dd1 > dd2)
+            if (lengthAB > lengthAD)
             {
-                return dd1;
+                return lengthAB;
             }
 
-            return dd2;
+            return lengthAD;
         }
 
         #endregion
@@ -305,10 +305,10 @@ namespace EvroTra.Artistic.RhinoEmboss
                 _log.Add("TimeForDoEmboss= " + stopwatchForDoEmboss.Elapsed.TotalSeconds);
             }
 
-            bool combineIdentical = drilledMeshForRecoverDeletedFaces.Vertices.CombineIdentical(false, false);
-            int unifyNormals = drilledMeshForRecoverDeletedFaces.UnifyNormals();
+            drilledMeshForRecoverDeletedFaces.Vertices.CombineIdentical(false, false);
+            drilledMeshForRecoverDeletedFaces.UnifyNormals();
 
-            bool calc = drilledMeshForRecoverDeletedFaces.FaceNormals.ComputeFaceNormals();
+            drilledMeshForRecoverDeletedFaces.FaceNormals.ComputeFaceNormals();
 
             RhinoDoc.ActiveDoc.Views.Redraw();
 
