@@ -204,7 +204,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                         {
 
                             double t;
-                            bool ab = c.ClosestPoint(p3, out t);
+                            c.ClosestPoint(p3, out t);
                             Point3d Pt = c.PointAt(t);
 
 
@@ -474,7 +474,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                     }
                     #endregion
 
-                    System.Windows.Forms.DialogResult dialog = System.Windows.Forms.MessageBox.Show("Hola????");
+                    System.Windows.Forms.MessageBox.Show("Hola????");
                 }
                 }));
             }
@@ -486,7 +486,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                 System.Windows.Forms.MessageBox.Show("Points not Intersected Man!");
                 foreach (int fi in notIntersectedFaces)
                 {
-                    Guid id = Rhino.RhinoDoc.ActiveDoc.Objects.AddTextDot("Points not Intersected Man!", m.Faces.GetFaceCenter(fi));
+                    Rhino.RhinoDoc.ActiveDoc.Objects.AddTextDot("Points not Intersected Man!", m.Faces.GetFaceCenter(fi));
                 }
             }
 

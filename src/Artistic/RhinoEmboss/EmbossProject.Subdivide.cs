@@ -134,9 +134,6 @@ namespace EvroTra.Artistic.RhinoEmboss
           var indexPair_BC = new IndexPair(face.B, face.C);
           var indexPair_CA = new IndexPair(face.C, face.A);
 
-          var p_A = (Point3d)mesh.Vertices[face.A];
-          var p_B = (Point3d)mesh.Vertices[face.B];
-
           // write message for the long edges;
           string message_SingleLongEdge = "";
           int count_SingleLongEdge = 0;
@@ -223,7 +220,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
           try
           {
-            switch (face.Value.ToString())
+            switch (face.Value)
             {
               case longEdgeMark + longEdgeMark + longEdgeMark:
                 if (faceList.Contains(face.Key))
@@ -352,7 +349,7 @@ namespace EvroTra.Artistic.RhinoEmboss
       }
 
       // part 4: delete the old faces
-      int nMeshDeleted = mesh.Faces.DeleteFaces(sliceFace_sliceIndices);
+      mesh.Faces.DeleteFaces(sliceFace_sliceIndices);
       var deletedFaceIndices = sliceFace_sliceIndices.Distinct().ToList();
       for (int i = 0; i < newFace_sliceIndices.Count; i++)
       {
@@ -368,7 +365,7 @@ namespace EvroTra.Artistic.RhinoEmboss
         RhinoApp.WriteLine(message);
         bool isOrientedc;
         bool hasNakedEdgesc;
-        bool isManifoldc = mesh.IsManifold(false, out isOrientedc, out hasNakedEdgesc);
+        mesh.IsManifold(false, out isOrientedc, out hasNakedEdgesc);
       }
 
       return newFace_sliceIndices;

@@ -49,7 +49,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                 if (curve.IsClosed)
                 {
                     int[] indexToRemove;
-                    bool success = FindVerticesInclosedPolyline(inputMesh, curve, out indexToRemove);
+                    FindVerticesInclosedPolyline(inputMesh, curve, out indexToRemove);
 
                     if (indexToRemove != null)
                         invalidIndex.AddRange(indexToRemove);
@@ -63,7 +63,7 @@ namespace EvroTra.Artistic.RhinoEmboss
                         offset = (embossOperation as EmbossOperationUnion).Offset;
 
                     int[] indexToRemove;
-                    bool success = FindVerticesInOpenPolyline(inputMesh, curve, offset, out indexToRemove);
+                    FindVerticesInOpenPolyline(inputMesh, curve, offset, out indexToRemove);
 
                     if (indexToRemove != null)
                         invalidIndex.AddRange(indexToRemove);
@@ -185,11 +185,11 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                 if (heighField.Bitmap == null)
                 {
-                    DialogResult error = MessageBox.Show("You need to load a height text");
+                    MessageBox.Show("You need to load a height text");
                     return false;
                 }
 
-                bool success = inputExternalMesh.Rotate(RhinoMath.ToRadians(360 - heighField.Angle),
+                inputExternalMesh.Rotate(RhinoMath.ToRadians(360 - heighField.Angle),
                                                         Plane.WorldXY.ZAxis,
                                                         curve.GetBoundingBox(true).Center);
 
@@ -202,17 +202,17 @@ namespace EvroTra.Artistic.RhinoEmboss
                     inputMesh.Vertices[i] = toBrig;
                 }
 
-                success = inputExternalMesh.Rotate(RhinoMath.ToRadians(heighField.Angle), Plane.WorldXY.ZAxis,
+                inputExternalMesh.Rotate(RhinoMath.ToRadians(heighField.Angle), Plane.WorldXY.ZAxis,
                                                    curve.GetBoundingBox(true).Center);
                 inputExternalMesh.Flip(true, true, true);
             }
 
-            bool compacted = inputMesh.Compact();
-            bool merged = inputMesh.Vertices.CombineIdentical(true, true);
+            inputMesh.Compact();
+            inputMesh.Vertices.CombineIdentical(true, true);
             inputMesh.Vertices.CullUnused();
             inputMesh.UnifyNormals();
-            bool unified = inputMesh.Normals.ComputeNormals();
-            bool faceNormalComputed = inputMesh.FaceNormals.ComputeFaceNormals();
+            inputMesh.Normals.ComputeNormals();
+            inputMesh.FaceNormals.ComputeFaceNormals();
 
             string log;
             bool isvalid = inputMesh.IsValidWithLog(out log);
