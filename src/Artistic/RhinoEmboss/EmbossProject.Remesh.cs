@@ -85,32 +85,32 @@ namespace EvroTra.Artistic.RhinoEmboss
                         foreach (Curve c in curves)
                         {
 
-                            byte items = 0;
-                            byte contadorFueraDeLaCurva = 0;
+                            byte outsideCount = 0;
+                            byte insideCount = 0;
 
                             PointContainment pc = c.Contains(pv1);
                             PointContainment pc2 = c.Contains(pv2);
                             PointContainment pc3 = c.Contains(pv3);
 
-                            if (pc == PointContainment.Inside) { contadorFueraDeLaCurva++; }
-                            if (pc == PointContainment.Outside) { items++; }
+                            if (pc == PointContainment.Inside) { insideCount++; }
+                            if (pc == PointContainment.Outside) { outsideCount++; }
 
-                            if (pc2 == PointContainment.Inside) { contadorFueraDeLaCurva++; }
-                            if (pc2 == PointContainment.Outside) { items++; }
+                            if (pc2 == PointContainment.Inside) { insideCount++; }
+                            if (pc2 == PointContainment.Outside) { outsideCount++; }
 
-                            if (pc3 == PointContainment.Inside) { contadorFueraDeLaCurva++; }
-                            if (pc3 == PointContainment.Outside) { items++; }
+                            if (pc3 == PointContainment.Inside) { insideCount++; }
+                            if (pc3 == PointContainment.Outside) { outsideCount++; }
 
 
                             //  si todos son dentro de la curva quiere decir que eheos de comprobar si son dentro,
                             //si son dentro no deben de formar parte de la reconstruccion de la malla pero si
                             //presentan vertices fueran de la curva que son los que forman el limite para reconstruir la malla
-                            if (contadorFueraDeLaCurva > 0) { toTransform = false; break; }
+                            if (insideCount > 0) { toTransform = false; break; }
 
                             //si detecta tres en el area en la que se encuenran las curvas no hace falta seguir buscando en la malla
                             //por eso se termina el bucle donde se estan comprobando si los vertices de las mallas se encuentran en 
                             //dentro de las curvas
-                            if (items == 3) { toTransform = false; break; }
+                            if (outsideCount == 3) { toTransform = false; break; }
 
                         }
                         if (toTransform) { cInds.Add(i); }
