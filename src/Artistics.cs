@@ -15,7 +15,7 @@ namespace EvroTra
     public class Artistics
     {
 
-        static void GetTextCurve(char str1, string fontName, double textSize, FontStyle fontStyle, ref List<Curve> resultCrv)
+        static void GetTextCurve(char letter, string fontName, double textSize, FontStyle fontStyle, ref List<Curve> resultCrv)
         {
             try
             {
@@ -24,7 +24,7 @@ namespace EvroTra
                 Font font = new Font(fontName, (float)textSize, fontStyle);
                 StringFormat format = new StringFormat();
 
-                path.AddString(str1.ToString(CultureInfo.InvariantCulture),
+                path.AddString(letter.ToString(CultureInfo.InvariantCulture),
                     font.FontFamily, (int)font.Style, font.Size, new PointF(0, 0), format);
                 font.Dispose();
                 format.Dispose();
@@ -158,7 +158,7 @@ namespace EvroTra
             }
         }
 
-        static void GetTextBrep(char str1, double distance, string fontName, double textSize, FontStyle fontStyle, ref Brep[] resultBrep)
+        static void GetTextBrep(char letter, double distance, string fontName, double textSize, FontStyle fontStyle, ref Brep[] resultBrep)
         {
             try
             {
@@ -167,7 +167,7 @@ namespace EvroTra
                 Font font = new Font(fontName, (float)textSize, fontStyle);
                 StringFormat format = new StringFormat();
 
-                path.AddString(str1.ToString(CultureInfo.InvariantCulture),
+                path.AddString(letter.ToString(CultureInfo.InvariantCulture),
                     font.FontFamily, (int)font.Style, font.Size, new PointF(0, 0), format);
                 font.Dispose();
                 format.Dispose();
@@ -442,16 +442,16 @@ namespace EvroTra
                 #endregion
 
                 var tempCrv = new List<Curve>();
-                var retval2 = GetTextCurve(str, fontName, textSize, distanceBetweenLetters,
+                var gotText = GetTextCurve(str, fontName, textSize, distanceBetweenLetters,
                     fontStyle, verticalFlip, horizontalFlip, ref tempCrv);
-                if (!retval2)
+                if (!gotText)
                 {
                     return false;
                 }
 
                 BoundingBox textBoundingBox = new BoundingBox();
 
-                var retval1 = EvroTra.Tools.Geometry.GetBoundingBox(tempCrv.ToArray(), true, ref textBoundingBox);
+                EvroTra.Tools.Geometry.GetBoundingBox(tempCrv.ToArray(), true, ref textBoundingBox);
 
                 var railCrvLength = railCrv.GetLength();
                 var TextWidth = Math.Abs(textBoundingBox.Max.X - textBoundingBox.Min.X);
@@ -523,7 +523,6 @@ namespace EvroTra
                     var tempList = new List<Curve>();
                     foreach (var crv in resultCrv)
                     {
-                        var use = crv.DuplicateCurve();
                         var crvs = crv.PullToBrepFace(orientationSurface.ToBrep().Faces[0], 0.001);
                         tempList.AddRange(crvs);
                     }
@@ -571,7 +570,7 @@ namespace EvroTra
                 }
 
                 var textBoundingBox = new BoundingBox();
-                var retval1 = EvroTra.Tools.Geometry.GetBoundingBox(tempBrep.ToArray(), true, ref textBoundingBox);
+                EvroTra.Tools.Geometry.GetBoundingBox(tempBrep.ToArray(), true, ref textBoundingBox);
 
 
 
