@@ -51,14 +51,14 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
                     }
                     x = x + distanceBetweenLetters + (letterBox.Max.X - letterBox.Min.X);
                 }
-                BoundingBox text_batbox = default(BoundingBox);
-                Geometry.GetBoundingBox(resultCrv.ToArray(), true, ref text_batbox);
+                BoundingBox textBox = default(BoundingBox);
+                Geometry.GetBoundingBox(resultCrv.ToArray(), true, ref textBox);
                 if (verticalFlip)
                 {
                     for (int i = 0; i < resultCrv.Count; i++)
                     {
                         Curve c = resultCrv[i].DuplicateCurve();
-                        c.Transform(Transform.Mirror(text_batbox.Center, new Vector3d(1, 0, 0)));
+                        c.Transform(Transform.Mirror(textBox.Center, new Vector3d(1, 0, 0)));
                         resultCrv[i] = c;
                     }
                 }
@@ -67,11 +67,11 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
                     for (int i = 0; i < resultCrv.Count; i++)
                     {
                         Curve c = resultCrv[i].DuplicateCurve();
-                        c.Transform(Transform.Mirror(text_batbox.Center, new Vector3d(0, 1, 0)));
+                        c.Transform(Transform.Mirror(textBox.Center, new Vector3d(0, 1, 0)));
                         resultCrv[i] = c;
                     }
                 }
-                Vector3d v = new Vector3d(text_batbox.Min);
+                Vector3d v = new Vector3d(textBox.Min);
                 Transform t = Transform.Translation(-v);
                 for (int i = 0; i < resultCrv.Count; i++)
                 {
@@ -98,14 +98,14 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
                     return false;
                 if (string.IsNullOrEmpty(str))
                     return false;
-                List<Curve> TextSrv = new List<Curve>();
-                if (!GetTextCurve(str, fontName, textSize, distanceBetweenLetters, fontStyle, verticalFlip, horizontalFlip, ref TextSrv))
+                List<Curve> textCurves = new List<Curve>();
+                if (!GetTextCurve(str, fontName, textSize, distanceBetweenLetters, fontStyle, verticalFlip, horizontalFlip, ref textCurves))
                     return false;
-                BoundingBox bat = default(BoundingBox);
-                Geometry.GetBoundingBox(TextSrv.ToArray(), true, ref bat);
+                BoundingBox textBox = default(BoundingBox);
+                Geometry.GetBoundingBox(textCurves.ToArray(), true, ref textBox);
                 double railLenth = railCrv.GetLength();
-                double textLenth = Math.Abs(bat.Max.X - bat.Min.X);
-                double textHeight = Math.Abs(bat.Max.Y - bat.Min.Y);
+                double textLenth = Math.Abs(textBox.Max.X - textBox.Min.X);
+                double textHeight = Math.Abs(textBox.Max.Y - textBox.Min.Y);
                 LineCurve lineRail = null;
                 switch (hAlign)
                 {
@@ -141,10 +141,10 @@ namespace EvroTra.Artistic.RhinoEmboss.Tools
 
                 resultCrv.Clear();
                 List<Curve> textCurve = new List<Curve>();
-                textCurve.AddRange(TextSrv);
-                List<Plane> sltPlanes = new List<Plane>();
+                textCurve.AddRange(textCurves);
+                List<Plane> flowPlanes = new List<Plane>();
                 resultCrv = Geometry.FlowByCurve(textCurve, lineRail.ToNurbsCurve(), railCrv.ToNurbsCurve(), 1e-3,
-                    RhinoDoc.ActiveDoc, previewFast, rotationAngle, rotateCenter, out sltPlanes);
+                    RhinoDoc.ActiveDoc, previewFast, rotationAngle, rotateCenter, out flowPlanes);
                 return true;
             }
             catch (Exception ex)
