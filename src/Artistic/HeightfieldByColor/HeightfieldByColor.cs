@@ -324,7 +324,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 							var vxb = tmpMesh.Vertices.Add(pt1);
 							var vxc = tmpMesh.Vertices.Add(pt1);
 							var vxd = tmpMesh.Vertices.Add(pt0);
-							var f = tmpMesh.Faces.AddFace(vxa, vxb, vxc, vxd);
+							tmpMesh.Faces.AddFace(vxa, vxb, vxc, vxd);
 							_dictionary[key1].Add(vxa);
 							_dictionary[key1].Add(vxb);
 						}
@@ -461,9 +461,9 @@ namespace EvroTra.Artistic.HeightfieldByColor
 				return null;
 			}
 			var mesh = _mesh.DuplicateMesh();
-			var culledFaces = mesh.Faces.CullDegenerateFaces();
-			var combined = mesh.Vertices.CombineIdentical(false, false);
-			var culledVertices = mesh.Vertices.CullUnused();
+			mesh.Faces.CullDegenerateFaces();
+			mesh.Vertices.CombineIdentical(false, false);
+			mesh.Vertices.CullUnused();
 			mesh.FaceNormals.ComputeFaceNormals();
 			return mesh;
 		}

@@ -61,11 +61,11 @@ namespace EvroTra.Artistic.RhinoEmboss.Brushes
 			double yScale = m_Height / yDistance; //Percentuale di scala asse Y
 
 
-			bool res = m_CurveRelief.Transform(Transform.Scale(Plane.WorldXY, xScale, yScale, 1));
+			m_CurveRelief.Transform(Transform.Scale(Plane.WorldXY, xScale, yScale, 1));
 			if (!m_IsClosed)
 			{
 				Point3d orgn = new Point3d(m_Distance / 2, m_Height / 2, 0);
-				bool resR = m_CurveRelief.Rotate(RhinoMath.ToRadians(180), Plane.WorldXY.XAxis, orgn);
+				m_CurveRelief.Rotate(RhinoMath.ToRadians(180), Plane.WorldXY.XAxis, orgn);
 			}
 
 		}

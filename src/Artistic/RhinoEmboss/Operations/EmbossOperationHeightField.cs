@@ -247,14 +247,14 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         this._displayMaterial = (DisplayMaterial) null;
         this._displayMaterial = new DisplayMaterial();
         this._bitmap.Save(path);
-        int num = this._displayMaterial.SetBitmapTexture(path, true) ? 1 : 0;
+        this._displayMaterial.SetBitmapTexture(path, true);
       }
       List<Curve> curves = this.GetCurves();
       if (curves == null || curves.Count == 0)
         return;
       Plane frame = new Plane(this._plane);
       frame.Origin = new Point3d(0.0, 0.0, 0.0);
-      int num1 = frame.Rotate(RhinoMath.ToRadians(this._angle), frame.ZAxis, this._boundingBox.Center) ? 1 : 0;
+      frame.Rotate(RhinoMath.ToRadians(this._angle), frame.ZAxis, this._boundingBox.Center);
       if (this._mesh == null || createNewMesh)
       {
         MeshingParameters mp = new MeshingParameters();
@@ -285,7 +285,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       TextureMapping planeMapping = TextureMapping.CreatePlaneMapping(frame, this._intervalX, this._intervalY, signed);
       if (planeMapping == null)
         return;
-      int num2 = this._mesh.TextureCoordinates.SetTextureCoordinates(planeMapping) ? 1 : 0;
+      this._mesh.TextureCoordinates.SetTextureCoordinates(planeMapping);
     }
 
     public override EmbossOperation Duplicate()

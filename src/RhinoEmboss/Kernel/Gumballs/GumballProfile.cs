@@ -186,20 +186,20 @@ namespace RhinoEmboss.Kernel.Gumballs
 
 			var curve = _drawingCurve.DuplicateCurve();
 
-			var t = curve.Transform(Transform.PlaneToPlane(_plane, Plane.WorldXY));
+			curve.Transform(Transform.PlaneToPlane(_plane, Plane.WorldXY));
 
 			_boundingBox = curve.GetBoundingBox(true);
 
 			_offset = _boundingBox.Min.DistanceTo(new Point3d(_boundingBox.Max.X, _boundingBox.Min.Y, _boundingBox.Min.Z));
 			_height = _boundingBox.Min.DistanceTo(new Point3d(_boundingBox.Min.X, _boundingBox.Max.Y, _boundingBox.Min.Z));
 
-			var tr = _boundingBox.Transform(Transform.PlaneToPlane(Plane.WorldXY, _plane));
+			_boundingBox.Transform(Transform.PlaneToPlane(Plane.WorldXY, _plane));
 
 			var XAxis = _plane.XAxis;
-			var XAxisUnit = XAxis.Unitize();
+			XAxis.Unitize();
 
 			var YAxis = _plane.YAxis;
-			var YAxisUnit = YAxis.Unitize();
+			YAxis.Unitize();
 
 			_aPoint = _plane.Origin;
 			_oPoint = _plane.Origin;
@@ -225,7 +225,7 @@ namespace RhinoEmboss.Kernel.Gumballs
             var uniformXYScale = 1.0 / offset;
             var uniformYScaleUp = 1.0 / height;
 
-            var tYinitialShrink = curveToMove.Transform(Transform.Scale(plane, uniformXYScale, uniformYScaleUp, 1));
+            curveToMove.Transform(Transform.Scale(plane, uniformXYScale, uniformYScaleUp, 1));
 
             return curveToMove;
         }
@@ -408,8 +408,8 @@ namespace RhinoEmboss.Kernel.Gumballs
                 {
                     _drawingCurve = _CurveProfile.DuplicateCurve();
 
-                    var t = _drawingCurve.Transform(Transform.PlaneToPlane(basePlane, _plane));
-                    var tUniScale = _drawingCurve.Transform(Transform.Scale(_plane, _offset, _height, 1));
+                    _drawingCurve.Transform(Transform.PlaneToPlane(basePlane, _plane));
+                    _drawingCurve.Transform(Transform.Scale(_plane, _offset, _height, 1));
                 }
             }
 
