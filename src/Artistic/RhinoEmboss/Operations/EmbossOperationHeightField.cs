@@ -19,7 +19,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
     private Bitmap _bitmapToWork;
     private BoundingBox _boundingBox;
     [NonSerialized]
-    private DisplayMaterial _displayMaterial = (DisplayMaterial) null;
+    private DisplayMaterial _displayMaterial = null;
     private double _distanceBboxX;
     private double _distanceBboxY;
     private Interval _intervalX;
@@ -73,7 +73,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       get
       {
         if (this._bitmap == null)
-          return (Bitmap) null;
+          return null;
         return new Bitmap((Image) this._bitmap);
       }
       set
@@ -166,7 +166,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
 
     public double GetPosition(Mesh m, int vertex)
     {
-      Point3d point3d1 = (Point3d) m.Vertices[vertex];
+      Point3d point3d1 = m.Vertices[vertex];
       if (!this._boundingBox.Contains(point3d1, false))
       {
         Point3d point3d2 = point3d1;
@@ -194,9 +194,9 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       Vector3d vector3d2 = high3 - high4;
       double x3 = vector3d1.Length / this._distanceBboxX;
       double y3 = vector3d2.Length / this._distanceBboxY;
-      double x4 = (double) (this._bitmapToWork.Width - 1) * x3;
-      double y4 = (double) (this._bitmapToWork.Height - 1) * y3;
-      double y5 = (double) (this._bitmapToWork.Height - 1) - y4;
+      double x4 = (this._bitmapToWork.Width - 1) * x3;
+      double y4 = (this._bitmapToWork.Height - 1) * y3;
+      double y5 = (this._bitmapToWork.Height - 1) - y4;
       return this.GetPositionFromXY(Convert.ToInt32(x4), Convert.ToInt32(y5));
     }
 
@@ -206,7 +206,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         x = this._bitmapToWork.Width - 1;
       if (y >= this._bitmapToWork.Height)
         y = this._bitmapToWork.Height - 1;
-      double num = (double) this._bitmapToWork.GetPixel(x, y).R / (double) byte.MaxValue;
+      double num = this._bitmapToWork.GetPixel(x, y).R / (double) byte.MaxValue;
       return this.Height * num;
     }
 
@@ -244,7 +244,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         string path = Path.Combine(Kernel.Settings.FolderUserFolder, EvsaVan.Properties.Resources.TempHeightImageFileName);
         if (this._displayMaterial != null)
           this._displayMaterial.Dispose();
-        this._displayMaterial = (DisplayMaterial) null;
+        this._displayMaterial = null;
         this._displayMaterial = new DisplayMaterial();
         this._bitmap.Save(path);
         this._displayMaterial.SetBitmapTexture(path, true);
@@ -261,7 +261,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         if (curves.Count > 1)
         {
           Curve[] curveArray = Curve.CreateBooleanUnion((IEnumerable<Curve>) curves);
-          this._mesh = (Mesh) null;
+          this._mesh = null;
           if (curveArray != null)
           {
             foreach (Curve curve in curveArray)
@@ -304,7 +304,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         _distanceBboxX = this._distanceBboxX, 
         _distanceBboxY = this._distanceBboxY, 
         Angle = this._angle, 
-        DisplayMaterial = (DisplayMaterial) null, 
+        DisplayMaterial = null, 
         Plane = this.Plane, 
         IntervalX = this.IntervalX, 
         IntervalY = this.IntervalY, 
