@@ -174,16 +174,16 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         double x2 = this._boundingBox.Max.X;
         double y1 = this._boundingBox.Min.Y;
         double y2 = this._boundingBox.Max.Y;
-        double num1 = Math.Abs(x2 - x1);
-        double num2 = Math.Abs(y2 - y1);
+        double boxWidth = Math.Abs(x2 - x1);
+        double boxHeight = Math.Abs(y2 - y1);
         while (point3d2.X >= x2)
-          point3d2.X -= num1;
+          point3d2.X -= boxWidth;
         while (point3d2.X <= x1)
-          point3d2.X += num1;
+          point3d2.X += boxWidth;
         while (point3d2.Y >= y2)
-          point3d2.Y -= num2;
+          point3d2.Y -= boxHeight;
         while (point3d2.Y <= y1)
-          point3d2.Y += num2;
+          point3d2.Y += boxHeight;
         point3d1 = point3d2;
       }
       Point3d high1 = new Point3d(this._boundingBox.Min.X, 0.0, 0.0);
@@ -206,8 +206,8 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         x = this._bitmapToWork.Width - 1;
       if (y >= this._bitmapToWork.Height)
         y = this._bitmapToWork.Height - 1;
-      double num = this._bitmapToWork.GetPixel(x, y).R / (double) byte.MaxValue;
-      return this.Height * num;
+      double brightness = this._bitmapToWork.GetPixel(x, y).R / (double) byte.MaxValue;
+      return this.Height * brightness;
     }
 
     private void Grayscale(Bitmap bmp)
