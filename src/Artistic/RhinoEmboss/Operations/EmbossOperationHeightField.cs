@@ -19,7 +19,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
     private Bitmap _bitmapToWork;
     private BoundingBox _boundingBox;
     [NonSerialized]
-    private DisplayMaterial _displayMaterial = (DisplayMaterial) null;
+    private DisplayMaterial _displayMaterial = null;
     private double _distanceBboxX;
     private double _distanceBboxY;
     private Interval _intervalX;
@@ -73,7 +73,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       get
       {
         if (this._bitmap == null)
-          return (Bitmap) null;
+          return null;
         return new Bitmap((Image) this._bitmap);
       }
       set
@@ -166,7 +166,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
 
     public double GetPosition(Mesh m, int vertex)
     {
-      Point3d point3d1 = (Point3d) m.Vertices[vertex];
+      Point3d point3d1 = m.Vertices[vertex];
       if (!this._boundingBox.Contains(point3d1, false))
       {
         Point3d point3d2 = point3d1;
@@ -174,16 +174,16 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         double x2 = this._boundingBox.Max.X;
         double y1 = this._boundingBox.Min.Y;
         double y2 = this._boundingBox.Max.Y;
-        double num1 = Math.Abs(x2 - x1);
-        double num2 = Math.Abs(y2 - y1);
+        double boxWidth = Math.Abs(x2 - x1);
+        double boxHeight = Math.Abs(y2 - y1);
         while (point3d2.X >= x2)
-          point3d2.X -= num1;
+          point3d2.X -= boxWidth;
         while (point3d2.X <= x1)
-          point3d2.X += num1;
+          point3d2.X += boxWidth;
         while (point3d2.Y >= y2)
-          point3d2.Y -= num2;
+          point3d2.Y -= boxHeight;
         while (point3d2.Y <= y1)
-          point3d2.Y += num2;
+          point3d2.Y += boxHeight;
         point3d1 = point3d2;
       }
       Point3d high1 = new Point3d(this._boundingBox.Min.X, 0.0, 0.0);
@@ -194,9 +194,9 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       Vector3d vector3d2 = high3 - high4;
       double x3 = vector3d1.Length / this._distanceBboxX;
       double y3 = vector3d2.Length / this._distanceBboxY;
-      double x4 = (double) (this._bitmapToWork.Width - 1) * x3;
-      double y4 = (double) (this._bitmapToWork.Height - 1) * y3;
-      double y5 = (double) (this._bitmapToWork.Height - 1) - y4;
+      double x4 = (this._bitmapToWork.Width - 1) * x3;
+      double y4 = (this._bitmapToWork.Height - 1) * y3;
+      double y5 = (this._bitmapToWork.Height - 1) - y4;
       return this.GetPositionFromXY(Convert.ToInt32(x4), Convert.ToInt32(y5));
     }
 
@@ -206,8 +206,8 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         x = this._bitmapToWork.Width - 1;
       if (y >= this._bitmapToWork.Height)
         y = this._bitmapToWork.Height - 1;
-      double num = (double) this._bitmapToWork.GetPixel(x, y).R / (double) byte.MaxValue;
-      return this.Height * num;
+      double brightness = this._bitmapToWork.GetPixel(x, y).R / (double) byte.MaxValue;
+      return this.Height * brightness;
     }
 
     private void Grayscale(Bitmap bmp)
@@ -244,24 +244,24 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         string path = Path.Combine(Kernel.Settings.FolderUserFolder, EvsaVan.Properties.Resources.TempHeightImageFileName);
         if (this._displayMaterial != null)
           this._displayMaterial.Dispose();
-        this._displayMaterial = (DisplayMaterial) null;
+        this._displayMaterial = null;
         this._displayMaterial = new DisplayMaterial();
         this._bitmap.Save(path);
-        int num = this._displayMaterial.SetBitmapTexture(path, true) ? 1 : 0;
+        this._displayMaterial.SetBitmapTexture(path, true);
       }
       List<Curve> curves = this.GetCurves();
       if (curves == null || curves.Count == 0)
         return;
       Plane frame = new Plane(this._plane);
       frame.Origin = new Point3d(0.0, 0.0, 0.0);
-      int num1 = frame.Rotate(RhinoMath.ToRadians(this._angle), frame.ZAxis, this._boundingBox.Center) ? 1 : 0;
+      frame.Rotate(RhinoMath.ToRadians(this._angle), frame.ZAxis, this._boundingBox.Center);
       if (this._mesh == null || createNewMesh)
       {
         MeshingParameters mp = new MeshingParameters();
         if (curves.Count > 1)
         {
           Curve[] curveArray = Curve.CreateBooleanUnion((IEnumerable<Curve>) curves);
-          this._mesh = (Mesh) null;
+          this._mesh = null;
           if (curveArray != null)
           {
             foreach (Curve curve in curveArray)
@@ -285,7 +285,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
       TextureMapping planeMapping = TextureMapping.CreatePlaneMapping(frame, this._intervalX, this._intervalY, signed);
       if (planeMapping == null)
         return;
-      int num2 = this._mesh.TextureCoordinates.SetTextureCoordinates(planeMapping) ? 1 : 0;
+      this._mesh.TextureCoordinates.SetTextureCoordinates(planeMapping);
     }
 
     public override EmbossOperation Duplicate()
@@ -304,7 +304,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Operations
         _distanceBboxX = this._distanceBboxX, 
         _distanceBboxY = this._distanceBboxY, 
         Angle = this._angle, 
-        DisplayMaterial = (DisplayMaterial) null, 
+        DisplayMaterial = null, 
         Plane = this.Plane, 
         IntervalX = this.IntervalX, 
         IntervalY = this.IntervalY, 

@@ -19,7 +19,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 {
     public partial class EmbossProject
     {
-        void V3_GenerateCut5AddBase(int indexOperation, ref Mesh mesh)
+        void CutAlongCurves(int indexOperation, ref Mesh mesh)
         {
             var curves = _operations[indexOperation].GetCurves();
 
@@ -54,19 +54,19 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                 for (var i = 0; i < threadsToUse; i++)
                 {
-                    var v3_2_ = new V3_2();
-                    v3_2_.meshInverted = meshInverted;
-                    v3_2_.doneTriangles = doneTriangles;
-                    v3_2_.newMeshTriangles = newMeshTriangles;
-                    v3_2_.curve = curve;
+                    var splitter = new CrossedTriangleSplitter();
+                    splitter.meshInverted = meshInverted;
+                    splitter.doneTriangles = doneTriangles;
+                    splitter.newMeshTriangles = newMeshTriangles;
+                    splitter.curve = curve;
 
                     // alam kung hanggang asan lang ang datos
-                    v3_2_.start = countPerThread * i;
-                    v3_2_.end = (countPerThread * (i + 1));
+                    splitter.start = countPerThread * i;
+                    splitter.end = (countPerThread * (i + 1));
                     if (i == threadsToUse - 1)
-                        v3_2_.end += countForLastThread;
+                        splitter.end += countForLastThread;
 
-                    var task = Task.Factory.StartNew(v3_2_.V3_2_);
+                    var task = Task.Factory.StartNew(splitter.SplitTriangles);
                     separatedTasks.Add(task);
 
                 }
@@ -111,24 +111,11 @@ namespace EvroTra.Artistic.RhinoEmboss
                     {
                         addedVerticesIndices.Add(mesh.Faces.AddFace(mappedVertexIndices[0], mappedVertexIndices[1],
                             mappedVertexIndices[2]));
-
-                        var pointsBaseHolder = new List<Point3d>();
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[1]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[2]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
                     }
                     else if (mappedVertexIndices.Count == 4)
                     {
                         addedVerticesIndices.Add(mesh.Faces.AddFace(mappedVertexIndices[0], mappedVertexIndices[1],
                             mappedVertexIndices[2], mappedVertexIndices[3]));
-
-                        var pointsBaseHolder = new List<Point3d>();
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[1]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[2]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[3]]);
-                        pointsBaseHolder.Add((Point3d) mesh.Vertices[mappedVertexIndices[0]]);
                     }
                     else
                         MessageBox.Show("DADADADADADADADA");
@@ -137,7 +124,7 @@ namespace EvroTra.Artistic.RhinoEmboss
             }
 
             #endregion
-            var baseDict = getSectionCrv(mesh, curvesOpen);
+            var baseDict = GetFacesCrossedByCurves(mesh, curvesOpen);
 
             var slicedTetVertices = new List<List<Point3d>>();
             var missedTri = new List<int>();
@@ -171,30 +158,30 @@ namespace EvroTra.Artistic.RhinoEmboss
                         {
                             if (intersC.Count == 1)
                             {
-                                var PEUNT2A = crv.PointAt(intersA[0].ParameterB);
-                                var PEUNT2C = crv.PointAt(intersC[0].ParameterB);
+                                var onCurveA = crv.PointAt(intersA[0].ParameterB);
+                                var onCurveC = crv.PointAt(intersC[0].ParameterB);
 
-                                slicedTetVertices.Add(new List<Point3d> { ptA, PEUNT2A, PEUNT2C });
-                                slicedTetVertices.Add(new List<Point3d> { ptB, ptC, PEUNT2C, PEUNT2A });
+                                slicedTetVertices.Add(new List<Point3d> { ptA, onCurveA, onCurveC });
+                                slicedTetVertices.Add(new List<Point3d> { ptB, ptC, onCurveC, onCurveA });
                             }
                         }
 
                         if (intersA.Count == 1 && intersB.Count == 1)
                         {
-                            var PEUNT2A = crv.PointAt(intersA[0].ParameterB);
-                            var PEUNT2B = crv.PointAt(intersB[0].ParameterB);
+                            var onCurveA = crv.PointAt(intersA[0].ParameterB);
+                            var onCurveB = crv.PointAt(intersB[0].ParameterB);
 
-                            slicedTetVertices.Add(new List<Point3d> { ptB, PEUNT2A, PEUNT2B });
-                            slicedTetVertices.Add(new List<Point3d> { ptA, ptC, PEUNT2B, PEUNT2A });
+                            slicedTetVertices.Add(new List<Point3d> { ptB, onCurveA, onCurveB });
+                            slicedTetVertices.Add(new List<Point3d> { ptA, ptC, onCurveB, onCurveA });
                         }
 
                         if (intersC.Count == 1 && intersB.Count == 1)
                         {
-                            var PEUNT2C = crv.PointAt(intersC[0].ParameterB);
-                            var PEUNT2B = crv.PointAt(intersB[0].ParameterB);
+                            var onCurveC = crv.PointAt(intersC[0].ParameterB);
+                            var onCurveB = crv.PointAt(intersB[0].ParameterB);
 
-                            slicedTetVertices.Add(new List<Point3d> { ptC, PEUNT2C, PEUNT2B });
-                            slicedTetVertices.Add(new List<Point3d> { ptA, ptB, PEUNT2B, PEUNT2C });
+                            slicedTetVertices.Add(new List<Point3d> { ptC, onCurveC, onCurveB });
+                            slicedTetVertices.Add(new List<Point3d> { ptA, ptB, onCurveB, onCurveC });
                         }
                     }
                 }
@@ -225,12 +212,12 @@ namespace EvroTra.Artistic.RhinoEmboss
 
 
 
-            var idxz = mesh.Vertices.CullUnused();
+            mesh.Vertices.CullUnused();
             mesh.Vertices.CombineIdentical(true, true);
-            var muta = mesh.Compact();
+            mesh.Compact();
 
 
-            var uninam = mesh.UnifyNormals();
+            mesh.UnifyNormals();
 
             mesh.FaceNormals.ComputeFaceNormals();
             if (mesh.Faces.QuadCount > 0)
@@ -253,7 +240,7 @@ namespace EvroTra.Artistic.RhinoEmboss
 
             // Delete all trinagles not in baseFace
             meshCpy.Faces.DeleteFaces(selectedFaces);
-            var msomp = meshCpy.Compact();
+            meshCpy.Compact();
 
             return meshCpy;
         }
@@ -321,7 +308,7 @@ namespace EvroTra.Artistic.RhinoEmboss
             return selectedFaces;
         }
 
-        Dictionary<Curve, List<int>> getSectionCrv(Mesh mesh, List<Curve> curves)
+        Dictionary<Curve, List<int>> GetFacesCrossedByCurves(Mesh mesh, List<Curve> curves)
         {
             var dict = new Dictionary<Curve, List<int>>();
             var currentFaceIndex = 0;
@@ -336,21 +323,20 @@ namespace EvroTra.Artistic.RhinoEmboss
 
                 foreach (var curve in curves)
                 {
-                    var crv = curve as Curve;
-                    var inters = Rhino.Geometry.Intersect.Intersection.CurveCurve(plyline, crv,
+                    var inters = Rhino.Geometry.Intersect.Intersection.CurveCurve(plyline, curve,
                         RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
 
                     if (inters != null)
                     {
                         if (inters.Count > 0)
                         {
-                            if (dict.ContainsKey(crv))
+                            if (dict.ContainsKey(curve))
                             {
-                                dict[crv].Add(currentFaceIndex);
+                                dict[curve].Add(currentFaceIndex);
                             }
                             else
                             {
-                                dict.Add(crv, new List<int> { currentFaceIndex });
+                                dict.Add(curve, new List<int> { currentFaceIndex });
                             }
 
                             break;
@@ -364,9 +350,9 @@ namespace EvroTra.Artistic.RhinoEmboss
             return dict;
         }
 
-        bool getVerticesInBaseFace(Mesh mesh, Curve curve, out int[] idsVrExtBs)
+        bool GetVerticesInsideCurve(Mesh mesh, Curve curve, out int[] indices)
         {
-            idsVrExtBs = null;
+            indices = null;
 
             if (curve == null)
                 return false;
@@ -387,30 +373,30 @@ namespace EvroTra.Artistic.RhinoEmboss
 
             for (var i = 0; i < threadsToUse; i++)
             {
-                var v3_3_ = new V3_3();
-                v3_3_.mesh = mesh;
-                v3_3_.curve = curve;
-                v3_3_.selectedVertIDS = selectedVertIDS;
+                var finder = new VerticesInsideCurveFinder();
+                finder.mesh = mesh;
+                finder.curve = curve;
+                finder.selectedVertIDS = selectedVertIDS;
 
-                v3_3_.start = countPerThread * i;
-                v3_3_.end = (countPerThread * (i + 1));
+                finder.start = countPerThread * i;
+                finder.end = (countPerThread * (i + 1));
                 if (i == threadsToUse - 1)
-                    v3_3_.end += countForLastThread;
+                    finder.end += countForLastThread;
 
-                var task = Task.Factory.StartNew(v3_3_.V3_3_);
+                var task = Task.Factory.StartNew(finder.FindVertices);
                 separatedTasks.Add(task);
             }
 
             Task.WaitAll(separatedTasks.ToArray());
 
-            idsVrExtBs = selectedVertIDS.ToArray();
+            indices = selectedVertIDS.ToArray();
 
             return true;
         }
 
-        bool getFaceSelected(Mesh mesh, Curve curve, double tolerance, out int[] idsVrExtBs)
+        bool GetVerticesNearCurve(Mesh mesh, Curve curve, double tolerance, out int[] indices)
         {
-            idsVrExtBs = null;
+            indices = null;
 
             if (curve == null)
                 return false;
@@ -425,48 +411,48 @@ namespace EvroTra.Artistic.RhinoEmboss
 
             for (var i = 0; i < threadsToUse; i++)
             {
-                var v3_4_ = new V3_4();
-                v3_4_.mesh = mesh;
-                v3_4_.curve = curve;
-                v3_4_.tolerance = tolerance;
-                v3_4_.selectedVertIDS = selectedVertIDS;
+                var finder = new VerticesNearCurveFinder();
+                finder.mesh = mesh;
+                finder.curve = curve;
+                finder.tolerance = tolerance;
+                finder.selectedVertIDS = selectedVertIDS;
 
-                v3_4_.start = countPerThread * i;
-                v3_4_.end = (countPerThread * (i + 1));
+                finder.start = countPerThread * i;
+                finder.end = (countPerThread * (i + 1));
                 if (i == threadsToUse - 1)
-                    v3_4_.end += countForLastThread;
+                    finder.end += countForLastThread;
 
-                var task = Task.Factory.StartNew(v3_4_.V3_4_);
+                var task = Task.Factory.StartNew(finder.FindVertices);
                 separatedTasks.Add(task);
             }
 
             Task.WaitAll(separatedTasks.ToArray());
 
-            idsVrExtBs = selectedVertIDS.ToArray();
+            indices = selectedVertIDS.ToArray();
 
             return true;
         }
 
-        bool isFaceInsideCurve(Rhino.Geometry.Mesh mesh, int fromfacecenter, Curve crvtoC)
+        bool isFaceInsideCurve(Rhino.Geometry.Mesh mesh, int faceIndex, Curve curve)
         {
-            if (crvtoC.IsClosed == false)
+            if (curve.IsClosed == false)
                 return false;
 
-            Point3f bef1, bef2, bef3, bef4;
-            bool didithappen = mesh.Faces.GetFaceVertices(fromfacecenter, out bef1, out bef2, out bef3, out bef4);
+            Point3f pointA, pointB, pointC, pointD;
+            mesh.Faces.GetFaceVertices(faceIndex, out pointA, out pointB, out pointC, out pointD);
 
-            bef1.Z = 0;
-            bef2.Z = 0;
-            bef3.Z = 0;
-            bef4.Z = 0;
+            pointA.Z = 0;
+            pointB.Z = 0;
+            pointC.Z = 0;
+            pointD.Z = 0;
 
-            if (crvtoC.Contains(bef1) == Rhino.Geometry.PointContainment.Outside)
+            if (curve.Contains(pointA) == Rhino.Geometry.PointContainment.Outside)
                 return false;
-            if (crvtoC.Contains(bef2) == Rhino.Geometry.PointContainment.Outside)
+            if (curve.Contains(pointB) == Rhino.Geometry.PointContainment.Outside)
                 return false;
-            if (crvtoC.Contains(bef3) == Rhino.Geometry.PointContainment.Outside)
+            if (curve.Contains(pointC) == Rhino.Geometry.PointContainment.Outside)
                 return false;
-            if (crvtoC.Contains(bef4) == Rhino.Geometry.PointContainment.Outside)
+            if (curve.Contains(pointD) == Rhino.Geometry.PointContainment.Outside)
                 return false;
 
             return true;
