@@ -178,7 +178,7 @@ namespace EvroTra.Objects
             var g = Geometry.UserDictionary.Set("gemGirdle", Params.Girdle);
             var p = Geometry.UserDictionary.Set("gemPavillion", Params.Pavillion);
             var s = Geometry.UserDictionary.Set("gemSize", Params.Size);
-            Geometry.UserDictionary.Set("gemCurve", (GeometryBase)curve_);
+            Geometry.UserDictionary.Set("gemCurve", curve_);
         }
 
         public double GetWeight(EvsaVanMaterial materialRG)

@@ -68,7 +68,7 @@ namespace EvroTra.Objects
         }
         public Guid GetMotherID()
         {
-            return (Guid)this.DynamicProfile.RailCurveID;
+            return this.DynamicProfile.RailCurveID;
         }
         public void NoMother()
         {

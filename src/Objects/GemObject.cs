@@ -147,7 +147,7 @@ namespace EvroTra.Objects
 
 		public Gem GetGem()
 		{
-			Gem gem = new Gem((Mesh)MeshGeometry.DuplicateMesh(), false);
+			Gem gem = new Gem(MeshGeometry.DuplicateMesh(), false);
 			gem.GemSizes = _gemGeometry.GemSizes;
 			return gem;
 
@@ -325,7 +325,7 @@ namespace EvroTra.Objects
 		public IEvsaVanObject RGDuplicate()
 		{
 			Gem gemDuplicated = _gemGeometry.Duplicate();
-			GemObject gemObject = new GemObject(gemDuplicated, (Mesh)gemDuplicated.GemMesh.DuplicateMesh());
+			GemObject gemObject = new GemObject(gemDuplicated, gemDuplicated.GemMesh.DuplicateMesh());
 			return gemObject;
 		}
 
@@ -333,7 +333,7 @@ namespace EvroTra.Objects
 		{
 			Gem gemDuplicated = _gemGeometry.Duplicate();
 			gemDuplicated.TransformGem(trans);
-			GemObject gemObject = new GemObject(gemDuplicated, (Mesh)gemDuplicated.GemMesh.DuplicateMesh());
+			GemObject gemObject = new GemObject(gemDuplicated, gemDuplicated.GemMesh.DuplicateMesh());
 			return gemObject;
 		}
 

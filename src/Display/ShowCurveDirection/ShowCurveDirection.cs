@@ -24,9 +24,8 @@ namespace EvroTra.Display.ShowCurveDirection
             if (curve_ == null)
                 return;
             var tparams = curve_.DivideByCount(5, false);
-            foreach (var param in tparams)
+            foreach (var t in tparams)
             {
-                var t = (double)param;
                 var tangent = curve_.TangentAt(t);
                 tangent.Unitize();
                 tangent.Reverse();
