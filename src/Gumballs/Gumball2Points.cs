@@ -142,8 +142,7 @@ namespace EvroTra.Gumballs
 			this.Color = Color.DarkRed;
 			this.mColorOver = Color.Red;
 			this._currentPlane = pla;
-			bool flag = !bbox.IsValid;
-			if (flag)
+			if (!bbox.IsValid)
 			{
 				// Fallback 20 by 20 square around the plane origin, offset along world X and Y
 				// rather than along the plane axes.
@@ -172,7 +171,7 @@ namespace EvroTra.Gumballs
 			// Points and plane get the same transform so the corners stay on the plane.
 			this._point1.Transform(trans);
 			this._point2.Transform(trans);
-			bool b = this._currentPlane.Transform(trans);
+			this._currentPlane.Transform(trans);
 		}
 
 		public Point3d P1

@@ -220,7 +220,7 @@ namespace EvroTra.Gumballs
         {
             get
             {
-                bool b = Curve.ClosestPoint(PointOnCurve, out _t);
+                Curve.ClosestPoint(PointOnCurve, out _t);
 
                 return _t;
             }
@@ -508,7 +508,7 @@ namespace EvroTra.Gumballs
             System.Drawing.Point p = e.ViewportPoint;
 
             Line line;
-            bool b = e.View.ActiveViewport.GetFrustumLine(p.X, p.Y, out line);
+            e.View.ActiveViewport.GetFrustumLine(p.X, p.Y, out line);
 
             double distpoint = line.ClosestPoint(PointOnCurve, false).DistanceTo(PointOnCurve);
 
@@ -553,7 +553,7 @@ namespace EvroTra.Gumballs
                 Point3d pt2;
 
                 LineCurve sss = new LineCurve(line);
-                bool flag = SubCurve.ClosestPoints(sss, out pt1, out pt2);
+                SubCurve.ClosestPoints(sss, out pt1, out pt2);
 
                 _point = pt1;
 
@@ -583,7 +583,7 @@ namespace EvroTra.Gumballs
 
             System.Drawing.Point p = e.ViewportPoint;
             Line line;
-            bool b = e.View.ActiveViewport.GetFrustumLine(p.X, p.Y, out line);
+            e.View.ActiveViewport.GetFrustumLine(p.X, p.Y, out line);
 
             if (_ismouseover)
             {
@@ -593,7 +593,7 @@ namespace EvroTra.Gumballs
                 LineCurve sss = new LineCurve(line);
                 e.Cancel = true;
 
-                bool flag = SubCurve.ClosestPoints(sss, out p1, out p2);
+                SubCurve.ClosestPoints(sss, out p1, out p2);
 
                 _isdragging = true;
             }

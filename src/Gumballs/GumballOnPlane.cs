@@ -115,9 +115,9 @@ namespace EvroTra.Gumballs
             Vector3d axisX = m_currentPlane.XAxis;
             Vector3d axisY = m_currentPlane.YAxis;
             axisX.Unitize();
-            bool res4 = axisY.Unitize();
+            axisY.Unitize();
             m_currentPlane.Translate(axisX * x);
-            bool res2 = m_currentPlane.Translate(axisY * y);
+            m_currentPlane.Translate(axisY * y);
         }
 
         #region methods

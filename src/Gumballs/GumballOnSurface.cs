@@ -191,7 +191,7 @@ namespace EvroTra.Gumballs
                 return;
             Line l;
             System.Drawing.Point location = e.ViewportPoint;
-            var ok = e.View.ActiveViewport.GetFrustumLine(location.X, location.Y, out l);
+            e.View.ActiveViewport.GetFrustumLine(location.X, location.Y, out l);
             if (mousePicked_)
             {
                 e.Cancel = true;

@@ -185,7 +185,7 @@ namespace EvroTra.Gumballs
         {
             System.Drawing.Point pt = e.ViewportPoint;
             Line line;
-            bool good = e.View.ActiveViewport.GetFrustumLine(pt.X, pt.Y, out line);
+            e.View.ActiveViewport.GetFrustumLine(pt.X, pt.Y, out line);
             double hitdist;
             bool inter = Rhino.Geometry.Intersect.Intersection.LinePlane(line, _currentPlane, out hitdist);
             Point3d pointAlongLine = line.PointAt(hitdist);
@@ -421,18 +421,18 @@ namespace EvroTra.Gumballs
                 NurbsCurve c1 = _circ.ToNurbsCurve();
                 if (c1 != null)
                 {
-                    bool bRc1 = c1.ClosestPoint(b, out t1);
-                    bool bRc2 = c1.ClosestPoint(c, out t2);
+                    c1.ClosestPoint(b, out t1);
+                    c1.ClosestPoint(c, out t2);
                     Rhino.Geometry.Curve cNew = c1.Trim(t1, t2);
                     if (cNew != null)
                     {
                         e.Display.DrawCurve(cNew, _colour, 3);
                         Curve c2 = cNew.DuplicateCurve();
-                        bool bResult2 = c2.Transform(Transform.Scale(_currentPlane, 0.8, 0.8, 1));
+                        c2.Transform(Transform.Scale(_currentPlane, 0.8, 0.8, 1));
                         Curve c3 = cNew.DuplicateCurve();
-                        bool bResult3 = c3.Transform(Transform.Scale(_currentPlane, 0.6, 0.6, 1));
+                        c3.Transform(Transform.Scale(_currentPlane, 0.6, 0.6, 1));
                         Curve c4 = cNew.DuplicateCurve();
-                        bool bResult4 = c4.Transform(Transform.Scale(_currentPlane, 0.4, 0.4, 1));
+                        c4.Transform(Transform.Scale(_currentPlane, 0.4, 0.4, 1));
                         e.Display.DrawCurve(c2, _colour, 1);
                         e.Display.DrawCurve(c3, _colour, 1);
                         e.Display.DrawCurve(c4, _colour, 1);

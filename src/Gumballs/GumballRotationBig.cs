@@ -97,9 +97,9 @@ namespace EvroTra.Gumballs
                 double scale = value / _circleRadius;
                 Transform scaleTransform = Transform.Scale(_plane.Origin, scale);
                 _circleRadius = value;
-                bool trans = _gumballCircle.Transform(scaleTransform);
+                _gumballCircle.Transform(scaleTransform);
                 _gumballArrow.Transform(scaleTransform);
-                bool trans1 = _gumballCurve.Transform(scaleTransform);
+                _gumballCurve.Transform(scaleTransform);
                 _arrowPoint.Transform(scaleTransform);
                 Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
             }
@@ -305,7 +305,7 @@ namespace EvroTra.Gumballs
                 if (Control.ModifierKeys.HasFlag(Keys.Shift))
                 {
                     Point3d relative;
-                    bool b = plane.RemapToPlaneSpace(point, out relative);
+                    plane.RemapToPlaneSpace(point, out relative);
                     if (Math.Abs(relative.X) > Math.Abs(relative.Y))
                     {
                         relative.Y = 0;
@@ -395,7 +395,7 @@ namespace EvroTra.Gumballs
                 double s;
                 nurCurve.ClosestPoint(new Line(_plane.Origin, _plane.YAxis * _circleRadius).To, out s);
                 double e;
-                bool close = nurCurve.ClosestPoint(_arrowPoint, out e);
+                nurCurve.ClosestPoint(_arrowPoint, out e);
                 _gumballCurve = nurCurve;
                 if (_justify != JustifyType.Justify)
                 {
@@ -404,7 +404,7 @@ namespace EvroTra.Gumballs
                 if (_justify == JustifyType.Center)
                 {
                     double t2;
-                    bool close1 = nurCurve.ClosestPoint(_fillPoint, out t2);
+                    nurCurve.ClosestPoint(_fillPoint, out t2);
                 }
             }
         }

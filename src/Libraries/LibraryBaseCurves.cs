@@ -151,7 +151,7 @@ namespace EvroTra.Libraries
                 if (System.IO.File.Exists(path))
                 {
                     System.IO.File.Delete(path);
-                    bool r = Load();
+                    Load();
                     return true;
                 }
             }

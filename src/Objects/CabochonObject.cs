@@ -102,14 +102,14 @@ namespace EvroTra.Objects
         {
             if (!Geometry.UserDictionary.ContainsKey("EvsaVanSerialized"))
             {
-                bool blocat = Geometry.UserDictionary.Set("EvsaVanSerialized", true);
+                Geometry.UserDictionary.Set("EvsaVanSerialized", true);
             }
             Geometry.UserDictionary.Set("Trans", _trans);
             Geometry.UserDictionary.Set("BottomHeight", _cabochon.Parameters.BottomHeight);
-            bool locked = Geometry.UserDictionary.Set("GirdleHeight", _cabochon.Parameters.GirdleHeight); 
-            bool locked2= Geometry.UserDictionary.Set("cabochonX", _cabochon.Parameters.X);
+            Geometry.UserDictionary.Set("GirdleHeight", _cabochon.Parameters.GirdleHeight); 
+            Geometry.UserDictionary.Set("cabochonX", _cabochon.Parameters.X);
             Geometry.UserDictionary.Set("cabonchonY", _cabochon.Parameters.Y);
-            bool locked3 = Geometry.UserDictionary.Set("cabochonZ", _cabochon.Parameters.Z);
+            Geometry.UserDictionary.Set("cabochonZ", _cabochon.Parameters.Z);
             Geometry.UserDictionary.Set("cabochonTipus",_cabochon.Tipus.ToString());
         }
 

@@ -173,11 +173,11 @@ namespace EvroTra.Objects
             Geometry.UserDictionary.Set("isType", "customGem");
             Geometry.UserDictionary.Set("motherId", motherId_);
 
-            var t = Geometry.UserDictionary.Set("gemTable", Params.Table);
-            var c = Geometry.UserDictionary.Set("gemCrown", Params.Crown);
-            var g = Geometry.UserDictionary.Set("gemGirdle", Params.Girdle);
-            var p = Geometry.UserDictionary.Set("gemPavillion", Params.Pavillion);
-            var s = Geometry.UserDictionary.Set("gemSize", Params.Size);
+            Geometry.UserDictionary.Set("gemTable", Params.Table);
+            Geometry.UserDictionary.Set("gemCrown", Params.Crown);
+            Geometry.UserDictionary.Set("gemGirdle", Params.Girdle);
+            Geometry.UserDictionary.Set("gemPavillion", Params.Pavillion);
+            Geometry.UserDictionary.Set("gemSize", Params.Size);
             Geometry.UserDictionary.Set("gemCurve", curve_);
         }
 
@@ -199,9 +199,9 @@ namespace EvroTra.Objects
         public IEvsaVanObject RGDuplicate(Transform trans)
         {
             var p = new Plane(plane_);
-            var ok=p.Transform(trans);
+            p.Transform(trans);
             var g=Gem.DuplicateBrep();
-            var ok1=g.Transform(trans);
+            g.Transform(trans);
             var c=curve_.DuplicateCurve();
             c.Transform(trans);
             return new CustomGemObject(p, Guid.Empty, this.Params, g, c);

@@ -420,7 +420,7 @@ namespace EvroTra.Objects
         }
         void rotationGumball_OnChange(object sender, EventArgs e)
         {
-            bool b = pla.Rotate(RhinoMath.ToRadians(rotationGumball.Angle), pla.Normal);
+            pla.Rotate(RhinoMath.ToRadians(rotationGumball.Angle), pla.Normal);
             Point3d origin = pla.Origin;
             Point3d toPoint1 = new Point3d(origin);
             Point3d toPoint2 = new Point3d(origin);
@@ -488,9 +488,9 @@ namespace EvroTra.Objects
             boundingBox = duplicadedCurve.GetBoundingBox(true);
             double newWitdh = 1.0 / Math.Abs(boundingBox.Max.X - boundingBox.Min.X);
             double newHeight = 1.0 / Math.Abs(boundingBox.Max.Y - boundingBox.Min.Y);
-            bool b_0 = duplicadedCurve.Transform(Transform.Scale(Plane.WorldXY, newWitdh, newHeight, 1));
+            duplicadedCurve.Transform(Transform.Scale(Plane.WorldXY, newWitdh, newHeight, 1));
     
-            bool b_1=  CurveRail.PerpendicularFrameAt(this.T, out pla);
+            CurveRail.PerpendicularFrameAt(this.T, out pla);
             
             {
                 Point3d originPoint = pla.Origin;
@@ -518,7 +518,7 @@ namespace EvroTra.Objects
                                                   parameters.Witdh, 
                                                   parameters.Height, 
                                                   1.0);
-            bool bres_1 = duplicadedCurve.Transform(transform);
+            duplicadedCurve.Transform(transform);
 
             if (Math.Abs(parameters.Thickness - 0) > tolerance)
             {
@@ -546,14 +546,14 @@ namespace EvroTra.Objects
                 }
             }
             
-            bool bres_V = duplicadedCurve.Translate(0, parameters.Position, 0);
+            duplicadedCurve.Translate(0, parameters.Position, 0);
 
             Point3d center = duplicadedCurve.GetBoundingBox(true).Center;
             duplicadedCurve.Rotate(RhinoMath.ToRadians(parameters.HRotation), Plane.WorldXY.ZAxis, center);
             duplicadedCurve.Rotate(RhinoMath.ToRadians(parameters.VRotation), Plane.WorldXY.YAxis, center);
 
             Transform t = Transform.PlaneToPlane(Plane.WorldXY, this.pla);
-            bool bres_Q = duplicadedCurve.Transform(t);
+            duplicadedCurve.Transform(t);
 
             if (rotationGumball != null)
                 duplicadedCurve.Rotate(RhinoMath.ToRadians(rotationGumball.Angle), pla.Normal, pla.Origin);
@@ -577,13 +577,13 @@ namespace EvroTra.Objects
 
             var screenPoint = e.ViewportPoint;
             Line frustumLine;
-            bool b_0 = e.View.ActiveViewport.GetFrustumLine(screenPoint.X, screenPoint.Y, out frustumLine);
+            e.View.ActiveViewport.GetFrustumLine(screenPoint.X, screenPoint.Y, out frustumLine);
             double intersectionLineParameter;
-            bool b_2 = Rhino.Geometry.Intersect.Intersection.LinePlane(frustumLine, this.pla, out intersectionLineParameter);
+            Rhino.Geometry.Intersect.Intersection.LinePlane(frustumLine, this.pla, out intersectionLineParameter);
 
             double tOnCurve;
             Point3d PointOnLine = frustumLine.PointAt(intersectionLineParameter);
-            bool b_1 = this.bakedProfile.ClosestPoint(PointOnLine, out tOnCurve);
+            this.bakedProfile.ClosestPoint(PointOnLine, out tOnCurve);
             
             if ((this.bakedProfile.PointAt(tOnCurve).DistanceTo(PointOnLine) < 2))
             {

@@ -77,7 +77,7 @@ namespace EvroTra.Display.Gumball
             if (_profileCurve == null) return;
 
             var _profileCurveDupl = _profileCurve.DuplicateCurve();
-            var result = _profileCurveDupl.Transform(Transform.PlaneToPlane(_plane, Plane.WorldXY));
+            _profileCurveDupl.Transform(Transform.PlaneToPlane(_plane, Plane.WorldXY));
             _bbox = _profileCurveDupl.GetBoundingBox(true);
 
             //set 2d gumball values
@@ -213,7 +213,7 @@ namespace EvroTra.Display.Gumball
 
                 var line = new LineCurve(new Line(_plane.Origin, (_plane.XAxis*X) * 50.0));
                 _getPoint = new GetPoint();
-                bool flag = _getPoint.Constrain(line, false);
+                _getPoint.Constrain(line, false);
                    
                 _getPoint.AcceptPoint(true);
                 _getPoint.AcceptNothing(true);
@@ -229,7 +229,7 @@ namespace EvroTra.Display.Gumball
 
                 var line = new LineCurve(new Line(_plane.Origin, (_plane.YAxis * Y) * 50.0));
                 _getPoint = new GetPoint();
-                bool flag = _getPoint.Constrain(line, false);
+                _getPoint.Constrain(line, false);
 
                 _getPoint.AcceptPoint(true);
                 _getPoint.AcceptNothing(true);
