@@ -82,27 +82,27 @@ namespace EvroTra.Gumballs
 				// Lock-free subscribe: if another thread replaced the delegate between the read
 				// and CompareExchange, the loop retries with the newer value so no handler is
 				// lost.
-				EventHandler eventHandler = this.mOnChange;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnChange;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnChange, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnChange, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 			remove
 			{
-				EventHandler eventHandler = this.mOnChange;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnChange;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnChange, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnChange, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 		}
 
@@ -110,27 +110,27 @@ namespace EvroTra.Gumballs
 		{
 			add
 			{
-				EventHandler eventHandler = this.mOnDrag;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnDrag;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnDrag, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnDrag, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 			remove
 			{
-				EventHandler eventHandler = this.mOnDrag;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnDrag;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnDrag, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnDrag, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 		}
 

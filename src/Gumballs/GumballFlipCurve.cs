@@ -57,27 +57,27 @@ namespace EvroTra.Gumballs
 		{
 			add
 			{
-				EventHandler eventHandler = this.mOnCuveFliped;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnCuveFliped;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnCuveFliped, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnCuveFliped, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 			remove
 			{
-				EventHandler eventHandler = this.mOnCuveFliped;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnCuveFliped;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnCuveFliped, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnCuveFliped, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 		}
 
