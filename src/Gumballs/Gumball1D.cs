@@ -596,7 +596,7 @@ namespace EvroTra.Gumballs
 
                 if (e.Viewport.GetWorldToScreenScale(_center, out outScale))
                 {
-                    if (outScale > 1.490116119385e-08)
+                    if (outScale > RhinoMath.SqrtEpsilon)
                     {
                         _sphereradius = 10/outScale;
                     }
@@ -615,7 +615,7 @@ namespace EvroTra.Gumballs
 
             if (e.Viewport.GetWorldToScreenScale(_center, out screenScale))
             {
-                if (screenScale > 1.490116119385e-08)
+                if (screenScale > RhinoMath.SqrtEpsilon)
                 {
                     outScale2 = 60/screenScale;
                     _sphereradius = outScale2;

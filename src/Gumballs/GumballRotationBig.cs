@@ -421,7 +421,7 @@ namespace EvroTra.Gumballs
             if (e.Viewport.GetWorldToScreenScale(Point3d.Origin, out ptsOnScreen))
             {
                 //do not deviede for 0
-                if (ptsOnScreen > 1.490116119385E-08)
+                if (ptsOnScreen > RhinoMath.SqrtEpsilon)
                 {
                     pixelMultiplier = 20 / ptsOnScreen;
                     _gumballSelectionSize = pixelMultiplier * 0.65;
