@@ -104,16 +104,16 @@ namespace EvroTra.Gumballs
 		}
 		private void ConduitEventHandlerDrawOverlay(object sender, DrawEventArgs e)
 		{
-			double index = 1.0;
+			double twentyPixels = 1.0;
 			double pixel_size;
 			if (e.Viewport.GetWorldToScreenScale(this._crv1.PointAtStart, out pixel_size))
 			{
 				if (pixel_size > Rhino.RhinoMath.SqrtEpsilon)
 				{
-					// index is the world length of 20 pixels: at 4 pixels per unit it is 5, giving
+					// twentyPixels is the world length of 20 pixels: at 4 pixels per unit it is 5, giving
 					// an arrow 20 units along the curve and a PICKLENGTH of 3.25.
-					index = 20.0 / pixel_size;
-					PICKLENGTH = index * 0.65;
+					twentyPixels = 20.0 / pixel_size;
+					PICKLENGTH = twentyPixels * 0.65;
 				}
 			}
 
@@ -121,9 +121,9 @@ namespace EvroTra.Gumballs
 			if (EnabledGumball == false) return;
 			double distanceP = 4;
 			Point3d puntP1 = this._crv1.PointAtStart;
-			// The tip lies 4 times index along the curve's arc length, about 80 pixels, and the
+			// The tip lies 4 times twentyPixels along the curve's arc length, about 80 pixels, and the
 			// drawn line is the straight chord to it.
-			Point3d puntP2 = this._crv1.PointAtLength(index * distanceP);
+			Point3d puntP2 = this._crv1.PointAtLength(twentyPixels * distanceP);
 			line = new Line(puntP1, puntP2);
 			Color colorB1 = trobatArrowOver ? _highlight : _Color;
 			e.Display.DrawLine(line, colorB1, 3);
