@@ -34,7 +34,7 @@ namespace EvroTra.Objects
 		{
 			_gemGeometry = gem;
 
-			_infoBitmap = new DisplayBitmap((Bitmap)RepresentativeResource.TagIDGemInfo);
+			_infoBitmap = new DisplayBitmap(RepresentativeResource.TagIDGemInfo);
 
 
 
@@ -51,13 +51,13 @@ namespace EvroTra.Objects
 			: base(gemMesh)
 		{
 			_gemGeometry = gem;
-			_infoBitmap = new DisplayBitmap((Bitmap)RepresentativeResource.TagIDGemInfo);
+			_infoBitmap = new DisplayBitmap(RepresentativeResource.TagIDGemInfo);
 
 		}
 		public GemObject(Mesh gemMesh)
 			: base(gemMesh)
 		{
-			_infoBitmap = new DisplayBitmap((Bitmap)RepresentativeResource.TagIDGemInfo);
+			_infoBitmap = new DisplayBitmap(RepresentativeResource.TagIDGemInfo);
 			if (gemMesh == null)
 				return;
 			_gemGeometry = new Gem(gemMesh, true);
@@ -223,7 +223,7 @@ namespace EvroTra.Objects
 			if (_showInfo)
 			{
 				if (_infoBitmap == null)
-					_infoBitmap = new DisplayBitmap((Bitmap)RepresentativeResource.TagIDGemInfo);
+					_infoBitmap = new DisplayBitmap(RepresentativeResource.TagIDGemInfo);
 
 
 
