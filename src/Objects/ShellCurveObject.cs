@@ -22,7 +22,7 @@ namespace EvroTra.Objects
       _curveId = curveId; 
       _parameters = parameters;
       _brep = ShellCurve.ComputeBrep(parameters, curve);
-      _originalCurve = (NurbsCurve)curve.DuplicateCurve().ToNurbsCurve();
+      _originalCurve = curve.DuplicateCurve().ToNurbsCurve();
       _transform = new Transform(1);
     }
 
@@ -32,7 +32,7 @@ namespace EvroTra.Objects
       _curveId = curveId;
       _parameters = parameters;
       _brep = brep.DuplicateBrep();
-      _originalCurve = (NurbsCurve)curve.DuplicateCurve().ToNurbsCurve();
+      _originalCurve = curve.DuplicateCurve().ToNurbsCurve();
       _transform = new Transform(1);
     }    
     #endregion
@@ -158,7 +158,7 @@ namespace EvroTra.Objects
 
       _brep = o._brep.DuplicateBrep();
       _curveId = o._curveId;
-      _originalCurve = (NurbsCurve)o.OriginalCurve.ToNurbsCurve();
+      _originalCurve = o.OriginalCurve.ToNurbsCurve();
       _parameters = o._parameters.Duplicate();
       _transform = o._transform;
 
@@ -195,7 +195,7 @@ namespace EvroTra.Objects
 
     public ShellCurveObject Duplicate()
     {
-      var clone = new ShellCurveObject(Guid.Empty, (NurbsCurve)this._originalCurve.DuplicateCurve().ToNurbsCurve(), _parameters.Duplicate(), _brep.DuplicateBrep());
+      var clone = new ShellCurveObject(Guid.Empty, this._originalCurve.DuplicateCurve().ToNurbsCurve(), _parameters.Duplicate(), _brep.DuplicateBrep());
       clone._transform = _transform;
       return clone;
     }
@@ -213,7 +213,7 @@ namespace EvroTra.Objects
 
     public IEvsaVanObject RGDuplicate(Transform trans)
     {
-      var curve = (NurbsCurve)this._originalCurve.DuplicateCurve().ToNurbsCurve();
+      var curve = this._originalCurve.DuplicateCurve().ToNurbsCurve();
       curve.Transform(trans);
       var brep = _brep.DuplicateBrep();
       brep.Transform(trans);
