@@ -82,27 +82,27 @@ namespace EvroTra.Gumballs
 				// Lock-free subscribe: if another thread replaced the delegate between the read
 				// and CompareExchange, the loop retries with the newer value so no handler is
 				// lost.
-				EventHandler eventHandler = this.mOnChange;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnChange;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnChange, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnChange, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 			remove
 			{
-				EventHandler eventHandler = this.mOnChange;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnChange;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnChange, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnChange, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 		}
 
@@ -110,27 +110,27 @@ namespace EvroTra.Gumballs
 		{
 			add
 			{
-				EventHandler eventHandler = this.mOnDrag;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnDrag;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnDrag, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnDrag, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 			remove
 			{
-				EventHandler eventHandler = this.mOnDrag;
-				EventHandler eventHandler2;
+				EventHandler current = this.mOnDrag;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnDrag, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.mOnDrag, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 		}
 
@@ -142,8 +142,7 @@ namespace EvroTra.Gumballs
 			this.Color = Color.DarkRed;
 			this.mColorOver = Color.Red;
 			this._currentPlane = pla;
-			bool flag = !bbox.IsValid;
-			if (flag)
+			if (!bbox.IsValid)
 			{
 				// Fallback 20 by 20 square around the plane origin, offset along world X and Y
 				// rather than along the plane axes.
@@ -172,7 +171,7 @@ namespace EvroTra.Gumballs
 			// Points and plane get the same transform so the corners stay on the plane.
 			this._point1.Transform(trans);
 			this._point2.Transform(trans);
-			bool b = this._currentPlane.Transform(trans);
+			this._currentPlane.Transform(trans);
 		}
 
 		public Point3d P1

@@ -34,7 +34,7 @@ namespace EvroTra.Objects
 		{
 			_gemGeometry = gem;
 
-			_infoBitmap = new DisplayBitmap((Bitmap)RepresentativeResource.TagIDGemInfo);
+			_infoBitmap = new DisplayBitmap(RepresentativeResource.TagIDGemInfo);
 
 
 
@@ -51,13 +51,13 @@ namespace EvroTra.Objects
 			: base(gemMesh)
 		{
 			_gemGeometry = gem;
-			_infoBitmap = new DisplayBitmap((Bitmap)RepresentativeResource.TagIDGemInfo);
+			_infoBitmap = new DisplayBitmap(RepresentativeResource.TagIDGemInfo);
 
 		}
 		public GemObject(Mesh gemMesh)
 			: base(gemMesh)
 		{
-			_infoBitmap = new DisplayBitmap((Bitmap)RepresentativeResource.TagIDGemInfo);
+			_infoBitmap = new DisplayBitmap(RepresentativeResource.TagIDGemInfo);
 			if (gemMesh == null)
 				return;
 			_gemGeometry = new Gem(gemMesh, true);
@@ -147,7 +147,7 @@ namespace EvroTra.Objects
 
 		public Gem GetGem()
 		{
-			Gem gem = new Gem((Mesh)MeshGeometry.DuplicateMesh(), false);
+			Gem gem = new Gem(MeshGeometry.DuplicateMesh(), false);
 			gem.GemSizes = _gemGeometry.GemSizes;
 			return gem;
 
@@ -223,7 +223,7 @@ namespace EvroTra.Objects
 			if (_showInfo)
 			{
 				if (_infoBitmap == null)
-					_infoBitmap = new DisplayBitmap((Bitmap)RepresentativeResource.TagIDGemInfo);
+					_infoBitmap = new DisplayBitmap(RepresentativeResource.TagIDGemInfo);
 
 
 
@@ -325,7 +325,7 @@ namespace EvroTra.Objects
 		public IEvsaVanObject RGDuplicate()
 		{
 			Gem gemDuplicated = _gemGeometry.Duplicate();
-			GemObject gemObject = new GemObject(gemDuplicated, (Mesh)gemDuplicated.GemMesh.DuplicateMesh());
+			GemObject gemObject = new GemObject(gemDuplicated, gemDuplicated.GemMesh.DuplicateMesh());
 			return gemObject;
 		}
 
@@ -333,7 +333,7 @@ namespace EvroTra.Objects
 		{
 			Gem gemDuplicated = _gemGeometry.Duplicate();
 			gemDuplicated.TransformGem(trans);
-			GemObject gemObject = new GemObject(gemDuplicated, (Mesh)gemDuplicated.GemMesh.DuplicateMesh());
+			GemObject gemObject = new GemObject(gemDuplicated, gemDuplicated.GemMesh.DuplicateMesh());
 			return gemObject;
 		}
 
