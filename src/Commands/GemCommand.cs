@@ -20,7 +20,7 @@ namespace EvroTra.Commands
 
 		protected override Result RunCommand(RhinoDoc doc, RunMode mode)
 		{
-			string name = RH._GemBrilliant;
+			string name = GemStrings._GemBrilliant;
 			Result rc = RhinoGet.GetString("Gem template", true, ref name);
 			if (rc != Result.Success)
 				return rc;

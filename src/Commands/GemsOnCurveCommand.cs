@@ -25,7 +25,7 @@ namespace EvroTra.Commands
             if (rc != Result.Success)
                 return rc;
 
-            string name = RH._GemBrilliant;
+            string name = GemStrings._GemBrilliant;
             rc = RhinoGet.GetString("Gem template", true, ref name);
             if (rc != Result.Success)
                 return rc;

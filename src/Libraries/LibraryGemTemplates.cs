@@ -158,7 +158,7 @@ namespace EvroTra.Libraries
 		public GemTemplate GetDefaultTemplate()
 		{
 			GemTemplate template;
-			if (FindByName(RH._GemBrilliant, out template))
+			if (FindByName(GemStrings._GemBrilliant, out template))
 				return template;
 			if (GemTemplateList.Count == 0)
 				return null;

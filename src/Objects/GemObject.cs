@@ -124,7 +124,7 @@ namespace EvroTra.Objects
 				}
 				else
 				{
-					DialogResult result = MessageBox.Show(RH._GemObjectNotInDocument);
+					DialogResult result = MessageBox.Show(GemStrings._GemObjectNotInDocument);
 				}
 			}
 
@@ -281,9 +281,9 @@ namespace EvroTra.Objects
 		public override string ShortDescription(bool plural)
 		{
 			if (plural)
-				return RH._GemObjectShortDescriptionPlural;
+				return GemStrings._GemObjectShortDescriptionPlural;
 			else
-				return RH._GemObjectShortDescriptionSingular;
+				return GemStrings._GemObjectShortDescriptionSingular;
 		}
 
 		public void DrawConduit(DrawEventArgs e, DisplayMaterial mat, bool selected)

@@ -3,7 +3,7 @@ namespace EvroTra
     /// <summary>
     /// Strings of the gems.
     /// </summary>
-    public static class RH
+    public static class GemStrings
     {
         public const string _GemBrilliant = "Brilliant";
         public const string _GemObjectNotInDocument = "The gem object is not in the document.";
