@@ -796,8 +796,8 @@ namespace EvroTra
             string weightPercentageFinished = Register.LoadOnCU(_WeightFinnishedPercentageConst);
             string weightUnit = Register.LoadOnCU(_WeightUnitConst);
 
-            string dtd = Register.LoadOnCU(_DefaultTranslationDistanceConst);
-            string dra = Register.LoadOnCU(_DefaultRotationAngleConst);
+            string translationDistance = Register.LoadOnCU(_DefaultTranslationDistanceConst);
+            string rotationAngle = Register.LoadOnCU(_DefaultRotationAngleConst);
 
             string showUpdates = Register.LoadOnCU(_ShowUpdatesConst);
             string transparency = Register.LoadOnCU(_TransparencyConst);
@@ -882,16 +882,16 @@ namespace EvroTra
 
 
             double tr;
-            if (!string.IsNullOrEmpty(dtd))
+            if (!string.IsNullOrEmpty(translationDistance))
             {
-                if (double.TryParse(dtd, NumberStyles.Float, CultureInfo.InvariantCulture, out tr))
+                if (double.TryParse(translationDistance, NumberStyles.Float, CultureInfo.InvariantCulture, out tr))
                     DefaultTranslationDistance = tr;
             }
 
             double ang;
-            if (!string.IsNullOrEmpty(dra))
+            if (!string.IsNullOrEmpty(rotationAngle))
             {
-                if (double.TryParse(dra, NumberStyles.Float, CultureInfo.InvariantCulture, out ang))
+                if (double.TryParse(rotationAngle, NumberStyles.Float, CultureInfo.InvariantCulture, out ang))
                     DefaultRotationAngle = ang;
             }
 
@@ -943,27 +943,27 @@ namespace EvroTra
             string _UpdateServerAddressConst = "_UpdateServerAddress";
 
             //Saving Registry data
-            bool sss = Register.SaveOnCU(_SkinSchemeConst, SkinScheme.ToString());
-            bool sti = Register.SaveOnCU(_showTextOnIconsConst, ShowTextOnIcons == true ? "Yes" : "No");
-            bool stg = Register.SaveOnCU(_ShowTextOnGroupsConst, ShowTextOnGroups == true ? "Yes" : "No");
-            bool st4v = Register.SaveOnCU(_showToolbars4ViewsConst, ShowToolbars4Views == true ? "Yes" : "No");
-            bool cct = Register.SaveOnCU(_ChangeCursorOverTabConst, ChangeCursorOverTab == true ? "Yes" : "No");
-            bool ssg = Register.SaveOnCU(_ShowSmartGridConst, ShowSmartGrid == true ? "Yes" : "No");
-            bool sps = Register.SaveOnCU(_PlaySoundConst, PlaySound == true ? "Yes" : "No");
-            bool sstripod = Register.SaveOnCU(_ShowTripodConst, ShowTripod == true ? "Yes" : "No");
-            bool srtw = Register.SaveOnCU(_ShowRealTimeWeightConst, ShowRealTimeWeight == true ? "Yes" : "No");
-            bool swt1 = Register.SaveOnCU(_WeightProcessedPercentageConst, WeightProcessedPercentage.ToString(CultureInfo.InvariantCulture));
-            bool swt2 = Register.SaveOnCU(_WeightMoldPercentageConst, WeightMoldPercentage.ToString(CultureInfo.InvariantCulture));
-            bool swt3 = Register.SaveOnCU(_WeightFinnishedPercentageConst, WeightFinnishedPercentage.ToString(CultureInfo.InvariantCulture));
-            bool swu = Register.SaveOnCU(_WeightUnitConst, WeightUnit.ToString());
+            Register.SaveOnCU(_SkinSchemeConst, SkinScheme.ToString());
+            Register.SaveOnCU(_showTextOnIconsConst, ShowTextOnIcons == true ? "Yes" : "No");
+            Register.SaveOnCU(_ShowTextOnGroupsConst, ShowTextOnGroups == true ? "Yes" : "No");
+            Register.SaveOnCU(_showToolbars4ViewsConst, ShowToolbars4Views == true ? "Yes" : "No");
+            Register.SaveOnCU(_ChangeCursorOverTabConst, ChangeCursorOverTab == true ? "Yes" : "No");
+            Register.SaveOnCU(_ShowSmartGridConst, ShowSmartGrid == true ? "Yes" : "No");
+            Register.SaveOnCU(_PlaySoundConst, PlaySound == true ? "Yes" : "No");
+            Register.SaveOnCU(_ShowTripodConst, ShowTripod == true ? "Yes" : "No");
+            Register.SaveOnCU(_ShowRealTimeWeightConst, ShowRealTimeWeight == true ? "Yes" : "No");
+            Register.SaveOnCU(_WeightProcessedPercentageConst, WeightProcessedPercentage.ToString(CultureInfo.InvariantCulture));
+            Register.SaveOnCU(_WeightMoldPercentageConst, WeightMoldPercentage.ToString(CultureInfo.InvariantCulture));
+            Register.SaveOnCU(_WeightFinnishedPercentageConst, WeightFinnishedPercentage.ToString(CultureInfo.InvariantCulture));
+            Register.SaveOnCU(_WeightUnitConst, WeightUnit.ToString());
 
-            bool sds = Register.SaveOnCU(_ShowUpdatesConst, ShowUpdates == true ? "Yes" : "No");
-            bool strp = Register.SaveOnCU(_TransparencyConst, Transparency.ToString(CultureInfo.InvariantCulture));
-            bool ssTripodName = Register.SaveOnCU(_TripodNameConst, TripodName);
-            bool ssUpdateServerAddress = Register.SaveOnCU(_UpdateServerAddressConst, UpdateServerAddress);
+            Register.SaveOnCU(_ShowUpdatesConst, ShowUpdates == true ? "Yes" : "No");
+            Register.SaveOnCU(_TransparencyConst, Transparency.ToString(CultureInfo.InvariantCulture));
+            Register.SaveOnCU(_TripodNameConst, TripodName);
+            Register.SaveOnCU(_UpdateServerAddressConst, UpdateServerAddress);
 
-            bool stdc = Register.SaveOnCU(_DefaultTranslationDistanceConst, DefaultTranslationDistance.ToString(CultureInfo.InvariantCulture));
-            bool sstdr = Register.SaveOnCU(_DefaultRotationAngleConst, DefaultRotationAngle.ToString(CultureInfo.InvariantCulture));
+            Register.SaveOnCU(_DefaultTranslationDistanceConst, DefaultTranslationDistance.ToString(CultureInfo.InvariantCulture));
+            Register.SaveOnCU(_DefaultRotationAngleConst, DefaultRotationAngle.ToString(CultureInfo.InvariantCulture));
 
             SaveMeshingParametersToRegistry();
         }
@@ -974,25 +974,25 @@ namespace EvroTra
         /// </summary>
         private void SaveMeshingParametersToRegistry()
         {
-            var _lAngle = Register.SaveOnCU("_MPLowAngle", string.Format("{0}", MPLowAngle));
-            var _lMaxEdgeLength = Register.SaveOnCU("_MPLowMaxEdgeLength", string.Format("{0}", MPLowMaxEdgeLength));
-            var _lMinEdgeLength = Register.SaveOnCU("_MPLowMinEdgeLength", string.Format("{0}", MPLowMinEdgeLength));
+            Register.SaveOnCU("_MPLowAngle", string.Format("{0}", MPLowAngle));
+            Register.SaveOnCU("_MPLowMaxEdgeLength", string.Format("{0}", MPLowMaxEdgeLength));
+            Register.SaveOnCU("_MPLowMinEdgeLength", string.Format("{0}", MPLowMinEdgeLength));
 
-            var _mAngle = Register.SaveOnCU("_MPMediumAngle", string.Format("{0}", MPMediumAngle));
-            var _mMaxEdgeLength = Register.SaveOnCU("_MPMediumMaxEdgeLength", string.Format("{0}", MPMediumMaxEdgeLength));
-            var _mMinEdgeLength = Register.SaveOnCU("_MPMediumMinEdgeLength", string.Format("{0}", MPMediumMinEdgeLength));
+            Register.SaveOnCU("_MPMediumAngle", string.Format("{0}", MPMediumAngle));
+            Register.SaveOnCU("_MPMediumMaxEdgeLength", string.Format("{0}", MPMediumMaxEdgeLength));
+            Register.SaveOnCU("_MPMediumMinEdgeLength", string.Format("{0}", MPMediumMinEdgeLength));
 
-            var _hAngle = Register.SaveOnCU("_MPHighAngle", string.Format("{0}", MPHighAngle));
-            var _hMaxEdgeLength = Register.SaveOnCU("_MPHighMaxEdgeLength", string.Format("{0}", MPHighMaxEdgeLength));
-            var _hMinEdgeLength = Register.SaveOnCU("_MPHighMinEdgeLength", string.Format("{0}", MPHighMinEdgeLength));
+            Register.SaveOnCU("_MPHighAngle", string.Format("{0}", MPHighAngle));
+            Register.SaveOnCU("_MPHighMaxEdgeLength", string.Format("{0}", MPHighMaxEdgeLength));
+            Register.SaveOnCU("_MPHighMinEdgeLength", string.Format("{0}", MPHighMinEdgeLength));
 
-            var _vhAngle = Register.SaveOnCU("_MPVeryHighAngle", string.Format("{0}", MPVeryHighAngle));
-            var _vhMaxEdgeLength = Register.SaveOnCU("_MPVeryHighMaxEdgeLength", string.Format("{0}", MPVeryHighMaxEdgeLength));
-            var _vhMinEdgeLength = Register.SaveOnCU("_MPVeryHighMinEdgeLength", string.Format("{0}", MPVeryHighMinEdgeLength));
+            Register.SaveOnCU("_MPVeryHighAngle", string.Format("{0}", MPVeryHighAngle));
+            Register.SaveOnCU("_MPVeryHighMaxEdgeLength", string.Format("{0}", MPVeryHighMaxEdgeLength));
+            Register.SaveOnCU("_MPVeryHighMinEdgeLength", string.Format("{0}", MPVeryHighMinEdgeLength));
 
-            var _cAngle = Register.SaveOnCU("_MPCustomAngle", string.Format("{0}", MPCustomAngle));
-            var _cMaxEdgeLength = Register.SaveOnCU("_MPCustomMaxEdgeLength", string.Format("{0}", MPCustomMaxEdgeLength));
-            var _cMinEdgeLength = Register.SaveOnCU("_MPCustomMinEdgeLength", string.Format("{0}", MPCustomMinEdgeLength));
+            Register.SaveOnCU("_MPCustomAngle", string.Format("{0}", MPCustomAngle));
+            Register.SaveOnCU("_MPCustomMaxEdgeLength", string.Format("{0}", MPCustomMaxEdgeLength));
+            Register.SaveOnCU("_MPCustomMinEdgeLength", string.Format("{0}", MPCustomMinEdgeLength));
         }
 
         /// <summary>

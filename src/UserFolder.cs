@@ -60,11 +60,11 @@ public static class UserFolder
       }
 
       //Save Path on Registry
-      bool success1 = Register.SaveOnCU("UserFolder",Kernel.Settings.FolderUserFolder);
+      Register.SaveOnCU("UserFolder",Kernel.Settings.FolderUserFolder);
 
       // Save Version on Registry
       string assemblyVersion = Info.GetVersion();
-      bool success2 = Register.SaveOnCU("UserFolderVersion", assemblyVersion);
+      Register.SaveOnCU("UserFolderVersion", assemblyVersion);
     } 
   }
 
@@ -88,7 +88,7 @@ public static class UserFolder
       if (!Directory.Exists(UserFolderPathInGold))
       {
         // Warning User about a Problem...
-        DialogResult dialogResult = MessageBox.Show(
+        MessageBox.Show(
           "Problema..." ,
           "Error");
 
@@ -117,11 +117,11 @@ public static class UserFolder
        IO.DirectoryCopy(UserFolderPathInGold, Kernel.Settings.FolderUserFolder,true);
 
       //Save Path on Registry
-      bool success1 = Register.SaveOnCU("UserFolder",Kernel.Settings.FolderUserFolder);
+      Register.SaveOnCU("UserFolder",Kernel.Settings.FolderUserFolder);
 
       // Save Version on Registry
       string assemblyVersion = Info.GetVersion();
-      bool success2 = Register.SaveOnCU("UserFolderVersion", assemblyVersion);
+      Register.SaveOnCU("UserFolderVersion", assemblyVersion);
 
       return true;
     } 
@@ -133,7 +133,7 @@ public static class UserFolder
 
   public static bool OpenUserFolder()
   {
-    Process onMaximize = new Process()
+    Process explorer = new Process()
     {
       StartInfo = new ProcessStartInfo()
       {
@@ -141,7 +141,7 @@ public static class UserFolder
         Arguments = Kernel.Settings.FolderUserFolder
       }
     };
-    bool isOpened = onMaximize.Start();
+    explorer.Start();
 
     return true;
   }
