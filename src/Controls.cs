@@ -50,7 +50,7 @@ public static class Controls
         Point3d target = doc.Views.ActiveView.ActiveViewport.CameraTarget;
 
         // Make zoom for bounding box
-        bool success = vp.ZoomBoundingBox(bbox);
+        vp.ZoomBoundingBox(bbox);
 
         // Hide grid
         bool showGrid = vp.ConstructionGridVisible;

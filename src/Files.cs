@@ -24,7 +24,7 @@ public static class Files
 
       if (IsAdministrator)
       {
-        DialogResult dialogResult = MessageBox.Show("");
+        MessageBox.Show("");
       }
       else
       {

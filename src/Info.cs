@@ -15,9 +15,7 @@ public static class Info
     Version versionA = new Version(strA.Replace("Alpha", "0.0.0.0"));
     Version versionB = new Version(strB.Replace("Alpha", "0.0.0.0"));
 
-    int compareResult = versionA.CompareTo(versionB);
-
-    return compareResult;
+    return versionA.CompareTo(versionB);
   }
 }
 }

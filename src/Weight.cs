@@ -176,8 +176,7 @@ namespace EvroTra
             if (Kernel.Settings.WeightUnit == EvsaVanSettings.WeightUnits.Dwt)
                 units = Strings.Dwt;
 
-            String result = String.Format(Strings._0_1, weight, units);
-            return result;
+            return String.Format(Strings._0_1, weight, units);
         } 
         #endregion
     }
