@@ -128,7 +128,7 @@ namespace EvroTra.Manufacturing.NestPrecise
             // in whole-unit steps.
             RectangleF testRect = new RectangleF(placement.X, placement.Y, rectangleWidth, rectangleHeight);
             float prePlacedX = placement.X;
-            while (CheckCoordinates(ref testRect, (float)PackingAreaWidth, PackingAreaHeight))
+            while (CheckCoordinates(ref testRect, PackingAreaWidth, PackingAreaHeight))
             {
                 prePlacedX = testRect.X;
                 // Steps left one unit while the rectangle still fits; prePlacedX keeps the last X
@@ -139,7 +139,7 @@ namespace EvroTra.Manufacturing.NestPrecise
             testRect.X = placement.X;
             
             float prePlacedY = placement.Y;
-            while (CheckCoordinates(ref testRect, (float)PackingAreaWidth, PackingAreaHeight))
+            while (CheckCoordinates(ref testRect, PackingAreaWidth, PackingAreaHeight))
             {
                 prePlacedY = testRect.Y;
                 testRect.Y--;
@@ -190,11 +190,11 @@ namespace EvroTra.Manufacturing.NestPrecise
 			// at least 4 by 2.
 			if ((curr_rH < PackingAreaHeight) && ((curr_rW >= PackingAreaWidth) || (curr_rH < curr_rW))) // If more to the top
 			{
-				curr_rH = (float)(Math.Min(curr_rH * 2, PackingAreaHeight));
+				curr_rH = Math.Min(curr_rH * 2, PackingAreaHeight);
 			}
 			else if (curr_rW < PackingAreaWidth) // If more to the right
 			{
-				curr_rW = (float)(Math.Min(curr_rW * 2, PackingAreaWidth));
+				curr_rW = Math.Min(curr_rW * 2, PackingAreaWidth);
 			}
 			else
 			{
