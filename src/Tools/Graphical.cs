@@ -84,7 +84,7 @@ namespace EvroTra.Tools
                         // Example: pixel (200,10,10) against red (255,0,0) gives 55²+10²+10² =
                         // 3225, and against black it gives 40000+100+100 = 40200, so red is
                         // chosen. The largest possible value, 3×255² = 195075, fits easily in int.
-                        int distance = ((int)pR - nR[c]) * ((int)pR - nR[c]) + ((int)pG - nG[c]) * ((int)pG - nG[c]) + ((int)pB - nB[c]) * ((int)pB - nB[c]);
+                        int distance = (pR - nR[c]) * (pR - nR[c]) + (pG - nG[c]) * (pG - nG[c]) + (pB - nB[c]) * (pB - nB[c]);
                         if (distance < currentDistance)
                         {
                             currentDistance = distance;

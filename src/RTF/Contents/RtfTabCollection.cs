@@ -84,7 +84,7 @@ namespace EvroTra.RTF.Contents
 		/// to be added to this collection.</param>
 		public void AddRange(RtfTab[] rtfTabs)
 		{
-			foreach (RtfTab rtfTab in rtfTabs as RtfTab[])
+			foreach (RtfTab rtfTab in rtfTabs)
 				this.Add(rtfTab);
 		}
 		

@@ -34,7 +34,7 @@ namespace EvroTra.RTF.Contents
         this.defaultCellStyle = value;
         if (this.parentTable == null)
           return;
-        foreach (RtfTableRow row in (IEnumerable<RtfTableRow>) this.parentTable.Rows)
+        foreach (RtfTableRow row in this.parentTable.Rows)
         {
           if (!row[this.columnIndex].Definition.IsCellStyleDefined)
           {
@@ -58,7 +58,7 @@ namespace EvroTra.RTF.Contents
         this.hasWidth = true;
         if (this.parentTable == null)
           return;
-        foreach (RtfTableRow row in (IEnumerable<RtfTableRow>) this.parentTable.Rows)
+        foreach (RtfTableRow row in this.parentTable.Rows)
         {
           row[this.columnIndex].Definition.Width = this.width;
           // Every row is re-laid out because one cell width changing moves the cells after it.

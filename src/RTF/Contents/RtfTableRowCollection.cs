@@ -109,7 +109,7 @@ namespace EvroTra.RTF.Contents
 		/// to be added to the table.</param>
 		public void AddRange(RtfTableRow[] rtfTableRows)
 		{
-			foreach (RtfTableRow rtfTableRow in rtfTableRows as RtfTableRow[])
+			foreach (RtfTableRow rtfTableRow in rtfTableRows)
 				if (rtfTableRow != null)
 					this.Add(rtfTableRow);
 				else
