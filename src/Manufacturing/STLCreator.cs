@@ -92,14 +92,14 @@ namespace EvroTra.Manufacturing
             if (id == Guid.Empty) return;
             RhinoDoc.ActiveDoc.Objects.Select(id);
 
-            bool expResult = RhinoApp.RunScript("_Solidify", true);
+            RhinoApp.RunScript("_Solidify", true);
 
             RhinoObject rhObj = RhinoDoc.ActiveDoc.Objects.Find(id);
 
             mesh = rhObj.Geometry as Mesh;
             outMesh[0] = mesh;
 
-            bool deleteMesh = RhinoDoc.ActiveDoc.Objects.Delete(id, true);
+            RhinoDoc.ActiveDoc.Objects.Delete(id, true);
 
             #endregion
         }

@@ -42,7 +42,7 @@ namespace EvroTra.Report
 
             List<Guid> lg = new List<Guid>();
             lg.Add(obj.Id);
-            bool previewResult = Tools.Graphical.GetPreview(lg, 210, 200, out item.Preview);
+            Tools.Graphical.GetPreview(lg, 210, 200, out item.Preview);
 
             weight = getWeightFromObject(obj, materialDensity);
             
@@ -65,7 +65,7 @@ namespace EvroTra.Report
             
             List<Guid> lg = new List<Guid>();
             objects.ForEach(o => lg.Add(o.Id));
-            bool previewResult = Tools.Graphical.GetPreview(lg, 210, 200, out item.Preview);
+            Tools.Graphical.GetPreview(lg, 210, 200, out item.Preview);
 
             // For example, two objects of volume 100 with density 19.3 give 1.93 each, so the
             // group weighs 3.86.

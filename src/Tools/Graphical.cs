@@ -125,7 +125,7 @@ namespace EvroTra.Tools
                 if (!objectIDs.Contains(rhObj.Id))
                 {
                     hiddenList.Add(rhObj.Id);
-                    bool result = RhinoDoc.ActiveDoc.Objects.Hide(rhObj.Id, true);
+                    RhinoDoc.ActiveDoc.Objects.Hide(rhObj.Id, true);
                 }
                 else
                 {
@@ -139,7 +139,7 @@ namespace EvroTra.Tools
 
             //Zoom to the selected objects
             RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ZoomExtents();
-            int deselectedCount = RhinoDoc.ActiveDoc.Objects.UnselectAll();
+            RhinoDoc.ActiveDoc.Objects.UnselectAll();
             // The other objects were hidden first, so the preceding ZoomExtents fits only the
             // listed objects. The drawn image is copied into a new Bitmap for preview.
             System.Drawing.Bitmap prev = Rhino.Display.DisplayPipeline.DrawToBitmap(RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport, w, h);
@@ -152,7 +152,7 @@ namespace EvroTra.Tools
             //Restore the hidden objects to their original state and restore the camera location
             foreach (Guid guid in hiddenList)
             {
-                bool result = RhinoDoc.ActiveDoc.Objects.Show(guid, true);
+                RhinoDoc.ActiveDoc.Objects.Show(guid, true);
             }
 
             RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionGridVisible = true;
@@ -330,7 +330,7 @@ namespace EvroTra.Tools
                 // false.
                 foreach (Guid guid in hiddenList)
                 {
-                    bool result = RhinoDoc.ActiveDoc.Objects.Show(guid, true);
+                    RhinoDoc.ActiveDoc.Objects.Show(guid, true);
                 }
                 return false;
             }
@@ -340,14 +340,14 @@ namespace EvroTra.Tools
             //Restore the hidden objects to their original state and restore the camera location
             foreach (Guid guid in hiddenList)
             {
-                bool result = RhinoDoc.ActiveDoc.Objects.Show(guid, true);
+                RhinoDoc.ActiveDoc.Objects.Show(guid, true);
             }
             // Restore camera and cannot use Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ZoomExtents(); because Invalidate error
             if (Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsParallelProjection)
             {
                 // Parallel views are reset by zooming to the frustum box saved at the start.
                 // Perspective views get their saved location, target and up vector back.
-                bool current_result = Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ZoomBoundingBox(currentViewBox);
+                Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ZoomBoundingBox(currentViewBox);
             }
             else
             {

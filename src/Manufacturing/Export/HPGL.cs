@@ -60,7 +60,7 @@ namespace EvroTra.Manufacturing.Export
                 return false;
             }
             Rhino.Geometry.Polyline segmentos;
-            bool bSeg = polilinea.TryGetPolyline(out segmentos);
+            polilinea.TryGetPolyline(out segmentos);
 
             if (segmentos == null)
             {
