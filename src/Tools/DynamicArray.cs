@@ -170,7 +170,7 @@ namespace EvroTra.Tools
                 }
             }
             BoundingBox unionBBox;
-            var bl = Geometry.TightBoundingBox(transformChoosenObjects.ToArray(), out unionBBox);
+            Geometry.TightBoundingBox(transformChoosenObjects.ToArray(), out unionBBox);
             if (!unionBBox.IsValid)
             {
                 return;
@@ -189,7 +189,7 @@ namespace EvroTra.Tools
             switch (_param.ScalingMode)
             {
                 case DynamicArrayParameters.ScalingModeType.None:
-                    bool arrayScaleNone = ComputeScaleModeNone(out amplesObjectes, out trivector, out scaleTransforms);
+                    ComputeScaleModeNone(out amplesObjectes, out trivector, out scaleTransforms);
                     break;
                 case DynamicArrayParameters.ScalingModeType.GradientIncrease:
                     ComputeScaleModeIncrease(out amplesObjectes, out trivector, out scaleTransforms);
@@ -222,10 +222,10 @@ namespace EvroTra.Tools
             switch (_param.Alignment)
             {
                 case DynamicArrayParameters.Align.Left:
-                    bool dAlignL = ComputeDistanceAlignLeft(amplesObjectes, out distances);
+                    ComputeDistanceAlignLeft(amplesObjectes, out distances);
                     break;
                 case DynamicArrayParameters.Align.Center:
-                    bool dAlignC = ComputeDistanceAlignCenter(amplesObjectes, out distances);
+                    ComputeDistanceAlignCenter(amplesObjectes, out distances);
                     break;
                 case DynamicArrayParameters.Align.Right:
                     ComputeDistanceAlignRight(amplesObjectes, out distances);
@@ -284,9 +284,9 @@ namespace EvroTra.Tools
             {
                 Plane plane = perpFrames[i];
                 // Elevam un pla 90 graus per que quedi perpendicular a la corba
-                bool elevateZ = plane.Rotate(RhinoMath.ToRadians(90), plane.ZAxis, plane.Origin);
+                plane.Rotate(RhinoMath.ToRadians(90), plane.ZAxis, plane.Origin);
                 // Maniobra per obtenir un "Up" correcte
-                bool flippedZ = plane.Rotate(-RhinoMath.ToRadians(90), plane.YAxis, plane.Origin);
+                plane.Rotate(-RhinoMath.ToRadians(90), plane.YAxis, plane.Origin);
 
                 if (_meshToOrient != null)
                 {
@@ -300,7 +300,7 @@ namespace EvroTra.Tools
 
                         // rotar el pla perque quedi amb l'orientació de la mesh orientada cap a Z
                         Vector3d vector = new Vector3d(normal);
-                        bool rot = plane.Transform(Transform.Rotation(plane.ZAxis, vector, plane.Origin));
+                        plane.Transform(Transform.Rotation(plane.ZAxis, vector, plane.Origin));
                     }
                 }
 
@@ -310,19 +310,19 @@ namespace EvroTra.Tools
             }
 
             // Llistat de movents en el eix Z, molts si variem alçada d'objecte
-            var vetricalMover = new List<Transform>();
+            var verticalMover = new List<Transform>();
             for (int i = 0; i < perpFrames.Length; i++)
             {
                 switch (_param.VAligment)
                 {
                     case DynamicArrayParameters.VAlign.Top:
-                        vetricalMover.Add(Transform.Translation(0, 0, -trivector[parameterIndices[i]].Z / 2 + _param.MoveZ)); // Afegim 1/2 de l'objecte al Z del que movam
+                        verticalMover.Add(Transform.Translation(0, 0, -trivector[parameterIndices[i]].Z / 2 + _param.MoveZ)); // Afegim 1/2 de l'objecte al Z del que movam
                         break;
                     case DynamicArrayParameters.VAlign.Mid:
-                        vetricalMover.Add(Transform.Translation(0, 0, 0 + _param.MoveZ));
+                        verticalMover.Add(Transform.Translation(0, 0, 0 + _param.MoveZ));
                         break;
                     case DynamicArrayParameters.VAlign.Bottom:
-                        vetricalMover.Add(Transform.Translation(0, 0, trivector[parameterIndices[i]].Z / 2 + _param.MoveZ)); // Afegim 1/2 de l'objecte al Z del que movam
+                        verticalMover.Add(Transform.Translation(0, 0, trivector[parameterIndices[i]].Z / 2 + _param.MoveZ)); // Afegim 1/2 de l'objecte al Z del que movam
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -337,7 +337,7 @@ namespace EvroTra.Tools
             Transforms = new List<Transform>();
             for (int i = 0; i < planeTransforms.Count; i++)
             {
-                var serialTransform = planeTransforms[i] * startAngleTransform * vetricalMover[i] * scaleTransforms[parameterIndices[i]];
+                var serialTransform = planeTransforms[i] * startAngleTransform * verticalMover[i] * scaleTransforms[parameterIndices[i]];
                 Transforms.Add(serialTransform);
             }
         }
@@ -384,7 +384,7 @@ namespace EvroTra.Tools
                     transformChoosenObjects.Add(ro);
                 }
             }
-            var bl = Geometry.TightBoundingBox(transformChoosenObjects.ToArray(), out unionBBox);
+            Geometry.TightBoundingBox(transformChoosenObjects.ToArray(), out unionBBox);
             if (!unionBBox.IsValid)
             {
                 return false;
