@@ -48,7 +48,7 @@ namespace EvroTra.Geometry.MeshDecimation
         public List<Vertexs> Vertices;
 
         /// <summary>
-        /// Face indices here are kept in step with the Faces list, because variosremoves rebuilds
+        /// Face indices here are kept in step with the Faces list, because RemoveFaces rebuilds
         /// this map after every face deletion and drops keys left with no faces.
         /// </summary>
         private Dictionary<int, List<int>> vertexFaces;//vertex adjacent faces
@@ -394,7 +394,7 @@ namespace EvroTra.Geometry.MeshDecimation
 
             // Deleting the edge's faces must come last: the renumbering inside updates every
             // stored face index, including newAdjFaces and the lists just rewired.
-            variosremoves(w);
+            RemoveFaces(w);
 
 
             // On success the result is the new vertex's index, which is Vertices.Count - 1.
@@ -405,7 +405,7 @@ namespace EvroTra.Geometry.MeshDecimation
         /// removes the two faces and updates the face indices in the adjacency lists
         /// </summary>
         /// <param name="w2"></param>
-        private void variosremoves(List<int> w2)
+        private void RemoveFaces(List<int> w2)
         {
             // Uses the first two entries, which CollapseEdge ensures exist by rejecting edges with
             // fewer than two faces; the larger index is removed first so the smaller one still
