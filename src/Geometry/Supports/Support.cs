@@ -33,7 +33,7 @@ namespace EvroTra.Geometry.Supports
         /// <summary>
         /// Restituisce la mesh sommando le mesh di tutti i Breps
         /// </summary>
-        public Mesh mesh() 
+        public Mesh GetMesh() 
         {
             if (_breps == null) { setBreps(); }
             if (joinedMesh == null)
