@@ -153,26 +153,26 @@ namespace EvroTra.Geometry.Supports
             #region gumball 及控件生成
             bottomDiameterXGumball1 = new Gumball1D(OriginPoint, new Point3d(OriginPoint.X + BottonX / 2, OriginPoint.Y, 0));
             bottomDiameterXGumball1.OnDragging += bottomDiameterXGumball1_OnDragging;
-            bottomDiameterXGumball1.OnChange += Gumball1MM;
+            bottomDiameterXGumball1.OnChange += NotifyBottomDiameterChange;
             bottomDiameterYGumball1 = new Gumball1D(OriginPoint, new Point3d(OriginPoint.X, OriginPoint.Y + BottonY / 2, 0));
             bottomDiameterYGumball1.OnDragging += bottomDiameterYGumball1_OnDragging;
-            bottomDiameterYGumball1.OnChange += Gumball1MM;
+            bottomDiameterYGumball1.OnChange += NotifyBottomDiameterChange;
 
             cut1X2Gumball1 = new Gumball1D(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X + bottomDiameter1X / 2, OriginPoint.Y, dbasePlateHeight));
             cut1X2Gumball1.OnDragging += cut1X2Gumball1_OnDragging;
-            cut1X2Gumball1.OnChange += Gumball1MM1;
+            cut1X2Gumball1.OnChange += UpdateGumballsAndBase;
             cut1Y2Gumball1 = new Gumball1D(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X, OriginPoint.Y + bottomDiameter1Y / 2, dbasePlateHeight));
             cut1Y2Gumball1.OnDragging += cut1Y2Gumball1_OnDragging;
-            cut1Y2Gumball1.OnChange += Gumball1MM1;
+            cut1Y2Gumball1.OnChange += UpdateGumballsAndBase;
 
             construction1HeightGumball1 = new Gumball1D(OriginPoint, new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight));
             construction1HeightGumball1.OnDragging += construction1HeightGumball1_OnDragging;
-            construction1HeightGumball1.OnChange += Gumball1MM1;
+            construction1HeightGumball1.OnChange += UpdateGumballsAndBase;
             Plane tPlane = Plane.WorldXY;
             tPlane.Origin = new Point3d(box.Center.X, box.Center.Y, 0);
             formGumball1 = new GumballOnPlane(tPlane);
-            formGumball1.OnDragging += Gumball1MM1;
-            formGumball1.OnChange += Gumball1MM;
+            formGumball1.OnDragging += UpdateGumballsAndBase;
+            formGumball1.OnChange += NotifyBottomDiameterChange;
             #endregion
             EnableGumballs(true);   //显示控件
             Boolean flag = CreateBase(false);
@@ -213,7 +213,7 @@ namespace EvroTra.Geometry.Supports
                         bottomDiameter1Y = wallThickness.CurrentValue;
                     else if (optionIndex == icoIndex)
                         dbasePlateHeight = icoDimension.CurrentValue;
-                    Gumball1MM1(getOption, EventArgs.Empty);
+                    UpdateGumballsAndBase(getOption, EventArgs.Empty);
                     Boolean flagg = CreateBase(false);
                     Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
                 }
@@ -232,7 +232,7 @@ namespace EvroTra.Geometry.Supports
         /// 控件值变化时通知底部尺寸变化
         /// </summary>
         /// <param name="result"></param>
-        void Gumball1MM(object result, EventArgs arg)
+        void NotifyBottomDiameterChange(object result, EventArgs arg)
         {
             if (OnBottomDiameterChange != null)
                 OnBottomDiameterChange(this, null);
@@ -299,7 +299,7 @@ namespace EvroTra.Geometry.Supports
         /// 重建对象的属性值
         /// </summary>
         /// <param name="result"></param>
-        private void Gumball1MM1(object result, EventArgs arg)
+        private void UpdateGumballsAndBase(object result, EventArgs arg)
         {
             basePoint = formGumball1.CurrentPlane.Origin;
             cut1Y2Gumball1.SetValues(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X, OriginPoint.Y + bottomDiameter1Y / 2, dbasePlateHeight));
