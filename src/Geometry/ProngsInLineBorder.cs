@@ -32,7 +32,7 @@ namespace EvroTra.Geometry
         private Plane pInternal;
         private Mesh mProng1;
         private Mesh mProng2;
-        private double _myr;
+        private double _prongRadius;
         private double _height;
         private double _howcloser;
         private List<Prong> _prongs;
@@ -59,7 +59,7 @@ namespace EvroTra.Geometry
             pInternal = new Plane(tmpPlaneGumball.Origin, x, y);
 
             _Pavillion = _Gem.GemSizes.XGirdle * .6;
-            _myr = _Pavillion / 4;
+            _prongRadius = _Pavillion / 4;
             _height = _Gem.GemSizes.ZCrown + _Gem.GemSizes.ZGirdle;
             _howcloser = _Gem.GemSizes.ZPavillion;
             EvsaVanMaterial material;
@@ -107,7 +107,7 @@ namespace EvroTra.Geometry
                     Point3d point = pInternalTransform.Origin;
                     Vector3d vx = pInternal.XAxis;
                     bool b = vx.Unitize();
-                    point.Transform(Transform.Translation(vx * (_myr / 2)));
+                    point.Transform(Transform.Translation(vx * (_prongRadius / 2)));
 
                     _GbProngRadius = new Gumball1D(pInternalTransform.Origin, point);
                     _GbProngRadius.GumballMode = Gumball1D.Gumball1DMode.LengthFromMiddle;
@@ -170,10 +170,10 @@ namespace EvroTra.Geometry
 
         public double ProngRadius
         {
-            get { return _myr; }
+            get { return _prongRadius; }
             set
             {
-                _myr = value;
+                _prongRadius = value;
                 if (_GbProngRadius != null) _GbProngRadius.Distance = value;
                 UpdateTransform();
             }
@@ -270,9 +270,9 @@ namespace EvroTra.Geometry
             _prongs = new List<Prong>();
             Prong p1;
             if (_BaseCurve == null)
-                p1 = new Prong(new ProngParameters(pInternalTransform, _height, _howcloser, _myr / 2));
+                p1 = new Prong(new ProngParameters(pInternalTransform, _height, _howcloser, _prongRadius / 2));
             else
-                p1 = new Prong(new ProngParameters(pInternalTransform, _height, _howcloser, _myr / 2, _BaseCurve));
+                p1 = new Prong(new ProngParameters(pInternalTransform, _height, _howcloser, _prongRadius / 2, _BaseCurve));
 
             bool a = p1.ComputeMesh();
             mProng1 = p1.ProngMesh;
@@ -289,7 +289,7 @@ namespace EvroTra.Geometry
             if (mProng2.SolidOrientation() == -1) mProng2.Flip(true, true, true);
 
             double d1 = Math.Abs(Rotate ? _x : _y);
-            double xx = _myr / 2;
+            double xx = _prongRadius / 2;
 
             if (d1 < xx)
             {
@@ -304,9 +304,9 @@ namespace EvroTra.Geometry
 
             Prong p2;
             if (_BaseCurve == null)
-                p2 = new Prong(new ProngParameters(pInternalRot, _height, _howcloser, _myr / 2));
+                p2 = new Prong(new ProngParameters(pInternalRot, _height, _howcloser, _prongRadius / 2));
             else
-                p2 = new Prong(new ProngParameters(pInternalRot, _height, _howcloser, _myr / 2, _BaseCurve));
+                p2 = new Prong(new ProngParameters(pInternalRot, _height, _howcloser, _prongRadius / 2, _BaseCurve));
 
             _prongs.Add(p2);
         }
@@ -363,9 +363,9 @@ namespace EvroTra.Geometry
                     pTest.Transform(Transform.PlanarProjection(tmpPlaneGumball));
                     var result = _GemCuve.Contains(pTest, tmpPlaneGumball);
                     if (result == PointContainment.Inside)
-                        dist = dist + (_myr / 2);
+                        dist = dist + (_prongRadius / 2);
                     if (result == PointContainment.Outside)
-                        dist = (_myr / 2) - dist;
+                        dist = (_prongRadius / 2) - dist;
 
                     gumballOnPlane.TooltipText = string.Format("New Distance = {0}", dist);
                 }
@@ -429,7 +429,7 @@ namespace EvroTra.Geometry
 
         private void _GbProngRadius_OnDragging(object sender, EventArgs e)
         {
-            _myr = _GbProngRadius.Distance;
+            _prongRadius = _GbProngRadius.Distance;
             UpdateTransform();
         }
 
