@@ -234,7 +234,7 @@ namespace EvroTra.Geometry.Head.HeadProngs
         #endregion
 
         #region duplicate
-        private HeadProngParameters DuplicateLikeACobra()
+        private HeadProngParameters DuplicateFieldByField()
         {
             var params_ = new HeadProngParameters();
             params_.GemPlane = new Plane(GemPlane);
@@ -271,7 +271,7 @@ namespace EvroTra.Geometry.Head.HeadProngs
                 }
                 catch (Exception)
                 {
-                    return DuplicateLikeACobra();
+                    return DuplicateFieldByField();
                 }
                 
             }
