@@ -37,9 +37,9 @@ namespace EvroTra.Geometry.Head
     {
       NurbsCurve nurbsCurve1 = this.Parameters.GemCurve.DuplicateCurve().ToNurbsCurve();
       BoundingBox boundingBox1 = nurbsCurve1.GetBoundingBox(this.Parameters.GemPlane);
-      double num1 = (boundingBox1.Max.X - boundingBox1.Min.X) / 2.0;
-      double num2 = num1 * 2.0;
-      double scale = this.Parameters.RailDiameter / num2;
+      double halfWidth = (boundingBox1.Max.X - boundingBox1.Min.X) / 2.0;
+      double width = halfWidth * 2.0;
+      double scale = this.Parameters.RailDiameter / width;
       nurbsCurve1.Transform(Transform.Scale(this.Parameters.GemPlane, scale, scale, 1.0));
       Vector3d translation = -this.Parameters.GemPlane.ZAxis * this.Parameters.Position;
       nurbsCurve1.Transform(Transform.Translation(translation));
@@ -50,13 +50,13 @@ namespace EvroTra.Geometry.Head
       double y = this.Parameters.YProfileSizeFactor / (boundingBox2.Max.Y - boundingBox2.Min.Y);
       nurbsCurve2.Transform(Transform.Scale(Plane.WorldXY, x, y, 1.0));
       BoundingBox boundingBox3 = nurbsCurve2.GetBoundingBox(true);
-      double num6 = Math.Max(boundingBox3.Max.X - boundingBox3.Min.X, boundingBox3.Max.Y - boundingBox3.Min.Y);
-      double radius = num1 * 2.0 * 0.1;
+      double profileSize = Math.Max(boundingBox3.Max.X - boundingBox3.Min.X, boundingBox3.Max.Y - boundingBox3.Min.Y);
+      double radius = halfWidth * 2.0 * 0.1;
       this.Rail = Tools.Geometry.FilletCurve(this.Rail, radius).ToNurbsCurve();
-      Circle circle = new Circle(Plane.WorldXY, num6 / 2.0);
+      Circle circle = new Circle(Plane.WorldXY, profileSize / 2.0);
       NurbsCurve nurbsCurve3 = circle.ToNurbsCurve();
       double t;
-      nurbsCurve3.ClosestPoint(new Point3d(num6, 0.0, 0.0), out t);
+      nurbsCurve3.ClosestPoint(new Point3d(profileSize, 0.0, 0.0), out t);
       nurbsCurve3.ChangeClosedCurveSeam(t);
       Point3d fromPoint = nurbsCurve3.PointAtNormalizedLength(0.0);
       Point3d toPoint = nurbsCurve3.PointAtNormalizedLength(this.Parameters.ProfileOrientation);
@@ -64,7 +64,7 @@ namespace EvroTra.Geometry.Head
       Plane plane = new Plane(this.Parameters.GemPlane.Origin, this.Parameters.GemPlane.XAxis, this.Parameters.GemPlane.ZAxis);
       nurbsCurve2.Transform(Transform.PlaneToPlane(Plane.WorldXY, plane));
       Point3d origin1 = this.Parameters.GemPlane.Origin;
-      Line line = new Line(plane.Origin, plane.XAxis, num2);
+      Line line = new Line(plane.Origin, plane.XAxis, width);
       Curve curve = line.ToNurbsCurve();
       Point3d thisPoint = new Point3d(plane.Origin);
       Point3d otherPoint;
@@ -74,12 +74,12 @@ namespace EvroTra.Geometry.Head
       this.Rail.ChangeClosedCurveSeam(t1);
       Plane frame;
       this.Rail.PerpendicularFrameAt(this.Rail.Domain.Min, out frame);
-      double num14 = Vector3d.VectorAngle(frame.XAxis, plane.XAxis);
-      if (num14 > 0.0)
+      double angle = Vector3d.VectorAngle(frame.XAxis, plane.XAxis);
+      if (angle > 0.0)
       {
-        if (num14 > Math.PI)
-          num14 -= Math.PI;
-        nurbsCurve2.Transform(Transform.Rotation(Vector3d.CrossProduct(plane.XAxis, frame.XAxis) * plane.YAxis < 0.0 ? -num14 : num14, plane.YAxis, plane.Origin));
+        if (angle > Math.PI)
+          angle -= Math.PI;
+        nurbsCurve2.Transform(Transform.Rotation(Vector3d.CrossProduct(plane.XAxis, frame.XAxis) * plane.YAxis < 0.0 ? -angle : angle, plane.YAxis, plane.Origin));
       }
       Vector3d origin2 = thisPoint - origin1;
       nurbsCurve2.Transform(Transform.Translation(origin2));
