@@ -124,7 +124,7 @@ namespace EvroTra.Geometry
         doubleList.Add(c.Domain.Min);
         doubleList.Add(t2);
         doubleList.Add(c.Domain.Max);
-        Plane[] perpendicularFrames = c.GetPerpendicularFrames((IEnumerable<double>) doubleList);
+        Plane[] perpendicularFrames = c.GetPerpendicularFrames(doubleList);
         if (perpendicularFrames != null && perpendicularFrames.Length == 3)
         {
           // Circle radius is half the diameter, so a diameter of 2 gives a circle of radius 1.
@@ -140,18 +140,16 @@ namespace EvroTra.Geometry
             Rhino.Geometry.Curve curve3 = c.Trim(new Interval(c.Domain.Min, t2));
             Rhino.Geometry.Curve curve4 = c.Trim(new Interval(t2, c.Domain.Max));
             List<Rhino.Geometry.Curve> curveList1 = new List<Rhino.Geometry.Curve>();
-            curveList1.Add((Rhino.Geometry.Curve) nurbsCurve1);
-            curveList1.Add((Rhino.Geometry.Curve) nurbsCurve2);
-            List<Rhino.Geometry.Curve> other1 = curveList1;
+            curveList1.Add(nurbsCurve1);
+            curveList1.Add(nurbsCurve2);
             List<Rhino.Geometry.Curve> curveList2 = new List<Rhino.Geometry.Curve>();
-            curveList2.Add((Rhino.Geometry.Curve) nurbsCurve2);
-            curveList2.Add((Rhino.Geometry.Curve) nurbsCurve1);
-            List<Rhino.Geometry.Curve> other2 = curveList2;
-            Brep[] first = sweepOneRail.PerformSweep(curve3, (IEnumerable<Rhino.Geometry.Curve>) other1);
-            Brep[] second = sweepOneRail.PerformSweep(curve4, (IEnumerable<Rhino.Geometry.Curve>) other2);
+            curveList2.Add(nurbsCurve2);
+            curveList2.Add(nurbsCurve1);
+            Brep[] first = sweepOneRail.PerformSweep(curve3, curveList1);
+            Brep[] second = sweepOneRail.PerformSweep(curve4, curveList2);
             if (first != null && second != null && first.Length == 1 && second.Length == 1)
             {
-              Brep[] breps = Brep.JoinBreps((IEnumerable<Brep>) new Brep[2]
+              Brep[] breps = Brep.JoinBreps(new Brep[2]
               {
                 first[0],
                 second[0]
@@ -165,15 +163,15 @@ namespace EvroTra.Geometry
           else
           {
             List<Rhino.Geometry.Curve> curveList = new List<Rhino.Geometry.Curve>();
-            curveList.Add((Rhino.Geometry.Curve) nurbsCurve1);
-            curveList.Add((Rhino.Geometry.Curve) nurbsCurve2);
-            curveList.Add((Rhino.Geometry.Curve) curve2);
-            Brep[] brepArray1 = sweepOneRail.PerformSweep(c, (IEnumerable<Rhino.Geometry.Curve>) curveList);
+            curveList.Add(nurbsCurve1);
+            curveList.Add(nurbsCurve2);
+            curveList.Add(curve2);
+            Brep[] brepArray1 = sweepOneRail.PerformSweep(c, curveList);
             if (brepArray1 != null)
             {
               foreach (Brep other in brepArray1)
               {
-                Brep brep = (Brep) null;
+                Brep brep = null;
                 // Caps apply only to open curves, so the closed check here is always true in this
                 // branch.
                 if (this.isCap && !c.IsClosed)
@@ -187,8 +185,8 @@ namespace EvroTra.Geometry
                     Sphere sphere2 = new Sphere(c.PointAt(t1), this.endDiameter * 0.498);
                     NurbsSurface nurbsSurface1 = sphere1.ToNurbsSurface();
                     NurbsSurface nurbsSurface2 = sphere2.ToNurbsSurface();
-                    Brep first1 = (Brep) null;
-                    Brep second = (Brep) null;
+                    Brep first1 = null;
+                    Brep second = null;
                     if (nurbsSurface1 != null)
                       first1 = nurbsSurface1.ToBrep();
                     if (nurbsSurface2 != null)
@@ -201,7 +199,7 @@ namespace EvroTra.Geometry
                       brepList.Add(second);
                       // The capped tube and both spheres are merged; if the union does not give
                       // exactly one solid, the flat-capped tube is kept.
-                      Brep[] brepArray2 = Brep.CreateBooleanUnion((IEnumerable<Brep>) brepList.ToArray(), RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+                      Brep[] brepArray2 = Brep.CreateBooleanUnion(brepList.ToArray(), RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
                       if (brepArray2 != null && brepArray2.Length == 1)
                         brep = brepArray2[0];
                     }
