@@ -137,14 +137,14 @@ namespace EvroTra.Geometry.Supports
                 }
             }
             Point3d boxMax = box.Max;
-            Double maxX = (Double)Math.Abs(boxMax.X - box.Min.X), maxY = (Double)Math.Abs(boxMax.Y - box.Min.Y); ;//初始化生成时，重新计算底部圆大小X轴和Y轴大小
+            Double maxX = Math.Abs(boxMax.X - box.Min.X), maxY = Math.Abs(boxMax.Y - box.Min.Y); ;//初始化生成时，重新计算底部圆大小X轴和Y轴大小
             if (Math.Abs(BottonX - 0) < Double.Epsilon || Math.Abs(BottonY - 0) < Double.Epsilon)
             {
                 BottonX = Math.Round(maxX * 0.75, 2);
                 BottonY = Math.Round(maxY * 0.75, 2);
             }
             Point3d boxMax1 = box.Max;
-            Double max1X = (Double)Math.Abs(boxMax1.X - box.Min.X), max1Y = (Double)Math.Abs(boxMax1.Y - box.Min.Y);
+            Double max1X = Math.Abs(boxMax1.X - box.Min.X), max1Y = Math.Abs(boxMax1.Y - box.Min.Y);
             if (bottomDiameter1X == 0 || bottomDiameter1Y == 0)
             {
                 bottomDiameter1X = Math.Round(max1X * 0.4, 2);

@@ -52,7 +52,7 @@ namespace EvroTra.Geometry.Supports
             DisplayPipeline.PostDrawObjects += new EventHandler<DrawEventArgs>(this.DisplayPipeline_PostDrawObjects);
 
 
-            var bDz = ((GeometryBase)Mesh).GetBoundingBox(true);
+            var bDz = Mesh.GetBoundingBox(true);
 
             GetPoint gp = new GetPoint();
             gp.SetCommandPrompt("Pick pick point");
