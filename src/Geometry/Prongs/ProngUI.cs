@@ -56,7 +56,7 @@ namespace EvroTra.Geometry.Prongs
             if (_geometry.ProngMesh != null)
                 e.Display.DrawMeshShaded(_geometry.ProngMesh, material);
             double screenScale;
-            if (e.Viewport.GetWorldToScreenScale(_geometry.Parameters.PlaneProng.Origin, out screenScale) && screenScale > 1.490116119385e-08)
+            if (e.Viewport.GetWorldToScreenScale(_geometry.Parameters.PlaneProng.Origin, out screenScale) && screenScale > Rhino.RhinoMath.SqrtEpsilon)
                 _pickSensibility = 100.0 / screenScale / 8;
         }
 

@@ -285,7 +285,7 @@ namespace EvroTra.Geometry.Head.HeadProngs
             double clickSensibility = 1;
             double screenScale;
 
-            if (e.Viewport.GetWorldToScreenScale(Geometry.Parameters.PlaneProng.Origin, out screenScale) && (screenScale > 1.490116119385e-08))
+            if (e.Viewport.GetWorldToScreenScale(Geometry.Parameters.PlaneProng.Origin, out screenScale) && (screenScale > Rhino.RhinoMath.SqrtEpsilon))
             {
                 clickSensibility = 100.0 / screenScale;
                 _pickSensibility = clickSensibility;
