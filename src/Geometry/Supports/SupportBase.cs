@@ -175,7 +175,7 @@ namespace EvroTra.Geometry.Supports
             formGumball1.OnChange += NotifyBottomDiameterChange;
             #endregion
             EnableGumballs(true);   //显示控件
-            Boolean flag = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
             GetOption getOption = new GetOption();
             getOption.SetCommandPrompt("调整支撑大小(1)");
@@ -214,7 +214,7 @@ namespace EvroTra.Geometry.Supports
                     else if (optionIndex == icoIndex)
                         dbasePlateHeight = icoDimension.CurrentValue;
                     UpdateGumballsAndBase(getOption, EventArgs.Empty);
-                    Boolean flagg = CreateBase(false);
+                    CreateBase(false);
                     Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
                 }
             }
@@ -267,14 +267,14 @@ namespace EvroTra.Geometry.Supports
             Ellipse ellipse1 = new Ellipse(plane, BottonX / 2,BottonY/2);
             Plane pp1 = new Plane(Plane.WorldXY);
             pp1.Origin = OriginPoint;
-            Boolean p2 = pp1.Translate(new Vector3d(0, 0, dbasePlateHeight));
+            pp1.Translate(new Vector3d(0, 0, dbasePlateHeight));
             Ellipse ellipse2 = new Ellipse(pp1, bottomDiameter1X/ 2,bottomDiameter1Y/2);
             NurbsCurve nurbsCurve1 = ellipse1.ToNurbsCurve();   //底部圆
             NurbsCurve nurbsCurve2 = ellipse2.ToNurbsCurve();   //顶部圆
             List<Curve> loftCurve = new List<Curve>();
             loftCurve.Add(nurbsCurve1.DuplicateCurve());
             loftCurve.Add(nurbsCurve2.DuplicateCurve());
-            Boolean p3 = Tools.CreateLoftBreps(loftCurve.ToArray(), ref _breps);
+            Tools.CreateLoftBreps(loftCurve.ToArray(), ref _breps);
             List<Brep> listCapBrep = new List<Brep>();
             foreach (Brep planarHoleFace in _breps)       //封面头
             {
@@ -307,7 +307,7 @@ namespace EvroTra.Geometry.Supports
             bottomDiameterXGumball1.SetValues(OriginPoint, new Point3d(OriginPoint.X + BottonX / 2, OriginPoint.Y, 0));
             bottomDiameterYGumball1.SetValues(OriginPoint, new Point3d(OriginPoint.X, OriginPoint.Y + BottonY / 2, 0));
             construction1HeightGumball1.SetValues(OriginPoint, new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight));
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -322,7 +322,7 @@ namespace EvroTra.Geometry.Supports
                 dbasePlateHeight = construction1HeightGumball1.Distance;
             cut1Y2Gumball1.SetValues(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X, OriginPoint.Y + bottomDiameter1Y / 2, dbasePlateHeight));
             cut1X2Gumball1.SetValues(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X + bottomDiameter1X / 2, OriginPoint.Y, dbasePlateHeight));
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -335,7 +335,7 @@ namespace EvroTra.Geometry.Supports
                 return;
             else
                 bottomDiameter1Y = cut1Y2Gumball1.Distance * 2;
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -348,7 +348,7 @@ namespace EvroTra.Geometry.Supports
                 return;
             else
                 bottomDiameter1X = cut1X2Gumball1.Distance * 2;
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -361,7 +361,7 @@ namespace EvroTra.Geometry.Supports
                 return;
             else
                 BottonY = bottomDiameterYGumball1.Distance * 2;
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -374,7 +374,7 @@ namespace EvroTra.Geometry.Supports
                 return;
             else
                 BottonX = bottomDiameterXGumball1.Distance * 2;
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         #endregion
