@@ -63,7 +63,7 @@ namespace EvroTra.Geometry.MeshDecimation
                 }
                 vnormal /= (double)connV.Count();
                 averageCoord /= (double)connV.Count();
-                bool isValid = vnormal.Unitize();
+                vnormal.Unitize();
                 Planes[i] = new Plane(averageCoord, vnormal);
                 _vertexsCosts.Add(Math.Abs(Planes[i].DistanceTo(this.OriginalMesh.Vertices[i].Coord)));
             }

@@ -213,18 +213,18 @@ namespace EvroTra.Geometry.MeshDecimation
 
             foreach (Vertexs mesh in Vertices)
             {
-                int index = m.Vertices.Add(mesh.Coord);
+                m.Vertices.Add(mesh.Coord);
             }
             foreach (Face f in Faces)
             {
-                int index = m.Faces.AddFace(f.Vertices[0], f.Vertices[1], f.Vertices[2]);
+                m.Faces.AddFace(f.Vertices[0], f.Vertices[1], f.Vertices[2]);
             }
             // CullUnused drops vertices no face references, such as collapsed endpoints, and
             // renumbers the faces to match, so the result is compact.
-            int count = m.Vertices.CullUnused();
+            m.Vertices.CullUnused();
 
             // Vertex normals are computed from the rebuilt faces.
-            bool res = m.Normals.ComputeNormals();
+            m.Normals.ComputeNormals();
             
             return m;
         }
@@ -324,8 +324,8 @@ namespace EvroTra.Geometry.MeshDecimation
             // group1 and group2 keep the endpoints' faces minus the faces on the collapsed edge,
             // which are deleted later; their union without repeats becomes the new vertex's face
             // list.
-            int isremoved1 = group1.RemoveAll(x => w.Contains(x));
-            int isremoved2 = group2.RemoveAll(x => w.Contains(x));
+            group1.RemoveAll(x => w.Contains(x));
+            group2.RemoveAll(x => w.Contains(x));
 
 
             //set the new vertex adjacent faces
@@ -339,7 +339,7 @@ namespace EvroTra.Geometry.MeshDecimation
 
 
             //change the graph and get the removed edges
-            bool isremoved3 = connectedVertices[i].Remove(j);
+            connectedVertices[i].Remove(j);
             // Once i and j no longer list each other, collapseedgesaux cannot move the collapsed
             // edge itself onto the new vertex, which starts with an empty neighbour list for the
             // helper to fill.
@@ -384,7 +384,7 @@ namespace EvroTra.Geometry.MeshDecimation
             // The face list moves from the two endpoints to the new vertex; its indices still use
             // the numbering from before the deletion below.
             vertexFaces.Add(index, newAdjFaces);
-            bool isrem = vertexFaces.Remove(i);
+            vertexFaces.Remove(i);
 
             vertexFaces.Remove(j);
 
@@ -523,7 +523,7 @@ namespace EvroTra.Geometry.MeshDecimation
                         EdgeFaces.Add(k2, f);
                         added.Add(k2);
 
-                        var b = connectedVertices[item].Remove(oldvert);
+                        connectedVertices[item].Remove(oldvert);
                         connectedVertices[newvert].Add(item);
                         connectedVertices[item].Add(newvert);
                         removed.Add(k);
