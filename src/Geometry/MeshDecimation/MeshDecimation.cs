@@ -211,9 +211,9 @@ namespace EvroTra.Geometry.MeshDecimation
             // stored triangles.
             Mesh m = new Rhino.Geometry.Mesh();
 
-            foreach (Vertexs mesh in Vertices)
+            foreach (Vertexs vertex in Vertices)
             {
-                m.Vertices.Add(mesh.Coord);
+                m.Vertices.Add(vertex.Coord);
             }
             foreach (Face f in Faces)
             {
