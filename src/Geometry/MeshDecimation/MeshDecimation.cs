@@ -48,7 +48,7 @@ namespace EvroTra.Geometry.MeshDecimation
         public List<Vertexs> Vertices;
 
         /// <summary>
-        /// Face indices here are kept in step with the Faces list, because variosremoves rebuilds
+        /// Face indices here are kept in step with the Faces list, because RemoveFaces rebuilds
         /// this map after every face deletion and drops keys left with no faces.
         /// </summary>
         private Dictionary<int, List<int>> vertexFaces;//vertex adjacent faces
@@ -211,20 +211,20 @@ namespace EvroTra.Geometry.MeshDecimation
             // stored triangles.
             Mesh m = new Rhino.Geometry.Mesh();
 
-            foreach (Vertexs mesh in Vertices)
+            foreach (Vertexs vertex in Vertices)
             {
-                int index = m.Vertices.Add(mesh.Coord);
+                m.Vertices.Add(vertex.Coord);
             }
             foreach (Face f in Faces)
             {
-                int index = m.Faces.AddFace(f.Vertices[0], f.Vertices[1], f.Vertices[2]);
+                m.Faces.AddFace(f.Vertices[0], f.Vertices[1], f.Vertices[2]);
             }
             // CullUnused drops vertices no face references, such as collapsed endpoints, and
             // renumbers the faces to match, so the result is compact.
-            int count = m.Vertices.CullUnused();
+            m.Vertices.CullUnused();
 
             // Vertex normals are computed from the rebuilt faces.
-            bool res = m.Normals.ComputeNormals();
+            m.Normals.ComputeNormals();
             
             return m;
         }
@@ -324,8 +324,8 @@ namespace EvroTra.Geometry.MeshDecimation
             // group1 and group2 keep the endpoints' faces minus the faces on the collapsed edge,
             // which are deleted later; their union without repeats becomes the new vertex's face
             // list.
-            int isremoved1 = group1.RemoveAll(x => w.Contains(x));
-            int isremoved2 = group2.RemoveAll(x => w.Contains(x));
+            group1.RemoveAll(x => w.Contains(x));
+            group2.RemoveAll(x => w.Contains(x));
 
 
             //set the new vertex adjacent faces
@@ -339,7 +339,7 @@ namespace EvroTra.Geometry.MeshDecimation
 
 
             //change the graph and get the removed edges
-            bool isremoved3 = connectedVertices[i].Remove(j);
+            connectedVertices[i].Remove(j);
             // Once i and j no longer list each other, collapseedgesaux cannot move the collapsed
             // edge itself onto the new vertex, which starts with an empty neighbour list for the
             // helper to fill.
@@ -384,7 +384,7 @@ namespace EvroTra.Geometry.MeshDecimation
             // The face list moves from the two endpoints to the new vertex; its indices still use
             // the numbering from before the deletion below.
             vertexFaces.Add(index, newAdjFaces);
-            bool isrem = vertexFaces.Remove(i);
+            vertexFaces.Remove(i);
 
             vertexFaces.Remove(j);
 
@@ -394,7 +394,7 @@ namespace EvroTra.Geometry.MeshDecimation
 
             // Deleting the edge's faces must come last: the renumbering inside updates every
             // stored face index, including newAdjFaces and the lists just rewired.
-            variosremoves(w);
+            RemoveFaces(w);
 
 
             // On success the result is the new vertex's index, which is Vertices.Count - 1.
@@ -405,7 +405,7 @@ namespace EvroTra.Geometry.MeshDecimation
         /// removes the two faces and updates the face indices in the adjacency lists
         /// </summary>
         /// <param name="w2"></param>
-        private void variosremoves(List<int> w2)
+        private void RemoveFaces(List<int> w2)
         {
             // Uses the first two entries, which CollapseEdge ensures exist by rejecting edges with
             // fewer than two faces; the larger index is removed first so the smaller one still
@@ -523,7 +523,7 @@ namespace EvroTra.Geometry.MeshDecimation
                         EdgeFaces.Add(k2, f);
                         added.Add(k2);
 
-                        var b = connectedVertices[item].Remove(oldvert);
+                        connectedVertices[item].Remove(oldvert);
                         connectedVertices[newvert].Add(item);
                         connectedVertices[item].Add(newvert);
                         removed.Add(k);

@@ -137,14 +137,14 @@ namespace EvroTra.Geometry.Supports
                 }
             }
             Point3d boxMax = box.Max;
-            Double maxX = (Double)Math.Abs(boxMax.X - box.Min.X), maxY = (Double)Math.Abs(boxMax.Y - box.Min.Y); ;//初始化生成时，重新计算底部圆大小X轴和Y轴大小
+            Double maxX = Math.Abs(boxMax.X - box.Min.X), maxY = Math.Abs(boxMax.Y - box.Min.Y); ;//初始化生成时，重新计算底部圆大小X轴和Y轴大小
             if (Math.Abs(BottonX - 0) < Double.Epsilon || Math.Abs(BottonY - 0) < Double.Epsilon)
             {
                 BottonX = Math.Round(maxX * 0.75, 2);
                 BottonY = Math.Round(maxY * 0.75, 2);
             }
             Point3d boxMax1 = box.Max;
-            Double max1X = (Double)Math.Abs(boxMax1.X - box.Min.X), max1Y = (Double)Math.Abs(boxMax1.Y - box.Min.Y);
+            Double max1X = Math.Abs(boxMax1.X - box.Min.X), max1Y = Math.Abs(boxMax1.Y - box.Min.Y);
             if (bottomDiameter1X == 0 || bottomDiameter1Y == 0)
             {
                 bottomDiameter1X = Math.Round(max1X * 0.4, 2);
@@ -153,29 +153,29 @@ namespace EvroTra.Geometry.Supports
             #region gumball 及控件生成
             bottomDiameterXGumball1 = new Gumball1D(OriginPoint, new Point3d(OriginPoint.X + BottonX / 2, OriginPoint.Y, 0));
             bottomDiameterXGumball1.OnDragging += bottomDiameterXGumball1_OnDragging;
-            bottomDiameterXGumball1.OnChange += Gumball1MM;
+            bottomDiameterXGumball1.OnChange += NotifyBottomDiameterChange;
             bottomDiameterYGumball1 = new Gumball1D(OriginPoint, new Point3d(OriginPoint.X, OriginPoint.Y + BottonY / 2, 0));
             bottomDiameterYGumball1.OnDragging += bottomDiameterYGumball1_OnDragging;
-            bottomDiameterYGumball1.OnChange += Gumball1MM;
+            bottomDiameterYGumball1.OnChange += NotifyBottomDiameterChange;
 
             cut1X2Gumball1 = new Gumball1D(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X + bottomDiameter1X / 2, OriginPoint.Y, dbasePlateHeight));
             cut1X2Gumball1.OnDragging += cut1X2Gumball1_OnDragging;
-            cut1X2Gumball1.OnChange += Gumball1MM1;
+            cut1X2Gumball1.OnChange += UpdateGumballsAndBase;
             cut1Y2Gumball1 = new Gumball1D(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X, OriginPoint.Y + bottomDiameter1Y / 2, dbasePlateHeight));
             cut1Y2Gumball1.OnDragging += cut1Y2Gumball1_OnDragging;
-            cut1Y2Gumball1.OnChange += Gumball1MM1;
+            cut1Y2Gumball1.OnChange += UpdateGumballsAndBase;
 
             construction1HeightGumball1 = new Gumball1D(OriginPoint, new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight));
             construction1HeightGumball1.OnDragging += construction1HeightGumball1_OnDragging;
-            construction1HeightGumball1.OnChange += Gumball1MM1;
+            construction1HeightGumball1.OnChange += UpdateGumballsAndBase;
             Plane tPlane = Plane.WorldXY;
             tPlane.Origin = new Point3d(box.Center.X, box.Center.Y, 0);
             formGumball1 = new GumballOnPlane(tPlane);
-            formGumball1.OnDragging += Gumball1MM1;
-            formGumball1.OnChange += Gumball1MM;
+            formGumball1.OnDragging += UpdateGumballsAndBase;
+            formGumball1.OnChange += NotifyBottomDiameterChange;
             #endregion
             EnableGumballs(true);   //显示控件
-            Boolean flag = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
             GetOption getOption = new GetOption();
             getOption.SetCommandPrompt("调整支撑大小(1)");
@@ -213,8 +213,8 @@ namespace EvroTra.Geometry.Supports
                         bottomDiameter1Y = wallThickness.CurrentValue;
                     else if (optionIndex == icoIndex)
                         dbasePlateHeight = icoDimension.CurrentValue;
-                    Gumball1MM1(getOption, EventArgs.Empty);
-                    Boolean flagg = CreateBase(false);
+                    UpdateGumballsAndBase(getOption, EventArgs.Empty);
+                    CreateBase(false);
                     Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
                 }
             }
@@ -232,7 +232,7 @@ namespace EvroTra.Geometry.Supports
         /// 控件值变化时通知底部尺寸变化
         /// </summary>
         /// <param name="result"></param>
-        void Gumball1MM(object result, EventArgs arg)
+        void NotifyBottomDiameterChange(object result, EventArgs arg)
         {
             if (OnBottomDiameterChange != null)
                 OnBottomDiameterChange(this, null);
@@ -267,14 +267,14 @@ namespace EvroTra.Geometry.Supports
             Ellipse ellipse1 = new Ellipse(plane, BottonX / 2,BottonY/2);
             Plane pp1 = new Plane(Plane.WorldXY);
             pp1.Origin = OriginPoint;
-            Boolean p2 = pp1.Translate(new Vector3d(0, 0, dbasePlateHeight));
+            pp1.Translate(new Vector3d(0, 0, dbasePlateHeight));
             Ellipse ellipse2 = new Ellipse(pp1, bottomDiameter1X/ 2,bottomDiameter1Y/2);
             NurbsCurve nurbsCurve1 = ellipse1.ToNurbsCurve();   //底部圆
             NurbsCurve nurbsCurve2 = ellipse2.ToNurbsCurve();   //顶部圆
             List<Curve> loftCurve = new List<Curve>();
             loftCurve.Add(nurbsCurve1.DuplicateCurve());
             loftCurve.Add(nurbsCurve2.DuplicateCurve());
-            Boolean p3 = Tools.CreateLoftBreps(loftCurve.ToArray(), ref _breps);
+            Tools.CreateLoftBreps(loftCurve.ToArray(), ref _breps);
             List<Brep> listCapBrep = new List<Brep>();
             foreach (Brep planarHoleFace in _breps)       //封面头
             {
@@ -299,7 +299,7 @@ namespace EvroTra.Geometry.Supports
         /// 重建对象的属性值
         /// </summary>
         /// <param name="result"></param>
-        private void Gumball1MM1(object result, EventArgs arg)
+        private void UpdateGumballsAndBase(object result, EventArgs arg)
         {
             basePoint = formGumball1.CurrentPlane.Origin;
             cut1Y2Gumball1.SetValues(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X, OriginPoint.Y + bottomDiameter1Y / 2, dbasePlateHeight));
@@ -307,7 +307,7 @@ namespace EvroTra.Geometry.Supports
             bottomDiameterXGumball1.SetValues(OriginPoint, new Point3d(OriginPoint.X + BottonX / 2, OriginPoint.Y, 0));
             bottomDiameterYGumball1.SetValues(OriginPoint, new Point3d(OriginPoint.X, OriginPoint.Y + BottonY / 2, 0));
             construction1HeightGumball1.SetValues(OriginPoint, new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight));
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -322,7 +322,7 @@ namespace EvroTra.Geometry.Supports
                 dbasePlateHeight = construction1HeightGumball1.Distance;
             cut1Y2Gumball1.SetValues(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X, OriginPoint.Y + bottomDiameter1Y / 2, dbasePlateHeight));
             cut1X2Gumball1.SetValues(new Point3d(OriginPoint.X, OriginPoint.Y, dbasePlateHeight), new Point3d(OriginPoint.X + bottomDiameter1X / 2, OriginPoint.Y, dbasePlateHeight));
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -335,7 +335,7 @@ namespace EvroTra.Geometry.Supports
                 return;
             else
                 bottomDiameter1Y = cut1Y2Gumball1.Distance * 2;
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -348,7 +348,7 @@ namespace EvroTra.Geometry.Supports
                 return;
             else
                 bottomDiameter1X = cut1X2Gumball1.Distance * 2;
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -361,7 +361,7 @@ namespace EvroTra.Geometry.Supports
                 return;
             else
                 BottonY = bottomDiameterYGumball1.Distance * 2;
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         /// <summary>
@@ -374,7 +374,7 @@ namespace EvroTra.Geometry.Supports
                 return;
             else
                 BottonX = bottomDiameterXGumball1.Distance * 2;
-            Boolean p1 = CreateBase(false);
+            CreateBase(false);
             Rhino.RhinoDoc.ActiveDoc.Views.Redraw();
         }
         #endregion
