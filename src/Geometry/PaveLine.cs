@@ -161,18 +161,15 @@ namespace EvroTra.Geometry
 
 					m_gumball.OnDoubleClick += new EventHandler(m_gumball_OnDoubleClick);
 
-					if (!m_gumball.EnableGumball)
-					{
-						m_gumball.EnableGumball = true;
-						m_gumballGemSize.EnableGumball = true;
-						m_gumballOk.EnableGumball = true;
-						m_gumballPlus.EnableGumball = true;
-						m_gumballMinus.EnableGumball = true;
-						if (m_gumballStart != null)
-							m_gumballStart.EnableGumball = true;
-						if (m_gumballEnd != null)
-							m_gumballEnd.EnableGumball = true;
-					}
+					m_gumball.EnableGumball = true;
+					m_gumballGemSize.EnableGumball = true;
+					m_gumballOk.EnableGumball = true;
+					m_gumballPlus.EnableGumball = true;
+					m_gumballMinus.EnableGumball = true;
+					if (m_gumballStart != null)
+						m_gumballStart.EnableGumball = true;
+					if (m_gumballEnd != null)
+						m_gumballEnd.EnableGumball = true;
 				}
 				else
 				{

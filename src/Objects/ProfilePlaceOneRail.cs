@@ -386,8 +386,7 @@ namespace EvroTra.Objects
                 witdhGumball.EnableGumball = true;
                 curveGumball.EnableGumball = true;
                 rotationGumball.EnableGumball = true;
-                if (!orientationButton.EnableGumball)
-                    orientationButton.EnableGumball = true;
+                orientationButton.EnableGumball = true;
             }
             else 
             {
