@@ -127,6 +127,7 @@ namespace EvroTra.Geometry
             if (File.Exists(filepath))
             {
                 var bf = new BinaryFormatter();
+                bf.Binder = new StoredTypesBinder();
                 object obj;
                 using (var file = new FileStream(filepath, FileMode.Open, FileAccess.Read,FileShare.Read))
                 {

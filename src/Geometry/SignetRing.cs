@@ -453,6 +453,7 @@ namespace EvroTra.Geometry
         public static SignetRingParameters Deserialize(byte[] data)
         {
             System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            formatter.Binder = new StoredTypesBinder();
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream(data))
             {
                 return (SignetRingParameters)formatter.Deserialize(ms);

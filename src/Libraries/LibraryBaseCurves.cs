@@ -50,6 +50,7 @@ namespace EvroTra.Libraries
                     {
                         //deserializamos
                         BinaryFormatter bf = new BinaryFormatter();
+                        bf.Binder = new StoredTypesBinder();
                         Object obj;
                         using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {

@@ -30,6 +30,7 @@ namespace EvroTra.Libraries
                 try
                 {
                     BinaryFormatter bf = new BinaryFormatter();
+                    bf.Binder = new StoredTypesBinder();
                     using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
                         _profiles.Add((SecondRingProfile)bf.Deserialize(fs));
                 }

@@ -190,6 +190,7 @@ namespace EvroTra.Geometry.Prongs
         public static ProngParameters Deserialize(byte[] serialized)
         {
             var formatter = new BinaryFormatter();
+            formatter.Binder = new StoredTypesBinder();
             var stream = new MemoryStream(serialized);
             using (stream)
             {

@@ -37,6 +37,7 @@ namespace EvroTra.Artistic.RhinoEmboss.Brushes
             try
             {
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Binder = new StoredTypesBinder();
                 using (FileStream fileStream = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     Curve curve = binaryFormatter.Deserialize(fileStream) as Curve;
