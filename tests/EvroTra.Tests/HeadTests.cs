@@ -133,6 +133,23 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void ProngParametersThatDifferInTheirGemAreNotEqual()
+        {
+            TestHost.NewDocument();
+            var gem = new EvroTra.Geometry.Prongs.ProngParameters(Plane.WorldXY, 0.3, 0.5, 0.2, new ArcCurve(new Circle(2)), 0.9);
+            Assert.True(gem.Equals(gem.Duplicate()));
+            var other = gem.Duplicate();
+            other.GemCurve = new ArcCurve(new Circle(3));
+            Assert.False(gem.Equals(other));
+            other = gem.Duplicate();
+            other.GemInside = 0.8;
+            Assert.False(gem.Equals(other));
+            other = gem.Duplicate();
+            other.PositionOnCurve = 0.5;
+            Assert.False(gem.Equals(other));
+        }
+
+        [Fact]
         public void MilgrainBeadsTheCurveAndFollowsIt()
         {
             RhinoDoc doc = TestHost.NewDocument();

@@ -148,7 +148,10 @@ namespace EvroTra.Geometry.Prongs
                     && RadiusMid == other.RadiusMid
                     && RadiusTop == other.RadiusTop
                     && SmoothCap == other.SmoothCap
-                    && CapHeight == other.CapHeight;
+                    && CapHeight == other.CapHeight
+                    && (GemCurve == null ? other.GemCurve == null : other.GemCurve != null && GeometryBase.GeometryEquals(GemCurve, other.GemCurve))
+                    && GemInside == other.GemInside
+                    && PositionOnCurve == other.PositionOnCurve;
         }
 
         public ProngParameters Duplicate()
