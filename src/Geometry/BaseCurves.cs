@@ -74,7 +74,7 @@ namespace EvroTra.Geometry
         {
             bool saved = this.Save();
 
-            return true;
+            return saved;
         }
     }
 }

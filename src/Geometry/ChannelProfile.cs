@@ -222,7 +222,7 @@ namespace EvroTra.Geometry
         {
 
             bool res1 = this.Save();
-            return true;
+            return res1;
 
         }
 

@@ -168,7 +168,7 @@ namespace EvroTra.Geometry
         {
             bool saved = this.Save();
 
-            return true;
+            return saved;
         }
     }
 }

@@ -108,6 +108,17 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void SideCurveSaveIfIsRequiredFailsWhenTheFileIsNotWritten()
+        {
+            TestHost.NewDocument();
+            string name = "Side " + System.Guid.NewGuid().ToString("N");
+            Assert.True(new EvroTra.Geometry.SideCurve(new LineCurve(Point3d.Origin, new Point3d(0, 10, 0)), System.Guid.NewGuid(), name).SaveIfIsRequired());
+            // a second curve of that name finds the file there and is not written
+            Assert.False(new EvroTra.Geometry.SideCurve(new LineCurve(Point3d.Origin, new Point3d(0, 5, 0)), System.Guid.NewGuid(), name).SaveIfIsRequired());
+            System.IO.File.Delete(System.IO.Path.Combine(Kernel.Settings.FolderSideCurves, name + ".dat"));
+        }
+
+        [Fact]
         public void RingByObjectsFlowsTheObjectsRoundTheFinger()
         {
             RhinoDoc doc = TestHost.NewDocument();
