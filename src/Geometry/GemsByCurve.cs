@@ -153,7 +153,6 @@ namespace EvroTra.Geometry
             get
             {
                 // before returning, make sure everything is up to date.
-                bool test = setGemsByCurveParameters(this.Parameters);
                 bool test1 = calc();
                 return this.m_meshGems;
             }
@@ -207,6 +206,7 @@ namespace EvroTra.Geometry
             set
             {
                 m_gemCurveParameters = value;
+                setGemsByCurveParameters(value);
             }
         }
         #endregion

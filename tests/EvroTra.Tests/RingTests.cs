@@ -29,6 +29,25 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void GemsByCurvePlacesTheGemsOnTheCurveItIsGiven()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Line", "0,0,0", "20,0,0");
+            Curve line = (Curve)doc.Objects.Single().Geometry;
+            Curve moved = line.DuplicateCurve();
+            moved.Translate(0, 5, 0);
+            var parameters = new EvroTra.Geometry.GemsByCurveParameters
+            {
+                CurveID = doc.Objects.Single().Id, Interval = line.Domain, Sizes = new System.Collections.Generic.List<double> { 2, 2 }
+            };
+
+            var gems = new EvroTra.Geometry.GemsByCurve(parameters) { Curve = moved };
+
+            Assert.Equal(2, gems.MeshGems.Count);
+            Assert.All(gems.MeshGems, g => Assert.Equal(5, g.Plane.Origin.Y, 3));
+        }
+
+        [Fact]
         public void GemsBetweenCurvesFillTheBandWithGems()
         {
             RhinoDoc doc = TestHost.NewDocument();
