@@ -90,6 +90,25 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void HeadFromParametersBuildsAHeadStoredWithoutRings()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            GemObject gem = Gem(doc, 6.5, "0,0,0");
+            TestHost.Run("Head", gem.Id.ToString(), "");
+            HeadObject head = doc.Objects.OfType<HeadObject>().Single();
+            // a head stored without rings (the Head command itself asks for 1 to 6)
+            head.Parameters.NumRings = 0;
+            head.Parameters.Rings = new EvroTra.Geometry.Head.RingObjParams[0];
+            GemObject small = Gem(doc, 4, "20,0,0");
+
+            TestHost.Run("HeadFromParameters", head.Id.ToString(), small.Id.ToString());
+
+            HeadObject copy = doc.Objects.OfType<HeadObject>().Single(h => h.Id != head.Id);
+            Assert.Equal(0, copy.Parameters.NumRings);
+            Assert.Equal(4, copy.Parameters.NumProngs);
+        }
+
+        [Fact]
         public void ProngsInLineSitBetweenTheGemsWithTheirDraggedPlaceAndTypedDiameter()
         {
             RhinoDoc doc = TestHost.NewDocument();

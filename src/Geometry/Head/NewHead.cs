@@ -191,7 +191,7 @@ namespace EvroTra.Geometry.Head
                 _rings.Add(ring);
             }
 
-            var ringParam1 = Rings[0].Geometry.Parameters.Duplicate();
+            var ringParam1 = Rings.Count > 0 ? Rings[0].Geometry.Parameters.Duplicate() : null;
 
 
             HeadParameters param = new HeadParameters(parameters.NumProngs, parameters.NumRings, gem, prongParam,
