@@ -121,9 +121,9 @@ namespace EvroTra.Gumballs
 			if (EnabledGumball == false) return;
 			double distanceP = 4;
 			Point3d puntP1 = this._crv1.PointAtStart;
-			// The tip lies 4 times twentyPixels along the curve's arc length, about 80 pixels, and the
-			// drawn line is the straight chord to it.
-			Point3d puntP2 = this._crv1.PointAtLength(twentyPixels * distanceP);
+			// The tip lies 4 times twentyPixels along the curve's arc length, about 80 pixels, or at the
+			// end of a shorter curve, and the drawn line is the straight chord to it.
+			Point3d puntP2 = this._crv1.PointAtLength(Math.Min(twentyPixels * distanceP, this._crv1.GetLength()));
 			line = new Line(puntP1, puntP2);
 			Color colorB1 = trobatArrowOver ? _highlight : _Color;
 			e.Display.DrawLine(line, colorB1, 3);
