@@ -4,6 +4,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Rhino;
+using EvroTra.RTF;
+using EvroTra.RTF.Contents;
+using EvroTra.RTF.Formatting;
 using EvroTra.Tools;
 using Xunit;
 
@@ -43,6 +46,32 @@ namespace EvroTra.Tests
             Assert.Contains("6.5", text);
             Assert.Contains("Yellow Gold", text);
             Assert.Contains("10 x 10 x 10", text);
+        }
+
+        [Fact]
+        public void RtfColumnStyleGivesEachCellItsOwnStyle()
+        {
+            RtfDocument document = new RtfDocument();
+            RtfTable table = new RtfTable();
+            document.Contents.Add(table);
+            table.Columns.Add();
+            foreach (string text in new[] { "a", "b" })
+            {
+                RtfTableRow row = new RtfTableRow();
+                table.Rows.Add(row);
+                row.Cells.Add(text);
+            }
+            RtfTableCellStyle style = new RtfTableCellStyle();
+            style.DefaultParagraphFormatting.Align = RtfParagraphAlign.Center;
+            table.Columns[0].DefaultCellStyle = style;
+
+            table.Rows[0][0].Definition.CellStyle.DefaultParagraphFormatting.Align = RtfParagraphAlign.Right;
+
+            Assert.Equal(RtfParagraphAlign.Center, table.Rows[1][0].Definition.CellStyle.DefaultParagraphFormatting.Align);
+            Assert.Equal(RtfParagraphAlign.Center, style.DefaultParagraphFormatting.Align);
+            string rtf = document.ToString();
+            Assert.Single(Regex.Matches(rtf, @"\\qr\b"));
+            Assert.Single(Regex.Matches(rtf, @"\\qc\b"));
         }
 
         [Fact]

@@ -38,11 +38,13 @@ namespace EvroTra.RTF.Contents
         {
           if (!row[this.columnIndex].Definition.IsCellStyleDefined)
           {
-            row[this.columnIndex].Definition.CellStyle = this.defaultCellStyle;
+            // Each cell gets its own copy of the default, so that editing one cell leaves the others.
+            row[this.columnIndex].Definition.CellStyle = this.defaultCellStyle != null ? new RtfTableCellStyle() : null;
+            this.defaultCellStyle?.CopyTo(row[this.columnIndex].Definition.CellStyle);
             // The assignment stores in IsFormattingIncluded whether a style exists, and paragraph
-            // formatting is copied only when it does.
+            // formatting is taken from the cell's style only when it does.
             if (row[this.columnIndex].IsFormattingIncluded = this.defaultCellStyle != null)
-              row[this.columnIndex].Formatting = this.defaultCellStyle.DefaultParagraphFormatting;
+              row[this.columnIndex].Formatting = row[this.columnIndex].Definition.CellStyle.DefaultParagraphFormatting;
           }
         }
       }
