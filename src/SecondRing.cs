@@ -213,16 +213,16 @@ namespace EvroTra
                Rhino.Geometry.Intersect.Intersection.CurvePlane
                (axixPlaneC, plane, Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
 
-            if (Intersections.Count != 1)
+            if (Intersections.Count < 1)
             { return -1; }
-            if (axisIntersections.Count != 1)
+            if (axisIntersections.Count < 1)
             { return -1; }
 
             //get the intersection point with the curve
             Point3d dCP = Intersections[0].PointA;
 
-            //get the distnace to the axis
-            return dCP.DistanceTo(axisIntersections[0].PointA);
+            //get the distnace to the axis on the same side
+            return axisIntersections.Min(i => dCP.DistanceTo(i.PointA));
         }
 
         #endregion

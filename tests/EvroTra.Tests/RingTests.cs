@@ -127,6 +127,21 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void SecondRingGivesItsDistanceToTheFingerCircleInACuttingPlane()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Circle", "0,0,0", "10");
+            RhinoObject outline = doc.Objects.Single();
+            TestHost.Run("_Line", "0,0,0", "0,10,0");
+            RhinoObject side = doc.Objects.Single(o => o.Id != outline.Id);
+            TestHost.Run("RingByCurve", outline.Id.ToString(), side.Id.ToString(), "18", "");
+            EvroTra.Geometry.RingByCurve ring = doc.Objects.OfType<RingByCurveObject>().Single().RingByCurve;
+
+            // the plane of the finger's centre cuts the ring's side on both sides of the finger
+            Assert.Equal(ring.Parameters.Lateral, ring.SecondRing.GetDistanceToCurve(Plane.WorldXY), 3);
+        }
+
+        [Fact]
         public void RingByObjectsFlowsTheObjectsRoundTheFinger()
         {
             RhinoDoc doc = TestHost.NewDocument();
