@@ -29,6 +29,25 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void GemsByCurvePlacesTheGemsOnTheCurveItIsGiven()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Line", "0,0,0", "20,0,0");
+            Curve line = (Curve)doc.Objects.Single().Geometry;
+            Curve moved = line.DuplicateCurve();
+            moved.Translate(0, 5, 0);
+            var parameters = new EvroTra.Geometry.GemsByCurveParameters
+            {
+                CurveID = doc.Objects.Single().Id, Interval = line.Domain, Sizes = new System.Collections.Generic.List<double> { 2, 2 }
+            };
+
+            var gems = new EvroTra.Geometry.GemsByCurve(parameters) { Curve = moved };
+
+            Assert.Equal(2, gems.MeshGems.Count);
+            Assert.All(gems.MeshGems, g => Assert.Equal(5, g.Plane.Origin.Y, 3));
+        }
+
+        [Fact]
         public void GemsBetweenCurvesFillTheBandWithGems()
         {
             RhinoDoc doc = TestHost.NewDocument();
@@ -116,6 +135,21 @@ namespace EvroTra.Tests
             // a second curve of that name finds the file there and is not written
             Assert.False(new EvroTra.Geometry.SideCurve(new LineCurve(Point3d.Origin, new Point3d(0, 5, 0)), System.Guid.NewGuid(), name).SaveIfIsRequired());
             System.IO.File.Delete(System.IO.Path.Combine(Kernel.Settings.FolderSideCurves, name + ".dat"));
+        }
+
+        [Fact]
+        public void SecondRingGivesItsDistanceToTheFingerCircleInACuttingPlane()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Circle", "0,0,0", "10");
+            RhinoObject outline = doc.Objects.Single();
+            TestHost.Run("_Line", "0,0,0", "0,10,0");
+            RhinoObject side = doc.Objects.Single(o => o.Id != outline.Id);
+            TestHost.Run("RingByCurve", outline.Id.ToString(), side.Id.ToString(), "18", "");
+            EvroTra.Geometry.RingByCurve ring = doc.Objects.OfType<RingByCurveObject>().Single().RingByCurve;
+
+            // the plane of the finger's centre cuts the ring's side on both sides of the finger
+            Assert.Equal(ring.Parameters.Lateral, ring.SecondRing.GetDistanceToCurve(Plane.WorldXY), 3);
         }
 
         [Fact]
