@@ -291,16 +291,17 @@ namespace EvroTra.Objects
 			if (curveSegments != null)
 				foreach (Curve workingCurve in curveSegments)
 				{
-					// First, we compute the amount of spheres required to cover the curve:
-					int spheresRequired = (int)(workingCurve.GetLength()/(radius*2-overlapping));
+					// First, we compute the amount of spheres required to cover the curve, at least one
+					// span for a segment shorter than one step:
+					int spheresRequired = Math.Max(1, (int)(workingCurve.GetLength()/(radius*2-overlapping)));
 				
 					// Then, the t values of the division points are taken by count
 					double[] parameters = workingCurve.DivideByCount(spheresRequired, true);
 				
 					// The distance between the first division points is taken, and if it's bigger than the
 					// sphere radius, we add 1 to the number of spheres required and we take the division
-					// points again
-					if((workingCurve.PointAt(parameters[0]) - workingCurve.PointAt(parameters[1])).Length > radius)
+					// points again (a closed segment of one span has a single point, and keeps it)
+					if(parameters.Length > 1 && (workingCurve.PointAt(parameters[0]) - workingCurve.PointAt(parameters[1])).Length > radius)
 					{
 						// Example: length 10, radius 0.5, overlap 0.2 gives (int)(10/0.8) = 12
 						// spans; adjacent points then lie about 0.83 apart, more than the radius,
