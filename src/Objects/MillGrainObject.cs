@@ -274,9 +274,10 @@ namespace EvroTra.Objects
 			}
 			
 			// First, we duplicate all the acceptable curve segments (lines and arcs)
-			Curve[] curveSegments = workCurve.DuplicateSegments();
-			// An empty segment array falls back to the whole curve when it is valid; a null array
-			// skips division and returns no spheres.
+			Curve[] curveSegments = workCurve == null ? null : workCurve.DuplicateSegments();
+			// An empty segment array falls back to the whole curve when it is valid; a null array,
+			// also that of an open curve too short to trim by a radius at each end, skips division
+			// and returns no spheres.
 			if (curveSegments != null && !curveSegments.Any())
 			{
 				// Duplicate failed, but we have a valid polycurve
