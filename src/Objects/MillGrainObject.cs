@@ -158,6 +158,10 @@ namespace EvroTra.Objects
 			
 			List<Brep> spheres = MillGrainObject.ComputeSpheres(mCurve, SphereRadius, OverlappingDist, Adjust);
 			Brep brep = MillGrainObject.ComputeMillGrain(spheres);
+			if (brep == null)
+			{
+				return null;
+			}
 			// The existing mother ID and settings are reused, and the new object holds a copy of
 			// the mother's current curve.
 			return new MillGrainObject(_motherID, mCurve, SphereRadius, OverlappingDist, Adjust, brep);
@@ -228,11 +232,11 @@ namespace EvroTra.Objects
 		{
 			Brep[] breps = Brep.CreateBooleanUnion(spheres,
 			                                       RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
-			// More than one result means the spheres form separate groups, so null is returned
-			// instead of a partial milgrain.
-			if (breps.Count() > 1)
+			// No result means the union failed, and more than one that the spheres form separate
+			// groups; null is returned instead of a partial milgrain.
+			if (breps == null || breps.Count() != 1)
 			{
-				// Only some of the spheres overlap, should not happen
+				// The union failed, or only some of the spheres overlap
 				return null;
 			}
 			

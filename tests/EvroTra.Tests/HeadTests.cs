@@ -157,6 +157,22 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void MilgrainBeadsAShortCurveAndRefusesOneShorterThanABead()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            // trimmed by a radius at each end, 0.5 is left: less than one step of 0.9 between beads
+            TestHost.Run("_Line", "0,0,0", "1.5,0,0");
+            TestHost.Run("Milgrain", doc.Objects.Single().Id.ToString(), "0.5", "0.1");
+            Assert.Equal(1.5, doc.Objects.OfType<MillGrainObject>().Single().Geometry.GetBoundingBox(true).Diagonal.X, 3);
+
+            doc = TestHost.NewDocument();
+            TestHost.Run("_Line", "0,0,0", "0.8,0,0");
+            TestHost.Run("Milgrain", doc.Objects.Single().Id.ToString(), "0.5", "0.1");
+            Assert.Empty(doc.Objects.OfType<MillGrainObject>());
+            Assert.Empty(System.Windows.Forms.Application.OpenForms.OfType<EvroTra.UI.CrashReport.CrashDlg>());
+        }
+
+        [Fact]
         public void ProfileOnRailSweepsTheDraggedProfileAndFollowsTheRail()
         {
             RhinoDoc doc = TestHost.NewDocument();
