@@ -158,6 +158,10 @@ namespace EvroTra.Objects
 			
 			List<Brep> spheres = MillGrainObject.ComputeSpheres(mCurve, SphereRadius, OverlappingDist, Adjust);
 			Brep brep = MillGrainObject.ComputeMillGrain(spheres);
+			if (brep == null)
+			{
+				return null;
+			}
 			// The existing mother ID and settings are reused, and the new object holds a copy of
 			// the mother's current curve.
 			return new MillGrainObject(_motherID, mCurve, SphereRadius, OverlappingDist, Adjust, brep);
@@ -228,11 +232,11 @@ namespace EvroTra.Objects
 		{
 			Brep[] breps = Brep.CreateBooleanUnion(spheres,
 			                                       RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
-			// More than one result means the spheres form separate groups, so null is returned
-			// instead of a partial milgrain.
-			if (breps.Count() > 1)
+			// No result means the union failed, and more than one that the spheres form separate
+			// groups; null is returned instead of a partial milgrain.
+			if (breps == null || breps.Count() != 1)
 			{
-				// Only some of the spheres overlap, should not happen
+				// The union failed, or only some of the spheres overlap
 				return null;
 			}
 			
@@ -274,9 +278,10 @@ namespace EvroTra.Objects
 			}
 			
 			// First, we duplicate all the acceptable curve segments (lines and arcs)
-			Curve[] curveSegments = workCurve.DuplicateSegments();
-			// An empty segment array falls back to the whole curve when it is valid; a null array
-			// skips division and returns no spheres.
+			Curve[] curveSegments = workCurve == null ? null : workCurve.DuplicateSegments();
+			// An empty segment array falls back to the whole curve when it is valid; a null array,
+			// also that of an open curve too short to trim by a radius at each end, skips division
+			// and returns no spheres.
 			if (curveSegments != null && !curveSegments.Any())
 			{
 				// Duplicate failed, but we have a valid polycurve
@@ -291,16 +296,17 @@ namespace EvroTra.Objects
 			if (curveSegments != null)
 				foreach (Curve workingCurve in curveSegments)
 				{
-					// First, we compute the amount of spheres required to cover the curve:
-					int spheresRequired = (int)(workingCurve.GetLength()/(radius*2-overlapping));
+					// First, we compute the amount of spheres required to cover the curve, at least one
+					// span for a segment shorter than one step:
+					int spheresRequired = Math.Max(1, (int)(workingCurve.GetLength()/(radius*2-overlapping)));
 				
 					// Then, the t values of the division points are taken by count
 					double[] parameters = workingCurve.DivideByCount(spheresRequired, true);
 				
 					// The distance between the first division points is taken, and if it's bigger than the
 					// sphere radius, we add 1 to the number of spheres required and we take the division
-					// points again
-					if((workingCurve.PointAt(parameters[0]) - workingCurve.PointAt(parameters[1])).Length > radius)
+					// points again (a closed segment of one span has a single point, and keeps it)
+					if(parameters.Length > 1 && (workingCurve.PointAt(parameters[0]) - workingCurve.PointAt(parameters[1])).Length > radius)
 					{
 						// Example: length 10, radius 0.5, overlap 0.2 gives (int)(10/0.8) = 12
 						// spans; adjacent points then lie about 0.83 apart, more than the radius,
