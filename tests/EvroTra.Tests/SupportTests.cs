@@ -54,6 +54,18 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void SupportMeshFollowsNewBreps()
+        {
+            TestHost.NewDocument();
+            var support = new EvroTra.Geometry.Supports.SupportTree(new Mesh());
+            support.Breps = new[] { Brep.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(1, 1, 1))) };
+            support.GetMesh();
+            support.Breps = new[] { Brep.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(4, 1, 1))) };
+
+            Assert.Equal(4, support.GetMesh().GetBoundingBox(true).Max.X, 6);
+        }
+
+        [Fact]
         public void BridgeStandsOnTheModelBelowThePick()
         {
             RhinoDoc doc = TestHost.NewDocument();

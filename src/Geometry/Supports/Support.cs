@@ -25,7 +25,7 @@ namespace EvroTra.Geometry.Supports
         /// </summary>
         public Brep[] Breps { 
             get { if (_breps == null){ setBreps(); }  return _breps; }
-            set { _breps = value; }
+            set { _breps = value; joinedMesh = null; }
         }
         #endregion
         #region Methods

@@ -282,7 +282,7 @@ namespace EvroTra.Geometry.Supports
                 if (r != null)
                     listCapBrep.Add(r);
             }
-            _breps = listCapBrep.ToArray();
+            Breps = listCapBrep.ToArray();
             foreach (Brep brep in _breps)
             {
                 if (brep.IsSolid)

@@ -256,14 +256,14 @@ namespace EvroTra.Geometry.Supports
             {
                 if (_breps == null)
                 {
-                    _breps = new Brep[] { br01 };
+                    Breps = new Brep[] { br01 };
                 }
                 else
                 {
                     var bs = new List<Brep>();
                     bs.Add(br01);
 
-                    _breps = bs.ToArray();
+                    Breps = bs.ToArray();
                 }
             }
 
@@ -279,7 +279,7 @@ namespace EvroTra.Geometry.Supports
                 }
             }
 
-            _breps = breps03.ToArray();
+            Breps = breps03.ToArray();
 
             foreach (Brep brep in _breps)
             {

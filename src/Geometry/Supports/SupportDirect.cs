@@ -188,7 +188,7 @@ namespace EvroTra.Geometry.Supports
         }
         i++;
       }
-      _breps = m_breps.ToArray();
+      Breps = m_breps.ToArray();
       foreach (var brep in _breps)
       {
         if (brep == null) continue;
