@@ -375,7 +375,7 @@ namespace EvroTra.Gumballs
             Refresh();
             if (OnDragging != null)
                 OnDragging(this, null);
-            else if (OnChange != null)
+            if (OnChange != null)
                 OnChange(this, null);
         }
 

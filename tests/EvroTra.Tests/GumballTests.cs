@@ -148,6 +148,28 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void Gumball1DTypedNumberRaisesBothDraggingAndChange()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            var gumball = new Gumball1D(Point3d.Origin, new Point3d(5, 0, 0));
+            int changes = 0, drags = 0;
+            gumball.OnChange += (s, e) => changes++;
+            gumball.OnDragging += (s, e) => drags++;
+            gumball.EnableGumball = true;
+            doc.Views.Redraw();
+            TestHost.Run(Mouse("move", 6, 0, 0), Mouse("dblclick", 6, 0, 0), Mouse("up", 6, 0, 0));
+            TypeNumberDlg dialog = Application.OpenForms.OfType<TypeNumberDlg>().Single();
+            changes = drags = 0;
+            dialog.Controls.OfType<TextBox>().Single().Text = 7.ToString(CultureInfo.CurrentCulture);
+            dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            gumball.EnableGumball = false;
+
+            Assert.Equal(7, gumball.Distance, 6);
+            Assert.Equal(1, drags);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
         public void DialsSetTheirAngleByDrag()
         {
             RhinoDoc doc = TestHost.NewDocument();
