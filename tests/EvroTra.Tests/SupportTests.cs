@@ -136,6 +136,18 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void SupportCurveBranchesRunDownFromTheirPoints()
+        {
+            TestHost.NewDocument();
+            Brep[] breps = null;
+            Assert.True(EvroTra.Geometry.Supports.GeometrySupport.SupportCurve(
+                new[] { new Point3d(10, 0, 6), new Point3d(-10, 0, 8) }, ref breps));
+
+            // breps[1] is the branch of the lower point
+            Assert.InRange(breps[1].GetBoundingBox(true).Center.Z, 0, 5.5);
+        }
+
+        [Fact]
         public void DecimateRemovesThePercentageOfFaces()
         {
             RhinoDoc doc = TestHost.NewDocument();

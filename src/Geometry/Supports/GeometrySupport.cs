@@ -354,9 +354,9 @@ namespace EvroTra.Geometry.Supports
                     pbelow.Z = p.Z - 2;
                 }
 
-                while (p.Z > pbelow.Z)
+                if (p.Z > pbelow.Z)
                 {
-                    pbelow.Z = p.Z + 2;
+                    pbelow.Z = p.Z - 2;
                 }
 
 
