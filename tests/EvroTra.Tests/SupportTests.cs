@@ -148,6 +148,19 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void SupportCurveColumnRisesFromTheGroundToTheTopPoint()
+        {
+            TestHost.NewDocument();
+            Brep[] breps = null;
+            Assert.True(EvroTra.Geometry.Supports.GeometrySupport.SupportCurve(
+                new[] { new Point3d(10, 0, 6), new Point3d(-10, 0, 8) }, ref breps));
+
+            BoundingBox column = breps[0].GetBoundingBox(true);
+            Assert.Equal(0, column.Min.Z, 6);
+            Assert.Equal(8, column.Max.Z, 6);
+        }
+
+        [Fact]
         public void DecimateRemovesThePercentageOfFaces()
         {
             RhinoDoc doc = TestHost.NewDocument();

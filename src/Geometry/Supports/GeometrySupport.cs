@@ -306,6 +306,7 @@ namespace EvroTra.Geometry.Supports
     
             pbase3.X = pbase1.X;
             pbase3.Y = pbase1.Y;
+            pbase3.Z = pc.GetBoundingBox(true).Max.Z;
 
             Circle c1 = new Circle(pbase3, (d2 / 2));
             Circle c2 = new Circle(pbase1, (d3 / 2));
