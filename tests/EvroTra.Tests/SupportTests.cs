@@ -136,6 +136,16 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void SupportLinealJoinedIsOneSolid()
+        {
+            TestHost.NewDocument();
+            Brep[] breps = null;
+            Assert.True(EvroTra.Geometry.Supports.GeometrySupport.SupportLineal(new Point3d(2, 0, 5), 1, 2, true, ref breps));
+
+            Assert.True(breps.Single().IsSolid);
+        }
+
+        [Fact]
         public void SupportCurveBranchesRunDownFromTheirPoints()
         {
             TestHost.NewDocument();

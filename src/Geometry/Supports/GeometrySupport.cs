@@ -35,11 +35,11 @@ namespace EvroTra.Geometry.Supports
                 return false;
             }
              
-            breps.Add(soporte);
+            breps.Add(join ? soporte.CapPlanarHoles(Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance) : soporte);
             breps.Add(ss.ToBrep());
 
             refBrep = join ? Rhino.Geometry.Brep.CreateBooleanUnion(breps, Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance) : breps.ToArray();
-            return true;
+            return refBrep != null;
         }
 
         public static bool SupportLineal(Rhino.Geometry.Point3d p1, Rhino.Geometry.Point3d p2, double diam1, double diam2, ref Rhino.Geometry.Brep refBrep)
