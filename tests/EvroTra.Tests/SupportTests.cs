@@ -54,6 +54,19 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void TreeMoveHandleStartsAtTheTrunkFootWhenNoBaseIsPicked()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Box", "-10,-5,5", "10,5,5", "10");
+            RhinoObject model = doc.Objects.Single();
+            TestHost.Run("Supports", model.Id.ToString(), "Tree", "3,0,0", "7,0,0", "",
+                "mouse move 5,0,0", "mouse move 5,0,0", "mouse down 5,0,0", "mouse move 14,0,0", "mouse up 14,0,0", "");
+
+            BoundingBox tree = doc.Objects.Single(o => o.Id != model.Id).Geometry.GetBoundingBox(true);
+            Assert.Equal(15.5, tree.Max.X, 3);
+        }
+
+        [Fact]
         public void SupportMeshFollowsNewBreps()
         {
             TestHost.NewDocument();

@@ -153,6 +153,8 @@ namespace EvroTra.Geometry.Supports
                 }
             }
 
+            if (m_pointBase == Point3d.Unset)
+                m_pointBase = new Point3d(m_pointDir.X, m_pointDir.Y, 0);
             m_GumbleBase = new Gumball1D(PointBase, new Point3d(PointBase.X + BottomDiameter / 2, PointBase.Y, PointBase.Z));
             m_GumbleBase.OnDragging += new EventHandler(GumbleBase_OnDragging);
             m_GumbleBase.OnChange += new EventHandler(m_GumbleBase_OnChange);
