@@ -54,6 +54,31 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void TreeMoveHandleStartsAtTheTrunkFootWhenNoBaseIsPicked()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Box", "-10,-5,5", "10,5,5", "10");
+            RhinoObject model = doc.Objects.Single();
+            TestHost.Run("Supports", model.Id.ToString(), "Tree", "3,0,0", "7,0,0", "",
+                "mouse move 5,0,0", "mouse move 5,0,0", "mouse down 5,0,0", "mouse move 14,0,0", "mouse up 14,0,0", "");
+
+            BoundingBox tree = doc.Objects.Single(o => o.Id != model.Id).Geometry.GetBoundingBox(true);
+            Assert.Equal(15.5, tree.Max.X, 3);
+        }
+
+        [Fact]
+        public void SupportMeshFollowsNewBreps()
+        {
+            TestHost.NewDocument();
+            var support = new EvroTra.Geometry.Supports.SupportTree(new Mesh());
+            support.Breps = new[] { Brep.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(1, 1, 1))) };
+            support.GetMesh();
+            support.Breps = new[] { Brep.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(4, 1, 1))) };
+
+            Assert.Equal(4, support.GetMesh().GetBoundingBox(true).Max.X, 6);
+        }
+
+        [Fact]
         public void BridgeStandsOnTheModelBelowThePick()
         {
             RhinoDoc doc = TestHost.NewDocument();
@@ -121,6 +146,41 @@ namespace EvroTra.Tests
             Assert.Contains(added, b => b.GetBoundingBox(true).Min.Z < 0.01 && b.GetBoundingBox(true).Max.Z > 5.9);
             // no support rises more than its widest radius (1) above the contacts at z 6
             Assert.All(added, b => Assert.InRange(b.GetBoundingBox(true).Max.Z, 0, 7.01));
+        }
+
+        [Fact]
+        public void SupportLinealJoinedIsOneSolid()
+        {
+            TestHost.NewDocument();
+            Brep[] breps = null;
+            Assert.True(EvroTra.Geometry.Supports.GeometrySupport.SupportLineal(new Point3d(2, 0, 5), 1, 2, true, ref breps));
+
+            Assert.True(breps.Single().IsSolid);
+        }
+
+        [Fact]
+        public void SupportCurveBranchesRunDownFromTheirPoints()
+        {
+            TestHost.NewDocument();
+            Brep[] breps = null;
+            Assert.True(EvroTra.Geometry.Supports.GeometrySupport.SupportCurve(
+                new[] { new Point3d(10, 0, 6), new Point3d(-10, 0, 8) }, ref breps));
+
+            // breps[1] is the branch of the lower point
+            Assert.InRange(breps[1].GetBoundingBox(true).Center.Z, 0, 5.5);
+        }
+
+        [Fact]
+        public void SupportCurveColumnRisesFromTheGroundToTheTopPoint()
+        {
+            TestHost.NewDocument();
+            Brep[] breps = null;
+            Assert.True(EvroTra.Geometry.Supports.GeometrySupport.SupportCurve(
+                new[] { new Point3d(10, 0, 6), new Point3d(-10, 0, 8) }, ref breps));
+
+            BoundingBox column = breps[0].GetBoundingBox(true);
+            Assert.Equal(0, column.Min.Z, 6);
+            Assert.Equal(8, column.Max.Z, 6);
         }
 
         [Fact]

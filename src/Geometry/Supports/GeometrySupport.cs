@@ -35,11 +35,11 @@ namespace EvroTra.Geometry.Supports
                 return false;
             }
              
-            breps.Add(soporte);
+            breps.Add(join ? soporte.CapPlanarHoles(Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance) : soporte);
             breps.Add(ss.ToBrep());
 
             refBrep = join ? Rhino.Geometry.Brep.CreateBooleanUnion(breps, Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance) : breps.ToArray();
-            return true;
+            return refBrep != null;
         }
 
         public static bool SupportLineal(Rhino.Geometry.Point3d p1, Rhino.Geometry.Point3d p2, double diam1, double diam2, ref Rhino.Geometry.Brep refBrep)
@@ -306,6 +306,7 @@ namespace EvroTra.Geometry.Supports
     
             pbase3.X = pbase1.X;
             pbase3.Y = pbase1.Y;
+            pbase3.Z = pc.GetBoundingBox(true).Max.Z;
 
             Circle c1 = new Circle(pbase3, (d2 / 2));
             Circle c2 = new Circle(pbase1, (d3 / 2));
@@ -354,9 +355,9 @@ namespace EvroTra.Geometry.Supports
                     pbelow.Z = p.Z - 2;
                 }
 
-                while (p.Z > pbelow.Z)
+                if (p.Z > pbelow.Z)
                 {
-                    pbelow.Z = p.Z + 2;
+                    pbelow.Z = p.Z - 2;
                 }
 
 
