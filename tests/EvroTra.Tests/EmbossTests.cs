@@ -4,6 +4,9 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using EvroTra.Artistic.HeightfieldByColor;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.Geometry;
@@ -211,6 +214,48 @@ namespace EvroTra.Tests
                     || p.All(v => Math.Abs(v.Y - box.Max.Y) < 1e-4));
             });
             Assert.NotEqual(0, walls);
+        }
+
+        [Fact]
+        public void ReliefTakesANewImageWhileItIsStillComputing()
+        {
+            TestHost.NewDocument();
+            var context = SynchronizationContext.Current;
+            // as on Rhino's UI thread: the worker's completion reaches this thread only while it waits
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            Thread ui = Thread.CurrentThread;
+            bool taken = false;
+            using (var twoColours = new Bitmap(4, 2))
+            using (var oneColour = new Bitmap(4, 2))
+            using (new System.Threading.Timer(state => { if (!taken) ui.Abort(); }, null, 20000, Timeout.Infinite))
+            {
+                for (int x = 0; x < 4; x++)
+                    for (int y = 0; y < 2; y++)
+                    {
+                        twoColours.SetPixel(x, y, x < 2 ? Color.Red : Color.Blue);
+                        oneColour.SetPixel(x, y, Color.Red);
+                    }
+                var relief = new HeightfieldByColor(twoColours, new HeightColorParameters { Density = 20 });
+                bool finished = false;
+                try
+                {
+                    relief.Bitmap = oneColour;
+                    taken = true;
+                    relief.ComputingFinished += (sender, e) => finished = true;
+                    while (!finished)
+                        RhinoApp.Wait();
+                }
+                catch (ThreadAbortException)
+                {
+                    Thread.ResetAbort();
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(context);
+                }
+                Assert.True(taken, "setting the image hangs");
+                Assert.All(relief.GetMesh().Vertices, v => Assert.Equal(0, v.Z));
+            }
         }
 
         [Fact]

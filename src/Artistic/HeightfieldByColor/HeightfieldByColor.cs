@@ -75,16 +75,17 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			}
 			set
 			{
-				_bitmap = new System.Drawing.Bitmap(value);
-				prepareBitmap();
-				createRectangleMesh();
 				if (bgw.IsBusy)
 				{
 					bgw.CancelAsync();
 				}
 				while (bgw.IsBusy)
 				{
+					RhinoApp.Wait();
 				}
+				_bitmap = new System.Drawing.Bitmap(value);
+				prepareBitmap();
+				createRectangleMesh();
 				bgw.RunWorkerAsync();
 			}
 		}
