@@ -259,6 +259,36 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void ReliefSkipsTheHeightsOfACancelledComputation()
+        {
+            TestHost.NewDocument();
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                using (var twoColours = new Bitmap(4, 2))
+                using (var oneColour = new Bitmap(4, 2))
+                {
+                    for (int x = 0; x < 4; x++)
+                        for (int y = 0; y < 2; y++)
+                            twoColours.SetPixel(x, y, x < 2 ? Color.Red : Color.Blue);
+                    var relief = new HeightfieldByColor(twoColours, new HeightColorParameters { Density = 60 });
+                    int finished = 0;
+                    relief.ComputingFinished += (sender, e) => finished++;
+                    // by now the worker has sorted the faces by colour and is joining the colours with walls
+                    Thread.Sleep(300);
+                    relief.Bitmap = oneColour;
+                    // the cancelled computation has ended, with no mesh to raise, before the new one starts
+                    Assert.Equal(1, finished);
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
+        [Fact]
         public void HeightMapPaintsTheHighestPointWhite()
         {
             RhinoDoc doc = TestHost.NewDocument();

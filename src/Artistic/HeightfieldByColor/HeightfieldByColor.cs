@@ -129,7 +129,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 
 		private void bgw_RunWorkerCompleted(System.Object sender, RunWorkerCompletedEventArgs e)
 		{
-			if (!ColorsMustBeReduced)
+			if (!ColorsMustBeReduced && !e.Cancelled && e.Error == null)
 			{
 				if (_parameters.HeigthsDictionary.Count == 0)
 				{
@@ -205,6 +205,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			}
 			if (bgw.CancellationPending)
 			{
+				e.Cancel = true;
 				return;
 			}
 			bm.Unlock(true);
@@ -230,6 +231,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			}
 			if (bgw.CancellationPending)
 			{
+				e.Cancel = true;
 				return;
 			}
 			var lineSegs = new List<Point3f[]>();
@@ -334,6 +336,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			}
 			if (bgw.CancellationPending)
 			{
+				e.Cancel = true;
 				return;
 			}
 			_mesh = tmpMesh.DuplicateMesh();
