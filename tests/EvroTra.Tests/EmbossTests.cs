@@ -289,6 +289,32 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void ReliefTakesANewDensityWhileItIsStillComputing()
+        {
+            TestHost.NewDocument();
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                using (var bitmap = new Bitmap(4, 2))
+                {
+                    var relief = new HeightfieldByColor(bitmap, new HeightColorParameters { Density = 20 });
+                    relief.ApplyParameters(new HeightColorParameters { Density = 10 });
+                    bool finished = false;
+                    relief.ComputingFinished += (sender, e) => finished = true;
+                    while (!finished)
+                        RhinoApp.Wait();
+                    // 1.06 by 0.53 mm at 10 faces a millimetre
+                    Assert.Equal(11 * 5, relief.GetMesh().Faces.Count);
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
+        [Fact]
         public void HeightMapPaintsTheHighestPointWhite()
         {
             RhinoDoc doc = TestHost.NewDocument();

@@ -203,12 +203,12 @@ namespace EvroTra.Artistic.HeightfieldByColor
 				var vd = dict[colorFromPixel].Vertices.Add(d);
 				dict[colorFromPixel].Faces.AddFace(va, vb, vc, vd);
 			}
+			bm.Unlock(true);
 			if (bgw.CancellationPending)
 			{
 				e.Cancel = true;
 				return;
 			}
-			bm.Unlock(true);
 			foreach (var keyValuePair in dict)
 			{
 				if (bgw.CancellationPending)
@@ -439,6 +439,14 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			if (System.Math.Abs(heightColorParameters.Density - _parameters.Density) > double.Epsilon || (
 				heightColorParameters.Size.Height != _parameters.Size.Height) || heightColorParameters.Size.Width != _parameters.Size.Width)
 			{
+				if (bgw.IsBusy)
+				{
+					bgw.CancelAsync();
+				}
+				while (bgw.IsBusy)
+				{
+					RhinoApp.Wait();
+				}
 				createRectangleMesh();
 				bgw.RunWorkerAsync();
 				return;
