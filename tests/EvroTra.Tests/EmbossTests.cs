@@ -4,6 +4,9 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using EvroTra.Artistic.HeightfieldByColor;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.Geometry;
@@ -211,6 +214,104 @@ namespace EvroTra.Tests
                     || p.All(v => Math.Abs(v.Y - box.Max.Y) < 1e-4));
             });
             Assert.NotEqual(0, walls);
+        }
+
+        [Fact]
+        public void ReliefTakesANewImageWhileItIsStillComputing()
+        {
+            TestHost.NewDocument();
+            var context = SynchronizationContext.Current;
+            // as on Rhino's UI thread: the worker's completion reaches this thread only while it waits
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            Thread ui = Thread.CurrentThread;
+            bool taken = false;
+            using (var twoColours = new Bitmap(4, 2))
+            using (var oneColour = new Bitmap(4, 2))
+            using (new System.Threading.Timer(state => { if (!taken) ui.Abort(); }, null, 20000, Timeout.Infinite))
+            {
+                for (int x = 0; x < 4; x++)
+                    for (int y = 0; y < 2; y++)
+                    {
+                        twoColours.SetPixel(x, y, x < 2 ? Color.Red : Color.Blue);
+                        oneColour.SetPixel(x, y, Color.Red);
+                    }
+                var relief = new HeightfieldByColor(twoColours, new HeightColorParameters { Density = 20 });
+                bool finished = false;
+                try
+                {
+                    relief.Bitmap = oneColour;
+                    taken = true;
+                    relief.ComputingFinished += (sender, e) => finished = true;
+                    while (!finished)
+                        RhinoApp.Wait();
+                }
+                catch (ThreadAbortException)
+                {
+                    Thread.ResetAbort();
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(context);
+                }
+                Assert.True(taken, "setting the image hangs");
+                Assert.All(relief.GetMesh().Vertices, v => Assert.Equal(0, v.Z));
+            }
+        }
+
+        [Fact]
+        public void ReliefSkipsTheHeightsOfACancelledComputation()
+        {
+            TestHost.NewDocument();
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                using (var twoColours = new Bitmap(4, 2))
+                using (var oneColour = new Bitmap(4, 2))
+                {
+                    for (int x = 0; x < 4; x++)
+                        for (int y = 0; y < 2; y++)
+                            twoColours.SetPixel(x, y, x < 2 ? Color.Red : Color.Blue);
+                    var relief = new HeightfieldByColor(twoColours, new HeightColorParameters { Density = 60 });
+                    int finished = 0;
+                    relief.ComputingFinished += (sender, e) => finished++;
+                    // by now the worker has sorted the faces by colour and is joining the colours with walls
+                    Thread.Sleep(300);
+                    relief.Bitmap = oneColour;
+                    // the cancelled computation has ended, with no mesh to raise, before the new one starts
+                    Assert.Equal(1, finished);
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
+        [Fact]
+        public void ReliefTakesANewDensityWhileItIsStillComputing()
+        {
+            TestHost.NewDocument();
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                using (var bitmap = new Bitmap(4, 2))
+                {
+                    var relief = new HeightfieldByColor(bitmap, new HeightColorParameters { Density = 20 });
+                    relief.ApplyParameters(new HeightColorParameters { Density = 10 });
+                    bool finished = false;
+                    relief.ComputingFinished += (sender, e) => finished = true;
+                    while (!finished)
+                        RhinoApp.Wait();
+                    // 1.06 by 0.53 mm at 10 faces a millimetre
+                    Assert.Equal(11 * 5, relief.GetMesh().Faces.Count);
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
         }
 
         [Fact]

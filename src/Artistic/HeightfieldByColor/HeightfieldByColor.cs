@@ -75,16 +75,17 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			}
 			set
 			{
-				_bitmap = new System.Drawing.Bitmap(value);
-				prepareBitmap();
-				createRectangleMesh();
 				if (bgw.IsBusy)
 				{
 					bgw.CancelAsync();
 				}
 				while (bgw.IsBusy)
 				{
+					RhinoApp.Wait();
 				}
+				_bitmap = new System.Drawing.Bitmap(value);
+				prepareBitmap();
+				createRectangleMesh();
 				bgw.RunWorkerAsync();
 			}
 		}
@@ -128,7 +129,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 
 		private void bgw_RunWorkerCompleted(System.Object sender, RunWorkerCompletedEventArgs e)
 		{
-			if (!ColorsMustBeReduced)
+			if (!ColorsMustBeReduced && !e.Cancelled && e.Error == null)
 			{
 				if (_parameters.HeigthsDictionary.Count == 0)
 				{
@@ -202,11 +203,12 @@ namespace EvroTra.Artistic.HeightfieldByColor
 				var vd = dict[colorFromPixel].Vertices.Add(d);
 				dict[colorFromPixel].Faces.AddFace(va, vb, vc, vd);
 			}
+			bm.Unlock(true);
 			if (bgw.CancellationPending)
 			{
+				e.Cancel = true;
 				return;
 			}
-			bm.Unlock(true);
 			foreach (var keyValuePair in dict)
 			{
 				if (bgw.CancellationPending)
@@ -229,6 +231,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			}
 			if (bgw.CancellationPending)
 			{
+				e.Cancel = true;
 				return;
 			}
 			var lineSegs = new List<Point3f[]>();
@@ -333,6 +336,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			}
 			if (bgw.CancellationPending)
 			{
+				e.Cancel = true;
 				return;
 			}
 			_mesh = tmpMesh.DuplicateMesh();
@@ -435,6 +439,14 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			if (System.Math.Abs(heightColorParameters.Density - _parameters.Density) > double.Epsilon || (
 				heightColorParameters.Size.Height != _parameters.Size.Height) || heightColorParameters.Size.Width != _parameters.Size.Width)
 			{
+				if (bgw.IsBusy)
+				{
+					bgw.CancelAsync();
+				}
+				while (bgw.IsBusy)
+				{
+					RhinoApp.Wait();
+				}
 				createRectangleMesh();
 				bgw.RunWorkerAsync();
 				return;
