@@ -1,10 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
+
 namespace EvroTra
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Reflection;
-    using System.Runtime.Serialization;
-
     /// <summary>
     /// Binder for the BinaryFormatter that reads saved files, library files and bytes stored in a model: it binds the
     /// plug-in's own types, RhinoCommon's, plain framework values and List/Dictionary/KeyValuePair over them, and
