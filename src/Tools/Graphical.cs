@@ -302,27 +302,11 @@ namespace EvroTra.Tools
             // Zooming to bBox frames all the listed objects with that padding around them.
             Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ZoomBoundingBox(bBox);
 
-            //If the viewport cannot be drawn to a bitmap, show the hidden objects again and give up
+            //If the viewport cannot be drawn to a bitmap, there is no preview; the view is restored all the same
             System.Drawing.Bitmap prev = null;
             try
             {
                 prev = Rhino.Display.DisplayPipeline.DrawToBitmap(doc.Views.ActiveView.ActiveViewport, w, h);
-                if (prev == null)
-                {
-                    foreach (Guid guid in hiddenList)
-                        RhinoDoc.ActiveDoc.Objects.Show(guid, true);
-                    if (Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.IsParallelProjection)
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ZoomBoundingBox(currentViewBox);
-                    else
-                    {
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.SetCameraLocation(camLocation, false);
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.SetCameraTarget(camTarget, false);
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.CameraUp = camUpVector;
-                    }
-                    doc.Views.ActiveView.ActiveViewport.ConstructionGridVisible = true;
-                    doc.Views.ActiveView.ActiveViewport.ConstructionAxesVisible = true;
-                    return false;
-                }
             }
             catch (Exception e)
             {
@@ -335,7 +319,8 @@ namespace EvroTra.Tools
                 return false;
             }
 
-            preview = new Bitmap(prev);
+            if (prev != null)
+                preview = new Bitmap(prev);
 
             //Restore the hidden objects to their original state and restore the camera location
             foreach (Guid guid in hiddenList)
@@ -359,7 +344,7 @@ namespace EvroTra.Tools
             doc.Views.ActiveView.ActiveViewport.ConstructionGridVisible = true;
             doc.Views.ActiveView.ActiveViewport.ConstructionAxesVisible = true;
             
-            return true;
+            return preview != null;
         }
         #endregion
 
