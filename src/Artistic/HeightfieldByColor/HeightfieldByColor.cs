@@ -75,14 +75,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			}
 			set
 			{
-				if (bgw.IsBusy)
-				{
-					bgw.CancelAsync();
-				}
-				while (bgw.IsBusy)
-				{
-					RhinoApp.Wait();
-				}
+				cancelComputation();
 				_bitmap = new System.Drawing.Bitmap(value);
 				prepareBitmap();
 				createRectangleMesh();
@@ -368,6 +361,20 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			}
 		}
 
+		// Cancels a running computation and waits for it to end, letting its completion through
+		// on this thread, so that the image and base mesh can then be replaced.
+		private void cancelComputation()
+		{
+			if (bgw.IsBusy)
+			{
+				bgw.CancelAsync();
+			}
+			while (bgw.IsBusy)
+			{
+				RhinoApp.Wait();
+			}
+		}
+
 		private void createRectangleMesh()
 		{
 			if (_parameters.Size.Width <= 1)
@@ -439,14 +446,7 @@ namespace EvroTra.Artistic.HeightfieldByColor
 			if (System.Math.Abs(heightColorParameters.Density - _parameters.Density) > double.Epsilon || (
 				heightColorParameters.Size.Height != _parameters.Size.Height) || heightColorParameters.Size.Width != _parameters.Size.Width)
 			{
-				if (bgw.IsBusy)
-				{
-					bgw.CancelAsync();
-				}
-				while (bgw.IsBusy)
-				{
-					RhinoApp.Wait();
-				}
+				cancelComputation();
 				createRectangleMesh();
 				bgw.RunWorkerAsync();
 				return;
