@@ -159,7 +159,7 @@ namespace EvroTra.Tests
         }
 
         [Fact]
-        public void SupportCurveBranchesRunDownFromTheirPoints()
+        public void SupportCurveColumnRisesToTheTopPointAndBranchesRunDownFromTheirPoints()
         {
             TestHost.NewDocument();
             Brep[] breps = null;
@@ -168,16 +168,6 @@ namespace EvroTra.Tests
 
             // breps[1] is the branch of the lower point
             Assert.InRange(breps[1].GetBoundingBox(true).Center.Z, 0, 5.5);
-        }
-
-        [Fact]
-        public void SupportCurveColumnRisesFromTheGroundToTheTopPoint()
-        {
-            TestHost.NewDocument();
-            Brep[] breps = null;
-            Assert.True(EvroTra.Geometry.Supports.GeometrySupport.SupportCurve(
-                new[] { new Point3d(10, 0, 6), new Point3d(-10, 0, 8) }, ref breps));
-
             BoundingBox column = breps[0].GetBoundingBox(true);
             Assert.Equal(0, column.Min.Z, 6);
             Assert.Equal(8, column.Max.Z, 6);
