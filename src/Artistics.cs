@@ -769,6 +769,10 @@ namespace EvroTra
                         offsetX = offsetX + distanceBetweenLetters + (charBoundingBox.Max.X - charBoundingBox.Min.X);
                         resultBreps.AddRange(charBreps);
                     }
+                    else
+                    {
+                        offsetX = offsetX + distanceBetweenLetters;
+                    }
                 }
 
                 var textBoundingBox = BoundingBox.Unset;

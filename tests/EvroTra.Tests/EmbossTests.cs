@@ -66,6 +66,28 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void TextOnCurveLeavesTheSameWordGapInLettersAsInOutlines()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Line", "0,0,0", "100,0,0");
+            RhinoObject rail = Last(doc);
+            TestHost.Run("TextOnCurve", rail.Id.ToString(), "\"H I\"", "", "5", "0", "");
+            double[] outlineXs = doc.Objects.Where(o => o.Id != rail.Id).Select(o => o.Geometry.GetBoundingBox(true))
+                .OrderBy(b => b.Min.X).Select(b => b.Min.X).ToArray();
+
+            doc = TestHost.NewDocument();
+            TestHost.Run("_Line", "0,0,0", "100,0,0");
+            rail = Last(doc);
+            TestHost.Run("TextOnCurve", rail.Id.ToString(), "\"H I\"", "", "5", "1");
+            double[] letterXs = doc.Objects.Select(o => o.Geometry).OfType<Brep>().Select(b => b.GetBoundingBox(true))
+                .OrderBy(b => b.Min.X).Select(b => b.Min.X).ToArray();
+
+            Assert.Equal(2, outlineXs.Length);
+            Assert.Equal(2, letterXs.Length);
+            Assert.Equal(outlineXs[1] - outlineXs[0], letterXs[1] - letterXs[0], 3);
+        }
+
+        [Fact]
         public void EmbossRaisesTheMeshInsideTheCurveToTheDraggedHeight()
         {
             RhinoDoc doc = TestHost.NewDocument();
