@@ -641,6 +641,7 @@ namespace EvroTra.Libraries
                                     attributes.MaterialIndex = indexMat;
                                     attributes.MaterialSource = ObjectMaterialSource.MaterialFromObject;
                                     rhinoObject.Attributes = attributes;
+                                    rhinoObject.CommitChanges();
                                 }
                             }
                     }
@@ -675,6 +676,7 @@ namespace EvroTra.Libraries
                     attributes.MaterialIndex = indexMat;
                     attributes.MaterialSource = ObjectMaterialSource.MaterialFromObject;
                     obj.Attributes = attributes;
+                    obj.CommitChanges();
                 }
                 return true;
             }
