@@ -210,13 +210,17 @@ namespace EvroTra.Objects
 			Geometry.UserDictionary.Set(ObjectKeys.millgrainOverlapping, OverlappingDist);
 			Geometry.UserDictionary.Set(ObjectKeys.millgrainAdjust, Adjust);
 			
-			// With a mother and a curve, the stored curve is added to the active document as a new
-			// object and that object's ID is saved; otherwise the mother ID itself, possibly
-			// Guid.Empty, is saved under the curve key. Each such call adds another curve object.
+			// With a mother and a curve, the stored curve is kept as an object of the active
+			// document and that object's ID is saved: the object of an earlier save takes the curve,
+			// else a new one is added. Otherwise the mother ID itself, possibly Guid.Empty, is saved
+			// under the curve key.
 			if (_motherID != Guid.Empty && _curve != null)
 			{
-				Geometry.UserDictionary.Set(ObjectKeys.millgrainCurve,
-				                            RhinoDoc.ActiveDoc.Objects.Add(_curve));
+				Guid curveID;
+				if (!Geometry.UserDictionary.TryGetGuid(ObjectKeys.millgrainCurve, out curveID) || curveID == _motherID
+				    || !RhinoDoc.ActiveDoc.Objects.Replace(curveID, _curve))
+					curveID = RhinoDoc.ActiveDoc.Objects.Add(_curve);
+				Geometry.UserDictionary.Set(ObjectKeys.millgrainCurve, curveID);
 			}
 			else
 			{

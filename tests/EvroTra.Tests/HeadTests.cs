@@ -193,6 +193,19 @@ namespace EvroTra.Tests
         }
 
         [Fact]
+        public void MilgrainSavedTwiceKeepsOneCopyOfItsCurve()
+        {
+            RhinoDoc doc = TestHost.NewDocument();
+            TestHost.Run("_Line", "0,0,0", "10,0,0");
+            TestHost.Run("Milgrain", doc.Objects.Single().Id.ToString(), "0.5", "0.1");
+            MillGrainObject milgrain = doc.Objects.OfType<MillGrainObject>().Single();
+
+            milgrain.Save();
+            milgrain.Save();
+            Assert.Equal(2, doc.Objects.Count(o => o.ObjectType == ObjectType.Curve));
+        }
+
+        [Fact]
         public void MilgrainBeadsAShortCurveAndRefusesOneShorterThanABead()
         {
             RhinoDoc doc = TestHost.NewDocument();

@@ -139,6 +139,7 @@ namespace Rhino.DocObjects.Tables
 
     public bool Replace(ObjRef objref, Curve curve) => objref != null && ReplaceGeometry(objref.ObjectId, curve);
     public bool Replace(ObjRef objref, Mesh mesh) => objref != null && ReplaceGeometry(objref.ObjectId, mesh);
+    public bool Replace(Guid objectId, Curve curve) => ReplaceGeometry(objectId, curve);
     public bool Replace(Guid objectId, Mesh mesh) => ReplaceGeometry(objectId, mesh);
 
     public bool ModifyAttributes(Guid objectId, ObjectAttributes newAttributes, bool quiet)
