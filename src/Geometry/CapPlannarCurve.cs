@@ -264,7 +264,7 @@ namespace EvroTra.Geometry
             }
                 for (int i = 0; i < 4; i++)
                 {
-                    Transform tDir = Transform.Translation(plane.Normal * (height / 4.0) * i);
+                    Transform tDir = Transform.Translation(plane.Normal * (height / 3.0) * i);
                     for (int j = 0; j < crv.Points.Count; j++)
                     {
                         if (i == 0)

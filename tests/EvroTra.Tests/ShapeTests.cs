@@ -157,6 +157,10 @@ namespace EvroTra.Tests
             mesh.FaceNormals.ComputeFaceNormals();
             int up = mesh.FaceNormals.Count(n => n.Z > 0.5), down = mesh.FaceNormals.Count(n => n.Z < -0.5);
             Assert.True(up == 0 || down == 0, string.Format("{0} faces up, {1} down", up, down));
+
+            // the form through the outline's control points rises in four rows to the whole height
+            Brep wall = EvroTra.Geometry.CapPlannarCurve.DynamicCapControlPoints((Curve)outline.Geometry, 3);
+            Assert.Equal(3, wall.GetBoundingBox(true).Max.Z, 3);
         }
 
         [Fact]
